@@ -1,0 +1,6 @@
+using UnityEngine;
+
+class LoadingFrameNGUI : MonoBehaviour {
+	public UILabel 		LoadingLabel;
+	public UISlider 	ProgressBarSlider;
+}

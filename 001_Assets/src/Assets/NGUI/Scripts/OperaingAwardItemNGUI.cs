@@ -1,0 +1,9 @@
+using UnityEngine;
+
+class OperaingAwardItemNGUI : MonoBehaviour{
+	public UIEventListener		BtnGetAwardListener;
+	public UIEventListener		BtnRechargeListener;
+	public UIGrid				ItemGridGrid;
+	public UILabel 				TitleLabel;
+	
+}

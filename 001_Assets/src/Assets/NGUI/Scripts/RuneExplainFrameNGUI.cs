@@ -1,0 +1,7 @@
+using UnityEngine;
+
+class RuneExplainFrameNGUI : MonoBehaviour
+{
+    public UILabel                  ContentLabel;
+    public UIEventListener          BtnBackListener;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ShopFrameFreshTipNGUI : MonoBehaviour {
+
+    public UILabel labelTip;
+    public UILabel lableButtonFresh;
+    public UIEventListener eventButtonFresh;
+    public UIEventListener eventButtonBack;
+}

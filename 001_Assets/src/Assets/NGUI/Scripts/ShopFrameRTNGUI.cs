@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ShopFrameRTNGUI : MonoBehaviour {
+
+    public UISprite goldImg;
+    public UILabel goldNum;
+}

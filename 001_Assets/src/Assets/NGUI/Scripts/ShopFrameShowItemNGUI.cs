@@ -1,0 +1,6 @@
+using UnityEngine;
+public class ShopFrameShowItemNGUI : MonoBehaviour {
+
+    public UIGrid grid;
+    public ShopFrameItemNGUI item;
+}

@@ -1,0 +1,77 @@
+using UnityEngine;
+
+class SkinSysFrameNGUI : MonoBehaviour{
+	public UICheckbox[]			RowTabCheckbox = new UICheckbox[3];
+
+    public GameObject           borbidInputObj;
+
+	public GameObject			skinObj;
+	public GameObject			cardObj;
+    public GameObject           autoStrenSkinMaskObj;
+    public UIEventListener		Btn1Listener;
+	public UIEventListener		Btn2Listener;
+	public SkinCardScript		CardTmpScript;
+	public UIGrid				cardGridGrid;
+	public UILabel				skinNameLabel;
+	public Camera				cameraCam;
+	public NGUIDragEffect		cameraScript;
+	public GameObject			bombStarsLeftObj;
+	public GameObject			bombStarsRightObj;
+    public GameObject           flyStarsLeftObj;
+    public GameObject           flyStarsRightObj;
+	public GameObject 			starEffectFlyObj;
+	public GameObject 			starEffectScaleObj;
+	public GameObject 			strenSuccObj;
+	public GameObject 			strenLoseObj;
+	public UISprite 			textBg1Sprite;
+	public UISprite 			textBg2Sprite;
+	
+    public GameObject leftHeroIconObj;
+    public UIEventListener BtnSelect1Listener;
+    public GameObject iconObj1Obj;
+    public GameObject rightHeroIconObj;
+    public UIEventListener BtnSelect2Listener;
+    public GameObject iconObj2Obj;
+    public GameObject skinChangeObj;
+    public GameObject figureObj;
+    public GameObject orgSkinDescObj;
+    public GameObject activeSkinDescObj;
+    public UILabel leveAddLabel;
+    public UILabel levelMaxAddLabel;
+    public GameObject unBuySkinDescObj;
+    public UIEventListener BtnBuyListener;
+    public UILabel levelDescLabel;
+    public GameObject skinTransformObj;
+    public Camera cameraTrans0Cam;
+    public NGUIDragEffect cameraTrans0Script;
+    public UIEventListener BtnTransformListener;
+    public Camera cameraTrans1Cam;
+    public NGUIDragEffect cameraTrans1Script;
+    public UILabel transReSkinNameLabel;
+    public UIGrid transLeCardGridGrid;
+    public GameObject costObj;
+    public UILabel costStoneLabel;
+    public UILabel transRiSkinNameLabel;
+    public UIGrid transRiCardGridGrid;
+    public GameObject skinStrengthObj;
+    public GameObject strenOrgSkinDescObj;
+    public UILabel strenLockDescLabel;
+    public GameObject strenSkinDescObj;
+    public UISprite[] strenLeStarSprite = new UISprite[10];
+    public UISprite[] strenRiStarSprite = new UISprite[10];
+    public UISprite[] cStarSprite = new UISprite[10];
+    public UIEventListener BtnAutoStrengthListener;
+    public UILabel autoStrenLabel;
+    public UIEventListener BtnStrengthListener;
+    public GameObject strenSkinHintObj;
+    public GameObject strenItemObj;
+    public UILabel itemCountLabel;
+    public UILabel heroSkinStrenConfDescLabel;
+    public UIEventListener starsListener;
+    public UILabel strengthedDescLabel;
+    public GameObject strenEffectObj;
+    public GameObject xingxingzhuanObj;
+    public GameObject strenEffectAutoObj;
+    public UISprite autoStrenBarSprite;
+    public GameObject strenCostFloatObj;
+}

@@ -1,0 +1,22 @@
+public enum HintType
+{
+   None= 0, 
+    CanEquip,
+    FinishMission,
+    FreeGacha,
+    UnReadMail,
+    DailySign,
+    ArenaBeAttacked,
+    Activity,
+    CanUpgradeUp,
+    CanStarUp,
+    OperatingAct,
+    Fund,
+    FreeLotto,
+
+
+    End,
+}
+
+
+public delegate void OnReceiveHint(GameHint hint);

@@ -1,0 +1,4 @@
+interface IUpdate
+{
+    void UpdateEx();
+}

@@ -1,0 +1,5 @@
+ enum SceneID
+{
+    UNKNOWN = 0,
+    NORMAL = 1
+}

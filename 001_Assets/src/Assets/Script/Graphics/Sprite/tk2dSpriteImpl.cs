@@ -1,0 +1,85 @@
+using System;
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace dalmetor
+{
+    public class tk2dSpriteImpl: dalmetorEntiyImplBase, Ipk2dSprite
+    {
+        protected tk2dSprite m_tk2dSprite;
+        protected Vector3 m_scale = Vector3.one;
+
+		public override void Init(string bundleName, Action finishLoadedHandler)
+		{
+            tk2dResManager.ReqSpriteCollection(bundleName, (tk2dSpriteCollection  coll) =>{
+                if (!m_root)//检查对象是不被已经被删除，如果被删除则return返回
+                    return;
+                if (m_tk2dSprite != null)
+                    return;
+
+
+                m_tk2dSprite = m_root.AddComponent<tk2dSprite>();
+                m_tk2dSprite.Collection = coll.spriteCollection;
+                m_tk2dSprite.SetSprite(-1);
+                if (finishLoadedHandler != null)
+                    finishLoadedHandler();
+            });
+		}
+
+        public void SetSprite(int spriteId)
+        {
+            m_tk2dSprite.SetSprite(spriteId);
+        }
+
+        public void SetSprite(string spriteName)
+        {
+            m_tk2dSprite.SetSprite(spriteName);
+        }
+
+     
+        public override void SetScale(Vector3 value)
+        {
+            m_tk2dSprite.scale = value;
+        }
+
+        public override void SetColor(Color value)
+        {
+            m_tk2dSprite.color = value;
+        }
+
+        public override void SetIsFlipX(bool value)
+        {
+            if (m_bFlipX == value)
+                return;
+            m_bFlipX = value;
+            m_entity.StartCoroutine(CoroutineSetFlipX(m_bFlipX));
+        }
+
+        private IEnumerator CoroutineSetFlipX(bool flag)
+        {
+          
+            bool bInit = false;
+            while (!bInit)
+            {
+                if (!m_tk2dSprite || m_tk2dSprite.CurrentSprite == null)
+                {
+                    yield return null;
+                    continue;
+                }
+
+                m_tk2dSprite.FlipX = flag;
+                bInit = true;
+            }
+        }
+        public void Load(string collectName, string spriteName, Action callback)
+        {
+            Init(collectName, () =>
+            {
+                m_tk2dSprite.SetSprite(spriteName);
+                callback();
+            });
+        }
+
+    }
+}

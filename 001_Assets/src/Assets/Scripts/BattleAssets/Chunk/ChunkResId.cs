@@ -1,0 +1,17 @@
+using UnityEngine;
+using Obsanex.JsonContracts;
+
+/// <summary>
+/// Id combined with multiple ids.
+/// </summary>
+struct ChunkResId
+{
+    public int ResId;
+    public int SkinIdx;
+
+	public ChunkResId(int resId,int skinIdx)
+	{
+		ResId = resId;
+		SkinIdx = skinIdx;
+	}
+}

@@ -1,0 +1,5 @@
+abstract class PlayBackUnitBase : PlayBackEntityBase
+{
+    public long UID;
+    public int Wave;
+}

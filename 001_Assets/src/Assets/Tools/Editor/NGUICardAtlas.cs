@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEditor;
+public class NGUICardAtlas : MonoBehaviour
+{
+    
+    public NGUICardAtlas()
+    {
+    }
+}

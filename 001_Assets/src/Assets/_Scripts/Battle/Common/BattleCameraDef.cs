@@ -1,0 +1,7 @@
+class BattleCameraDef
+{
+    public const int LAYER_UI_2D = 8;
+    public const int LAYER_UI_2D_UP = 9;
+    public const int LAYER_UI_2D_VIEW = 10;
+    public const int LAYER_TK_2D_UI = 15;
+}

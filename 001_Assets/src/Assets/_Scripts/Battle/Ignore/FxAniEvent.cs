@@ -1,0 +1,7 @@
+using UnityEngine;
+class FxAniEvent
+{
+    public void Trigger(string str)
+    {
+    }
+}

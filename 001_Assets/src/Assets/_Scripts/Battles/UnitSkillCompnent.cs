@@ -1,0 +1,359 @@
+using System.Collections.Generic;
+
+internal class UnitSkillCompnent : IUpdate
+{
+	private BevUnit m_BevUnit;
+
+	private UnitSkill[] m_UnitSkills;
+
+	private List<UnitSkill> m_BornSkillTriggerList;
+
+	public UnitSkill[] aSkills
+	{
+		get
+		{
+			return m_UnitSkills;
+		}
+	}
+
+	public UnitSkillCompnent(BevUnit unit)
+	{
+		m_BevUnit = unit;
+		m_BornSkillTriggerList = new List<UnitSkill>();
+		CreateSkills();
+	}
+
+	public void ReInit()
+	{
+		UnitSkill[] unitSkills = m_UnitSkills;
+		foreach (UnitSkill unitSkill in unitSkills)
+		{
+			BattleApp.aSkillTime.InitUnitSkillTime(unitSkill);
+		}
+	}
+
+	public void TriggerAcitveSkill(float? randomValue)
+	{
+		UnitSkill[] unitSkills = m_UnitSkills;
+		foreach (UnitSkill unitSkill in unitSkills)
+		{
+			if (unitSkill.aSkillConf.skillType == 0)
+			{
+				BattleApp.aSkill.AddSkill(unitSkill, randomValue);
+			}
+		}
+	}
+
+	public bool CheckActiveSkillTrigger()
+	{
+		if (BattleApp.aBattle.aOneWaveEnd)
+		{
+			return false;
+		}
+		if (m_BevUnit.GetCastingSkill() != null && m_BevUnit.GetCastingSkill().aSkillConf.skillType == 0)
+		{
+			return false;
+		}
+		if (BattleApp.aBullet.ContainEntity(m_BevUnit))
+		{
+			return false;
+		}
+		UnitSkill[] unitSkills = m_UnitSkills;
+		foreach (UnitSkill unitSkill in unitSkills)
+		{
+			if (unitSkill.aSkillConf.skillType == 0)
+			{
+				if (!UnitBrainAssist.CheckSkillIsCanTrigger(m_BevUnit, unitSkill))
+				{
+					return false;
+				}
+				return unitSkill.CheckAttackDisValid();
+			}
+		}
+		return false;
+	}
+
+	public void PvpTriggerBornSkill(UnitSkill skill)
+	{
+		if (m_BevUnit.aFigureLoaded)
+		{
+			skill.TriggerSkillAni();
+		}
+		else
+		{
+			m_BornSkillTriggerList.Add(skill);
+		}
+	}
+
+	public void TriggerBornSkill()
+	{
+		if (!BattleApp.aBattle.IsRePlay())
+		{
+			UnitSkill[] unitSkills = m_UnitSkills;
+			foreach (UnitSkill unitSkill in unitSkills)
+			{
+				if (unitSkill.aSkillConf.triggerCondtion == 2)
+				{
+					BattleApp.aSkill.AddSkill(unitSkill, null);
+				}
+			}
+			return;
+		}
+		foreach (UnitSkill unitSkill2 in m_BornSkillTriggerList)
+		{
+			unitSkill2.TriggerSkillAni();
+		}
+		m_BornSkillTriggerList.Clear();
+	}
+
+	public void TriggerTheSkill(int triggerSkillId, float triggerRate, bool ignorePubCd)
+	{
+		if (SkillConfig.dic.ContainsKey(triggerSkillId))
+		{
+			float num = UnityEngine.Random.Range(0f, 1f);
+			if (!(num > triggerRate))
+			{
+				UnitSkill skill = GetSkill(triggerSkillId);
+				BattleApp.aSkill.AddSkill(skill, null);
+				if (ignorePubCd)
+				{
+					m_BevUnit.IgnorePubCD();
+					BattleApp.aSkillTime.PauseTime(skill);
+					BattleApp.aSkillTime.ResetCoolingTime(skill);
+				}
+			}
+		}
+	}
+
+	public void TriggerPassivitySkill(ImpUnitSkill impSkill)
+	{
+		foreach (Buff aBuff in m_BevUnit.aBuffList)
+		{
+			int[] passTriggerSkillIDs = aBuff.aBuffConf.passTriggerSkillIDs;
+			foreach (int num in passTriggerSkillIDs)
+			{
+				if (num == impSkill.aImpSkillCnf.id)
+				{
+					int[] impSkillIds = aBuff.aBuffConf.impSkillIds;
+					foreach (int key in impSkillIds)
+					{
+						OtherUtil.CheckCollectionContain(ImpSkillConfig.dic, key);
+						aBuff.TriggerBuffImpSkill(aBuff.aImpUnitSkill.aUnitSkill, ImpSkillConfig.dic[key], m_BevUnit.aPostion, impSkill.aSkillTargets);
+					}
+					return;
+				}
+			}
+		}
+	}
+
+	public bool TriggerSkillWhenHurt()
+	{
+		bool result = false;
+		UnitSkill[] unitSkills = m_UnitSkills;
+		foreach (UnitSkill unitSkill in unitSkills)
+		{
+			if (unitSkill.aSkillConf.triggerCondtion == 3)
+			{
+				BattleApp.aSkill.AddSkill(unitSkill, null);
+				result = true;
+			}
+		}
+		return result;
+	}
+
+	public void TriggerSkillWhenKillSomeOne()
+	{
+		UnitSkill[] unitSkills = m_UnitSkills;
+		foreach (UnitSkill unitSkill in unitSkills)
+		{
+			if (unitSkill.aSkillConf.triggerCondtion == 4)
+			{
+				BattleApp.aSkill.AddSkill(unitSkill, null);
+			}
+		}
+	}
+
+	private void CreateSkills()
+	{
+		int[] unitSkillIds = GetUnitSkillIds();
+		m_UnitSkills = new UnitSkill[unitSkillIds.Length];
+		for (int i = 0; i < m_UnitSkills.Length; i++)
+		{
+			OtherUtil.CheckCollectionContain(SkillConfig.dic, unitSkillIds[i]);
+			if (SkillConfig.dic[unitSkillIds[i]].skillType == 1)
+			{
+				m_UnitSkills[i] = new PassivityUnitSkill(SkillConfig.dic[unitSkillIds[i]], m_BevUnit);
+			}
+			else if (SkillConfig.dic[unitSkillIds[i]].skillType == 0)
+			{
+				m_UnitSkills[i] = new ActiveUnitSkill(SkillConfig.dic[unitSkillIds[i]], m_BevUnit);
+			}
+			else
+			{
+				m_UnitSkills[i] = new NormalUnitSkill(SkillConfig.dic[unitSkillIds[i]], m_BevUnit);
+			}
+		}
+	}
+
+	private int[] GetUnitSkillIds()
+	{
+		if (ExceptionUI.openFire)
+		{
+			return m_BevUnit.aFigureUnitCnf.skillIds;
+		}
+		if (m_BevUnit.aFigureUnitCnf.onlySkillIds.Length > 0)
+		{
+			List<int> list = new List<int>();
+			int[] propSkills = GetPropSkills();
+			int[] array = propSkills;
+			foreach (int num in array)
+			{
+				int[] skillIds = m_BevUnit.aFigureUnitCnf.skillIds;
+				foreach (int num2 in skillIds)
+				{
+					if (num == num2)
+					{
+						list.Add(num);
+					}
+				}
+			}
+			int[] onlySkillIds = m_BevUnit.aFigureUnitCnf.onlySkillIds;
+			foreach (int item in onlySkillIds)
+			{
+				list.Add(item);
+			}
+			return list.ToArray();
+		}
+		return GetPropSkills();
+	}
+
+	private int[] GetPropSkills()
+	{
+		if (m_BevUnit.aUnitAttribute.aUnitProp is HeroProp)
+		{
+			HeroProp heroProp = m_BevUnit.aUnitAttribute.aUnitProp as HeroProp;
+			int[] array = new int[heroProp.SkillDic.Keys.Count];
+			heroProp.SkillDic.Keys.CopyTo(array, 0);
+			return array;
+		}
+		if (m_BevUnit.aUnitAttribute.aUnitProp is CallUnitProp)
+		{
+			CallUnitProp callUnitProp = m_BevUnit.aUnitAttribute.aUnitProp as CallUnitProp;
+			int[] array2 = new int[callUnitProp.SkillDic.Keys.Count];
+			callUnitProp.SkillDic.Keys.CopyTo(array2, 0);
+			return array2;
+		}
+		MonsterProp monsterProp = m_BevUnit.aUnitAttribute.aUnitProp as MonsterProp;
+		int num = 0;
+		if (monsterProp.Conf.mainSkillID != 0)
+		{
+			num = 1;
+		}
+		num += monsterProp.Conf.otherSkillIDs.Length;
+		int[] array3 = new int[num];
+		int num2 = 0;
+		if (monsterProp.Conf.mainSkillID != 0)
+		{
+			array3[0] = monsterProp.Conf.mainSkillID;
+			num2++;
+		}
+		int[] otherSkillIDs = monsterProp.Conf.otherSkillIDs;
+		foreach (int num3 in otherSkillIDs)
+		{
+			array3[num2] = num3;
+			num2++;
+		}
+		return array3;
+	}
+
+	public int GetSkillLv(int skillId)
+	{
+		int num = m_BevUnit.aUnitAttribute.aUnitProp.GetSkillLv(skillId);
+		if (num == 0 && SkillConfig.dic[skillId].skillType == 3)
+		{
+			num = m_BevUnit.aUnitAttribute.aUnitProp.Level;
+		}
+		return num;
+	}
+
+	public bool ExistSkill(int skillId)
+	{
+		UnitSkill[] unitSkills = m_UnitSkills;
+		foreach (UnitSkill unitSkill in unitSkills)
+		{
+			if (unitSkill.aSkillConf.id == skillId)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public UnitSkill GetSkill(int skillId)
+	{
+		UnitSkill[] unitSkills = m_UnitSkills;
+		foreach (UnitSkill unitSkill in unitSkills)
+		{
+			if (unitSkill.aSkillConf.id == skillId)
+			{
+				return unitSkill;
+			}
+		}
+		string text = string.Empty;
+		UnitSkill[] unitSkills2 = m_UnitSkills;
+		foreach (UnitSkill unitSkill2 in unitSkills2)
+		{
+			text = text + "##" + unitSkill2.aSkillConf.id + "##";
+		}
+		return null;
+	}
+
+	public int GetCountOfTriggerCondition(SkillTriggerCondtion cond)
+	{
+		int num = 0;
+		UnitSkill[] unitSkills = m_UnitSkills;
+		foreach (UnitSkill unitSkill in unitSkills)
+		{
+			if (unitSkill.aSkillConf.triggerCondtion == (int)cond)
+			{
+				num++;
+			}
+		}
+		return num;
+	}
+
+	public void UpdateEx()
+	{
+		if (!(m_BevUnit.aUnitAttribute.aUnitProp.CurEP < UnitProp.MAX_EP) && m_BevUnit.aUnitAttribute.aUnitLOR == UnitLeftOrRight.Right && DebugBattle.EnemyCanCastSkill && (BattleApp.aBattle.aBattleState.BattleType == BattleType.CAMP || BattleApp.aBattle.aBattleState.BattleType == BattleType.DemoBattle || BattleApp.aBattle.aBattleState.BattleType == BattleType.PVE) && CheckActiveSkillTrigger())
+		{
+			TriggerAcitveSkill(null);
+			m_BevUnit.aUnitAttribute.aUnitProp.CurEP = 0.0;
+		}
+	}
+
+	public void OnWaveEnd()
+	{
+		UnitSkill[] unitSkills = m_UnitSkills;
+		foreach (UnitSkill unitSkill in unitSkills)
+		{
+			unitSkill.OnWaveEnd();
+		}
+	}
+
+	public void Destroy()
+	{
+		if (m_UnitSkills != null)
+		{
+			UnitSkill[] unitSkills = m_UnitSkills;
+			foreach (UnitSkill unitSkill in unitSkills)
+			{
+				if (unitSkill != null)
+				{
+					unitSkill.Destroy();
+				}
+			}
+			m_UnitSkills = null;
+		}
+		m_BevUnit = null;
+	}
+}

@@ -1,0 +1,5 @@
+public class TimerEvent
+{
+    public virtual void TriggerEvent()
+    { }
+}

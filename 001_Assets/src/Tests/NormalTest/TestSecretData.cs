@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnTest;
+
+public class TestSecretData
+{
+    public void Test()
+    {
+    }
+}

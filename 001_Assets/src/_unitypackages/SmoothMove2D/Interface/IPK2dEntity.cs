@@ -1,0 +1,9 @@
+using System;
+
+namespace dalmetor
+{
+    public interface Ipk2dEntity
+    {
+        void Init(String bundleName, Action finishLoadedHandler);
+    }
+}
