@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityFramework;
-using UnityFramework.UI;
 using UnityFramework.Resource;
 using UnityFramework.Runtime;
 using System;

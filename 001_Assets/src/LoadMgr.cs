@@ -10,7 +10,7 @@ class PreLoaderMgr
     static int m_OwnFigureCount = 0;
     static int m_EnemyFigureCount = 0;
 
-    public static void LoadOwnUnit(long[] heroUids, Action loadedCallback)
+    public static void LoadOwnUnit(long[] heroUids, Action loadedCallback = null)
     {
         m_OwnFigureCount = heroUids.Length;
         int[] figureIDs = new int[m_OwnFigureCount];
@@ -42,7 +42,7 @@ class PreLoaderMgr
     private static List<string> m_ResNameList = new List<string>();
 
  
-    public static void LoadEnemyUnit(int pveId, int wave, Action loadedCallback)
+    public static void LoadEnemyUnit(int pveId, int wave = 1, Action loadedCallback = null)
     {
         int[] monsterIds = null;
         if (wave == 1)
@@ -69,7 +69,7 @@ class PreLoaderMgr
         ReqFigure(figureIDs, skinIdxs, UnitPropType.Enemy, loadedCallback);
     }
 
-    public static void LoadUnit(int[] heroIds, UnitPropType unitType, Action loadedCallback)
+    public static void LoadUnit(int[] heroIds, UnitPropType unitType, Action loadedCallback = null)
     {
         int[] figureIDs = null;
         int[] skinIdxs = null;

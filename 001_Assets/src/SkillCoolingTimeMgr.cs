@@ -66,7 +66,7 @@ class SkillCoolingTimeMgr : IUpdate
     public void AddUnitSkill(UnitSkill skill)
     {
         UnitSkillData data = new UnitSkillData();
-        data.CoolingTime = skill.aSkillConf.cdTimeLength - skill.aSkillConf.initCD;
+        data.CoolingTime = (float)(skill.aSkillConf.cdTimeLength - skill.aSkillConf.initCD);
         m_SkillTimeDic.Add(skill, data);
     }
 
@@ -76,7 +76,7 @@ class SkillCoolingTimeMgr : IUpdate
         {
             return;
         }
-        m_SkillTimeDic[skill].CoolingTime = skill.aSkillConf.cdTimeLength - skill.aSkillConf.initCD;
+        m_SkillTimeDic[skill].CoolingTime = (float)(skill.aSkillConf.cdTimeLength - skill.aSkillConf.initCD);
         m_SkillTimeDic[skill].Pause = false;
     }
 

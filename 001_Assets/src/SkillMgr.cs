@@ -53,7 +53,7 @@ class SkillMgr
                 {
                     break;
                 }
-                skill.InitRandomValue();
+                skill.InitRandomValue(null);
 
                 skillList.Add(skill);
                 skillList.Sort(SortByPriority);
@@ -156,7 +156,7 @@ class SkillMgr
                     }
                     else
                     {
-                        if (bev.aSkillStatus != UnitSkillStatus.NoSkill)
+                        if (bev.aSkillStatus != BevUnit.Status.Normal)
                         {
                             continue;
                         }

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using UnityFramework.Resource;
 using UnityFramework.Runtime;
-using UnityFramework.Serializer.Json;
 
 /// <summary>
 /// 玩家信息界面,展示玩家具体信

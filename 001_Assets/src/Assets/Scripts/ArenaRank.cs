@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityFramework.Resource;
 using UnityFramework.Runtime;
-using UnityFramework.Serializer.Json;
 
 /// <summary>
 /// 竞技场排行榜

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using UnityFramework.Resource;
 using UnityFramework.Runtime;
-using UnityFramework.Serializer.Json;
 using Math = System.Math;
 
 /// <summary>

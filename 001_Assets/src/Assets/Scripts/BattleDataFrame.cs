@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UnityFramework.Current;
 using UnityFramework.Runtime;
 
 class BattleDataFrame : BaseFrame

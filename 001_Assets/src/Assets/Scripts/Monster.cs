@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityFramework.Runtime;
-using UnityFramework.Utility;
-using UnityFramework.Extension;
 
 internal class MonsterProp : UnitProp
 {

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityFramework.Resource;
 using UnityFramework.Runtime;
-using UnityFramework.Utility;
 
 internal abstract class UnitProp
 {

@@ -42,7 +42,7 @@ public class TimerMgr
     
     // 1. 返回给外面Timer的引用，这样外部可以操作
     public Timer AddTimer(float triggerTimeLength,
-                                    TimerEvent timerEvent, TimerType type, bool canPause )
+                                    TimerEvent timerEvent, TimerType type = TimerType.Once, bool canPause = true )
     {
         Timer newTimer = new Timer( this, type, canPause );
         newTimer.Begin( triggerTimeLength, timerEvent );

@@ -1,5 +1,4 @@
 using System.Security.Cryptography;
-using mygame;
 
 public class SRC_Text
 {

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using mygame;
 using UnityFramework;
 using UnityFramework.Resource;
-using MyGameScripts;
 using System.IO;
 using System;
 

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System;
 using System.Xml.Serialization;
-using UnityFramework.Entitas;
 using UnityFramework.Runtime;
-using AccountChange=Prop.AccountChangeEvent;
 using System.Collections.Generic;
 
 class SysSettingFrame : BaseFrame {

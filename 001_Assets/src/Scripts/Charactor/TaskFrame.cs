@@ -1,11 +1,7 @@
 using UnityEngine;
-using UnityFramework.Entitas;
 using UnityFramework.Runtime;
 using System;
-using Module;
 using System.Collections.Generic;
-using UIEvent = Event.UIEvent;
-using StringEvent = Event.StringEvent;
 using tutorial;
 class TaskFrame : BaseFrame
 {

@@ -1,4 +1,3 @@
-using Audio3D;
 using UnityEngine;
 using System;
 // <summary>

@@ -1,5 +1,3 @@
-using Audio3D;
-using LitJson;
 using System;
 using UnityEngine;
 /// <summary>

@@ -1,5 +1,3 @@
-using Audio3D;
-using LitJson;
 using UnityEngine;
 /// <summary>
 /// 轨迹独立于项目，必须将贴图放置在子弹节点,w,h单位为（1/64）米

@@ -1,4 +1,3 @@
-using Audio3D;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -62,7 +62,7 @@ class AddOrUpdateCmder
 	{
 		for (var i = 0; i < itemWraps.Length; i++)
 		{
-			App.Prop.AddOrUpateItem(itemWraps[i]);
+			App.Prop.AddOrUateItem(itemWraps[i]);
 		}
 
 		//更新英雄背包

@@ -39,7 +39,7 @@ class BattleCmder
 		var battle = App.UI.GetActivedFrame(FrameID.BATTLE_FRAME) as BattleFrame;
 		if(null != battle)
 		{
-			battle.OnBattleEnd(isWin: true);
+			battle.OnBattleEnd(win: true);
 		}
 	}
 

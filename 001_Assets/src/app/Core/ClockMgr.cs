@@ -1,5 +1,4 @@
 using System;
-using itree;
 
 /// <summary>
 /// 时&#8226;分&#8226;秒

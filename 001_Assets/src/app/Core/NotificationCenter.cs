@@ -1,6 +1,5 @@
 using UnityEngine;
 using dalmetor;
-using itree;
 
 public class NotificationCenter
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityFramework.Resource;
 using UnityFramework.Runtime;
-using UnityFramework.Sound;
 
 class BossHurtRankFrame : BaseFrame
 {

@@ -17,5 +17,6 @@ namespace tutorial
         FBEnable,//第一个副本开启
         HeroCanStarUP,//英雄可以升星
         ValidEquipForHero,//有可以装备——结合英雄
+        TriggerOnce,//只触发一次(进入界面时)
     }
 }

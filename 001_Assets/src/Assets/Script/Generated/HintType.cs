@@ -19,4 +19,3 @@ public enum HintType
 }
 
 
-public delegate void OnReceiveHint(GameHint hint);

@@ -1,15 +1,8 @@
 using UnityEngine;
 using UnityFramework;
-using UnityFramework.FSM;
 using UnityFramework.Resource;
 using UnityFramework.Runtime;
 using System.Collections.Generic;
-using Smooth.Data;
-using UnityFramework.Generic;
-using UnityFramework.Helper;
-using ExitGames.Client.Photon;
-using UnityFramework.UI;
-using UnityFramework.Audio;
 using System;
 using tutorial;
 

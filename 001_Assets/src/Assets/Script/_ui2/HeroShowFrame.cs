@@ -41,7 +41,7 @@ class HeroShowFrame : BaseFrame
 				else if (Script.heroShowObj.activeSelf)
 				{
 					DeActive();
-					(App.UI as UserInterface).ReTrriggerTutorial();
+					App.UI.ReTrriggerTutorial();
 				}
 			};
 
@@ -49,7 +49,7 @@ class HeroShowFrame : BaseFrame
 			Script.btn_confirmListener.onClick = (go) =>
 			{
 				DeActive();
-				(App.UI as UserInterface).ReTrriggerTutorial();
+				App.UI.ReTrriggerTutorial();
 			};
 
 			TutorialManager.Get().RegistUIButton(Script.bgListener, "heroshow_bg");

@@ -2,7 +2,6 @@ using System;
 using dalmetor;
 using UnityEngine;
 using SmoothMoves;
-using PureMVC.Patterns;
 
 public class UnitFigure
 {
@@ -61,7 +60,7 @@ public class UnitFigure
         }
         dalmetorSystem.UseObjPool = false;
         m_conf = FigureUnitConfig.dic[FigureID];
-        LibraryType lt = m_conf.resType == (int)eResType.AssetBundle ? LibraryType.Resources : LibraryType.EditorPath;
+        LibraryType lt = m_conf.resType == (int)eResType.AssetBundle ? LibraryType.TK2D : LibraryType.SmoothMove2D;
         m_animator = dalmetorFactory.Get().CreateAnimator<SimpleFigureUnit>(name, (int)dalmetorAnimator.Property.All, lt);
         m_animator.Load(m_conf.unitCollectionName[m_iSkinIdx], () =>
         {
@@ -96,7 +95,7 @@ public class UnitFigure
         });
     }
 
-    public void PlayAnimation(string animName, dalmetorAnimator.WrapMode mode, Action<string> aniCompleted)
+    public void PlayAnimation(string animName, dalmetorAnimator.WrapMode mode, Action<string> aniCompleted = null)
     {
         if (m_animator != null)
         {

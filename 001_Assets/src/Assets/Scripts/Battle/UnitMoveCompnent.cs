@@ -166,7 +166,7 @@ class UnitMoveCompnent : IUpdate
                      所以用设置移动状态进行覆盖处理
                      */
                     // 如果不是在施法状态，那么需要设置循环坐标
-                    if (m_BevUnit.aSkillStatus == SkillStatus.SkillCd)
+                    if (m_BevUnit.aSkillStatus == BevUnit.Status.Normal)
                     {
                         m_IsMoving = true;
                     }

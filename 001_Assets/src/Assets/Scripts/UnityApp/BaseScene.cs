@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityFramework.Utility;
 
 internal class BaseScene : IScene
 {

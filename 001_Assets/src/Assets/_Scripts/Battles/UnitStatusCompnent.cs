@@ -21,7 +21,7 @@ internal class UnitStatusCompnent
 		{
 			return false;
 		}
-		if (status == BevUnit.Status.Idle || BattleApp.aBattle.IsRePlay())
+		if (status == BevUnit.Status.Normal || BattleApp.aBattle.IsRePlay())
 		{
 			return true;
 		}
@@ -46,7 +46,7 @@ internal class UnitStatusCompnent
 		{
 			return false;
 		}
-		if (!UnitBrainAssist.CheckBuffCanPlayAni(m_BevUnit))
+		if (!UnitBrainAssist.CheckBuffCanPlayAni(m_BevUnit, null))
 		{
 			return false;
 		}

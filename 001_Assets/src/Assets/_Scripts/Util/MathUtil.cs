@@ -105,6 +105,21 @@ public class MathUtil
 		}
 	}
 
+	public static void ParseVectorAndColorFromString(string str, out Vector2 vec, out string color)
+	{
+		vec = Vector2.zero;
+		color = string.Empty;
+		int num = str.IndexOf('(');
+		int num2 = str.IndexOf(')');
+		if (num < 0 || num2 < 0)
+		{
+			return;
+		}
+		string[] array = str.Substring(num + 1, num2 - num - 1).Split(',');
+		vec = new Vector2((float)int.Parse(array[0]), (float)int.Parse(array[1]));
+		color = array[2].Trim();
+	}
+
 	public static Vector3 ConvertNGUI2PosTk2dPos(Vector3 pos)
 	{
 		Vector3 vector = pos / App.UI.PixelSizeAdjustment;

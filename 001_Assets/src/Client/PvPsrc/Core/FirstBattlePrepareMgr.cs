@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using dalmetor;
-using itree;
 using System.IO;
 
 
@@ -311,7 +310,7 @@ public class FirstBattlePrepareMgr
 
             if (m_type == ResType.Animation_SM || m_type == ResType.Animation_TK2d)
             {
-                var libType = m_type == ResType.Animation_TK2d ? LibraryType.TK2D : LibraryType.SpriteManager;
+                var libType = m_type == ResType.Animation_TK2d ? LibraryType.TK2D : LibraryType.SmoothMove2D;
                 var anim = dalmetorFactory.Get().CreateAnimator<dalmetorAnimator>(m_path, 12, libType);
                 anim.Load(m_path, () =>
                 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LuaInterface;
 using tutorial;
 using UnityEngine;
 
@@ -590,7 +589,7 @@ internal class BattleState : BaseState
         {
             for (int i = 0; i < tempList.Count; i++)
             {
-                if (tempList[i].aUnitAttribute.aUnitLOR == UnitAttribute.UnitLOR.LEFT)
+                if (tempList[i].aUnitAttribute.aUnitLOR == UnitLeftOrRight.Left)
                 {
                     continue;
                 }

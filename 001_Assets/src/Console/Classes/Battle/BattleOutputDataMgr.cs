@@ -56,7 +56,7 @@ internal class BattleOutputDataMgr
 			return;
 		}
 
-		if (unit.aUnitAttribute.aUnitLOR == UnitLOR.LEFT)
+		if (unit.aUnitAttribute.aUnitLOR == UnitLeftOrRight.Left)
 		{
 			Save(m_LeftData, unit, point);
 		}

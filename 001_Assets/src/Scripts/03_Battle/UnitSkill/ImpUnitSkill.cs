@@ -150,7 +150,7 @@ internal class ImpUnitSkill
             }
             OtherUtil.CheckCollectionContain(TargetSelectorConfig.dic, m_ImpSkillCnf.targetSelectorId);
             m_SkillTargets = UnitBrainAssist.GetAttackTargets(TargetSelectorConfig.dic[m_ImpSkillCnf.targetSelectorId],
-                m_UnitSkill.aSkillOwner, m_SkillTriggerPos, m_ExceptTargets);
+                m_UnitSkill.aSkillOwner, m_SkillTriggerPos, m_ExceptTargets, false);
         }
         else
         {
@@ -231,8 +231,8 @@ internal class ImpUnitSkill
 
         bool isMagSkill = (this is SkillBuff);
 
-        bool isPassiveSkill = m_UnitSkill.aSkillConf.skillType == (int) SkillType.Passive;
-        bool isCalcEP = m_UnitSkill.EPCalced || m_UnitSkill.aSkillConf.skillType == (int) SkillType.Passive;
+        bool isPassiveSkill = m_UnitSkill.aSkillConf.skillType == (int) SkillType.PassivitySkill;
+        bool isCalcEP = m_UnitSkill.EPCalced || m_UnitSkill.aSkillConf.skillType == (int) SkillType.PassivitySkill;
         double skillUnitVamPoint = 0f;
         double skillUnitEpAddPoint = 0f;
         double beAttackerEpAddPoint = 0f;
@@ -251,7 +251,7 @@ internal class ImpUnitSkill
         bool crt = false;
         double trgHpCurHurt = SkillFormula.GetDamage(this, m_UnitSkill.aSkillOwner, target, out crt);
 
-        if (m_UnitSkill.aSkillConf.skillPropType == (int) SkillPropType.Mag)
+        if (m_UnitSkill.aSkillConf.skillPropType == (int) SkillPropType.Magic)
         {
             //魔免
             if (BattleApp.aBuff.CheckBuffState(target, BuffStateType.MagAvoid))
@@ -278,7 +278,7 @@ internal class ImpUnitSkill
 
         if (trgHpCurHurt < 0)
         {
-            if (m_UnitSkill.aSkillConf.skillPropType == (int) SkillPropType.Phy)
+            if (m_UnitSkill.aSkillConf.skillPropType == (int) SkillPropType.Physic)
             {
                 //吸血 伤血整数
                 double vamPoint = SkillFormula.GetProp(m_UnitSkill.aSkillOwner, UnitProp.PropDef.VAM, this);

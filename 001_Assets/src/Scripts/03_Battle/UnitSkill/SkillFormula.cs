@@ -7,7 +7,7 @@ internal class SkillFormula
     {
     }
 
-    public static double GetProp(BevUnit unit, UnitProp.PropDef pt, ImpUnitSkill impSkill)
+    public static double GetProp(BevUnit unit, UnitProp.PropDef pt, ImpUnitSkill impSkill = null)
     {
         //单位往上的增幅
         double capacity = BattleApp.aBuff.GetBuffStateValue(unit, BuffStateType.Capacity);
@@ -80,7 +80,7 @@ internal class SkillFormula
     public static bool IsDodge(ImpUnitSkill impSkill, BevUnit unit, BevUnit target)
     {
         SkillConfig skillConf = impSkill.aUnitSkill.aSkillConf;
-        if (skillConf.skillType != (int) SkillType.Normal)
+        if (skillConf.skillType != (int) SkillType.NormalAttack)
         {
             return false;
         }
@@ -106,7 +106,7 @@ internal class SkillFormula
         var d = 0.0;
 
         //普攻
-        if (skillConf.skillType == (int) SkillType.Normal)
+        if (skillConf.skillType == (int) SkillType.NormalAttack)
         {
             if (IsDodge(impSkill, unit, target))
             {
@@ -144,7 +144,7 @@ internal class SkillFormula
         }
         else
         {
-            bool isMag = skillConf.skillPropType == (int) SkillPropType.Mag;
+            bool isMag = skillConf.skillPropType == (int) SkillPropType.Magic;
 
             var CRT = GetProp(unit, (UnitProp.PropDef) (isMag ? 10 : 9), impSkill);
             var isCrt = UnityEngine.Random.Range(0f, 1f) < CRT / (CRT + (isMag ? GetConst(5) : GetConst(3)));

@@ -218,7 +218,7 @@ internal class UnitBrainAssist
             case AOEType.Range:
                 {
                     float x = 0f;
-                    float num2 = (skillOwner.aUnitAttribute.aUnitOrientation == UnitOrientation.Right) ? -1f : 1f;
+                    float num2 = (skillOwner.aUnitAttribute.aUnitOrientation == UnitLeftOrRight.Right) ? -1f : 1f;
                     if (num2 == -1f)
                     {
                         x = skillOwner.aPostion.x;

@@ -91,7 +91,7 @@ internal class BattleCamMgr
         {
             foreach (BevUnit unit in BattleApp.aBattle.aBevUnitList)
             {
-                if (unit.aUnitAttribute.aUnitLOR == UnitLOR.LEFT)
+                if (unit.aUnitAttribute.aUnitLOR == UnitLeftOrRight.Left)
                 {
                     continue;
                 }

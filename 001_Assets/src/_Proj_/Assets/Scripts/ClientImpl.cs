@@ -1,5 +1,4 @@
 using UnityEngine;
-using pkg;
 class ClientImpl : ClientInterface
 {
     PlayerCmder playerCmder = new PlayerCmder();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using pkg;
 public class ClientPlatImpl : ClientPlatInterface
 {
     #region Member functions

@@ -1,5 +1,4 @@
 using UnityEngine;
-using pkg;
 class Command
 {
     short opcode;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using DataTable;
 
 public class SortEdge : MonoBehaviour {
     // 左侧框子列表

@@ -335,7 +335,7 @@ class tk2dBattleFrame:IUpdate
 		}
 		
         LifeStruct lfs          = m_LifeBarDic[unit];
-		lfs.CurLifeValue        = unit.aUnitAttribute.aUnitProp.CurHP;
+		lfs.CurLifeValue        = (float)unit.aUnitAttribute.aUnitProp.CurHP;
         lfs.TimeLength          = 1.5f;
 		
 		//如果对象不显示，初始化标准生命值

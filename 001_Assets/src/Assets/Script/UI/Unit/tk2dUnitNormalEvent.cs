@@ -32,7 +32,7 @@ class tk2dUnitNormalEvent : ITk2dAniCallback
                 {
                     if (skill.aSkillConf.triggerCondtion==1)
                     {
-                        BattleApp.aSkill.AddSkill(skill);
+                        BattleApp.aSkill.AddSkill(skill, null);
                     }        
                     BattleApp.aSkillTime.ResumeTime(skill);   
                 }

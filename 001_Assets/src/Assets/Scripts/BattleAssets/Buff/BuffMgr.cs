@@ -284,7 +284,7 @@ class BuffMgr : IUpdate
             {
                 if (type == BuffStateType.Capacity)
                 {
-			        value += buffState.aBuffStateFuncConf.capacity; 
+			        value += (float)buffState.aBuffStateFuncConf.capacity; 
 			    } 
 			} 
 		}

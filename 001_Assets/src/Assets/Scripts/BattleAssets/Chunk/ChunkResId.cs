@@ -1,5 +1,4 @@
 using UnityEngine;
-using Obsanex.JsonContracts;
 
 /// <summary>
 /// Id combined with multiple ids.

@@ -1,4 +1,3 @@
-using Obsanex.JsonContracts;
 
 abstract class PlayBackEntityBase
 {

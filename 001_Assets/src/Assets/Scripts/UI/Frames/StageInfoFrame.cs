@@ -66,7 +66,7 @@ class StageInfoFrame : BaseFrame
             pointToStageId = value;
             if (value < 0)
             {
-                App.UI.HideHint();
+                App.UI.HideHint(false);
             }
         }
     }
@@ -391,7 +391,7 @@ class StageInfoFrame : BaseFrame
         Vector3 posOld = Script.TitlePicSprite.transform.localPosition;
         Script.TitlePicSprite.transform.localPosition = new Vector3(mType == Type.Expedition ? 0 : -156, posOld.y, posOld.z);
 
-        App.UI.SetHintLayer(false, (mState == State.StageGroup) && (PointStageId >= 0));
+        App.UI.SetHintLayer(false, (mState == State.StageGroup) && (PointStageId >= 0), 0);
         //设置背景
         SetBackGroundByType((int)mType);
     }

@@ -17,7 +17,7 @@ class Effect
     private FigureUnitConfig m_FigureUnitConf;
     private Transform m_BoneAniTrans;
     private List<Timer> m_ListTimer = new List<Timer>();
-    public Effect(float uiScale, SkillConfig conf, Transform parent, Transform boneAniTrans, FigureUnitConfig unitConf, int skinIdx)
+    public Effect(float uiScale, SkillConfig conf, Transform parent, Transform boneAniTrans, FigureUnitConfig unitConf, int skinIdx = 0)
     {
         m_FigureUnitConf = unitConf;
         m_SkillConf = conf;

@@ -140,15 +140,15 @@ public class DebugBattle : MonoBehaviour
                     GUILayout.Label("Skill IDs:");
                     foreach (var skill in hero.aSkills)
                     {
-                        if (skill.aSkillConf.skillType == SkillType.GENERAL)
+                        if (skill.aSkillConf.skillType == (int)SkillType.NormalAttack)
                         {
                             continue;
                         }
                         if(GUILayout.Button(skill.aSkillConf.name))
                         {
-                            if (skill.aSkillConf.skillType == SkillType.ACTIVE)
+                            if (skill.aSkillConf.skillType == (int)SkillType.ActiveSkill)
                             {
-                                BattleApp.aBattle.TriggerActiveSkill(hero.aUnitAttribute.aUnitProp);
+                                BattleApp.aBattle.TriggerActiveSkill(hero.aUnitAttribute.aUnitProp, null);
                             }
                             else
                             {

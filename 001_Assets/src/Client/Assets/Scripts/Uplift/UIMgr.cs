@@ -1,7 +1,6 @@
 using tutorial;
 using UnityEngine;
 using UnityFramework;
-using UnityFramework.Core;
 using UnityFramework.Resource;
 using UnityFramework.Runtime;
 

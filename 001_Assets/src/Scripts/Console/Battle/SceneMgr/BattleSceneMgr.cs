@@ -301,7 +301,7 @@ internal class BattleSceneMgr
         m_SceneAlpha = a;
     }
 
-    public static void LoadBattleMap(int sceneId, int curWave)
+    public static void LoadBattleMap(int sceneId, int curWave = 1)
     {
         m_SceneId = sceneId;
 

@@ -307,7 +307,7 @@ class BevUnit:SimpleFigureUnit,IUpdate
     /// <param name="skill"></param>
     public void OnSkillStart(UnitSkill skill)
     {
-        if (skill.aSkillConf.skillType == SkillType.Active)
+        if (skill.aSkillConf.skillType == (int)SkillType.ActiveSkill)
         {
             m_UnitAttachEffect.ActiveSkillCircle(true);
         }

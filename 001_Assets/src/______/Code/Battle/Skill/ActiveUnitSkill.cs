@@ -1,5 +1,4 @@
 using System;
-using Com.Game.Module;
 using UnityEngine;
 
 class ActiveUnitSkill : UnitSkill {

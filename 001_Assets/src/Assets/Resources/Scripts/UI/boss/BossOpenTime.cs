@@ -231,7 +231,7 @@ class HeroBev
 
         m_Figure = new UnitFigure(figureId, FigureUnitConfig.dic[figureId].name, App.Instance.tk2dBossFrameCam.transform, (dalmetorAni) =>
         {
-            InitFigure(dalmetorAni, 1, (float)FigureUnitConfig.dic[figureId].battleScale * 0.6f);
+            BossFrameLogic.InitFigure(dalmetorAni, 1, (float)FigureUnitConfig.dic[figureId].battleScale * 0.6f);
             float posY = Random.Range(0, 2) == 1 ? 250 : 320;
             dalmetorAni.aPostion = new Vector3(224.0f, posY, 0.0f);
             dalmetorAni.Play("move");

@@ -3,7 +3,6 @@ using System.Text;
 using UnityEngine;
 using UnityFramework.Resource;
 using UnityFramework.Runtime;
-using UnityFramework.Sound;
 
 class BuyHintFrame : BaseFrame
 {

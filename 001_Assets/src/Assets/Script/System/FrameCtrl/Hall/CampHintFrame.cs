@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityFramework.Resource;
 using UnityFramework.Runtime;
-using UnityFramework.Sound;
 
 class CampHintFrame : BaseFrame
 {

@@ -48,7 +48,7 @@ class ItemInfoFrame : BaseFrame
             ItemProp.ShowCount(Script.MainItemScript, false);
 
             Script.MixObj.SetActive(_item.Conf.mixTargetIDs.Length > 0);
-            Script.EquipObj.SetActive(_item.Conf.type == (int)ItemType.EQUIP);
+            Script.EquipObj.SetActive(_item.Conf.type == (int)ItemProp.ItemType.EQUIP);
 
             if (Script.MixObj.activeSelf)
             {

@@ -59,12 +59,12 @@ internal class MsgFrame : BaseFrame
 		iTween.Stop(Script.BtnOkListener.transform.parent.gameObject);
 	}
 	
-	public static MsgFrame ActiveOK(string desc, MsgEvent onOK)
+	public static MsgFrame ActiveOK(string desc, MsgEvent onOK = null)
 	{
 		return ActiveFrame(desc, MsgType.MSG_OK, onOK, null, null, true);
 	}
 	
-	public static MsgFrame ActiveYesNo(string desc, MsgEvent onYes, MsgEvent onCancel)
+	public static MsgFrame ActiveYesNo(string desc, MsgEvent onYes, MsgEvent onCancel = null)
 	{
 		return ActiveFrame(desc, MsgType.MSG_YESNO, onYes, onCancel, null, true);
 	}
@@ -76,7 +76,7 @@ internal class MsgFrame : BaseFrame
 		return ActiveFrame(desc, msgType, onOK, onCancel, yesText, deActiveOnOK);
 	}
 	
-	public static MsgFrame ActiveFrame(string desc, MsgType msgType, MsgEvent onOK, MsgEvent onCancel, string yesText, bool deActiveOnOK)
+	public static MsgFrame ActiveFrame(string desc, MsgType msgType, MsgEvent onOK = null, MsgEvent onCancel = null, string yesText = null, bool deActiveOnOK = true)
 	{
 		MsgFrame frame = App.UI.GetFrame(FrameID.MSG_FRAME) as MsgFrame;
 		if(frame != null)

@@ -1,5 +1,4 @@
 using System;
-using DataTable;
 using SimpleJSON;
 using UnityEngine;
 using Random = UnityEngine.Random;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityFramework;
 using UnityFramework.Runtime;
 using UnityFramework.Resource;
-using SELLARO.Utils;
 
 /// <summary>
 /// 关卡信息

@@ -1,4 +1,3 @@
-using SELLARO.Json;
 using System;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using UnityFramework.Runtime;
 using UnityFramework.Resource;
-using SELLARO.Utils;
 using UnityEngine;
 
 /// <summary>

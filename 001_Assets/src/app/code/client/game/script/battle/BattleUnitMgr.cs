@@ -204,8 +204,8 @@ class BattleUnitMgr
 
 	public BevUnit CreateUnit(UnitProp unitProp, int figureId, UnitLeftOrRight lor, bool canMoveToNextWave)
 	{
-		LibraryType libraryType = FigureUnitConfig.dic[figureId].resType == 0 ? LibraryType.Battle : LibraryType.BattleBg;
-		BevUnit bevUnit = dalmetorFactory.Get().CreateAnimator<BevUnit>(unitProp.Name , (int)LibPixel.UNIT, libraryType);
+		LibraryType libraryType = FigureUnitConfig.dic[figureId].resType == 0 ? LibraryType.TK2D : LibraryType.SmoothMove2D;
+		BevUnit bevUnit = dalmetorFactory.Get().CreateAnimator<BevUnit>(unitProp.Name , LayerMgr.TK_UNIT, libraryType);
 		bevUnit.PreInit(FigureUnitConfig.dic[figureId], unitProp, lor);
 		if (unitProp is HeroProp)
 			bevUnit.aUnitAttribute.aUnitType = UnitType.Hero;

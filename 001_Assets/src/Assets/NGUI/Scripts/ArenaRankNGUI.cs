@@ -1,0 +1,8 @@
+using UnityEngine;
+
+class ArenaRankNGUI : MonoBehaviour
+{
+    public UIEventListener      BtnBackListener;
+    public UIGrid               RankItemContainerGrid;
+    public GameObject           RankItemObj;
+}

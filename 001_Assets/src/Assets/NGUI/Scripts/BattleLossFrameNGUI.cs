@@ -1,0 +1,8 @@
+using UnityEngine;
+
+class BattleLossFrameNGUI : MonoBehaviour
+{
+    public UISprite[]           LossHintSprite = new UISprite[2];
+    public UIEventListener      BtnDataListener;
+    public UIEventListener      BtnExitListener;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+class BossExplainFrameNGUI : MonoBehaviour
+{
+    public UILabel              ContentLabel;
+    public UIEventListener      BtnBackListener;
+}

@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+
+
+[Serializable]
+public class PlatFormConfig {
+
+    public int id;
+
+    public static Dictionary<int, PlatFormConfig> dic = new Dictionary<int, PlatFormConfig>();
+    public static List<PlatFormConfig> arr = new List<PlatFormConfig>();
+    public static void Load() {
+        dic.Clear();
+        arr.Clear();
+        ConfFact.ReqConf("PlatFormConfig.dk", OnLoaded);
+    }
+    public static void PostInitDic() {
+        foreach(var m in arr) {
+            dic.Add(m.id, m);
+        }
+    }
+
+    // CSV解析
+    private static void OnLoaded(string text) {
+        try {
+            string line = null;
+            string[] fieldArr;
+            string[] lineArr = text.Split('\n');
+            for (int id = 0; id < lineArr.Length; ++id) {
+                line = lineArr[id];
+                if (line.Length <= 0)
+                    continue;
+                fieldArr = DesUtil.Decrypt(line).Split(',');
+                if (fieldArr.Length > 0 && fieldArr[fieldArr.Length - 1].StartsWith("1"))
+                    continue; // comment line
+                for (int i = 0; i < fieldArr.Length; ++i) {
+                    fieldArr[i] = fieldArr[i].Replace(@"\u2c", ",");
+                }
+                var d = new PlatFormConfig();
+                d.id = System.Convert.ToInt32(fieldArr[0] == string.Empty ? "0" : fieldArr[0].Trim());
+                dic.Add(d.id, d);
+                arr.Add(d);
+            }
+            ConfFact.OnConfLoaded();
+        } catch (Exception ex) {
+            Logger.LogException(ex);
+        }
+    }
+}

@@ -1,0 +1,4 @@
+class DragonFlyFrame : BaseFrame
+{
+    public DragonFlyFrame() : base(FrameID.DRAGON_FLY_FRAME, "DragonFlyFrame") { }
+}
