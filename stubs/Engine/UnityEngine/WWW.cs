@@ -43,13 +43,13 @@ namespace UnityEngine
             else Finish(File.ReadAllBytes(m_Path), null);
         }
 
-        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-        public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url); }
-
-        // "file:///C:/x", "file:////home/x", "file:///home/x" or a plain path -> a full local path.
+        // "file:///C:/x", "file:////home/x", "file:///home/x" or a plain path -> a full local path;
+        // a query such as "?guid=..." plays no part in a file's name.
         static string LocalPath(string url)
         {
             string p = url;
+            int query = p.IndexOf('?');
+            if (query >= 0) p = p.Substring(0, query);
             if (p.StartsWith("file:", StringComparison.OrdinalIgnoreCase))
             {
                 p = p.Substring(5).TrimStart('/');

@@ -45,7 +45,7 @@ class SysDef
             {
                 case UnityEngine.RuntimePlatform.OSXEditor:
                 case UnityEngine.RuntimePlatform.WindowsEditor:
-                    return UnityEngine.Application.persistentDataPath + "/res/webplayer/";
+                    return UnityEngine.Application.persistentDataPath + "/res/android/";
                 case UnityEngine.RuntimePlatform.OSXWebPlayer:
                 case UnityEngine.RuntimePlatform.WindowsWebPlayer:
                     return string.Empty;

@@ -566,7 +566,7 @@ class SysConf
          || Application.platform == RuntimePlatform.WindowsPlayer
          || Application.platform == RuntimePlatform.OSXEditor)
         {
-            commonPath = Application.persistentDataPath + "/res/webplayer";
+            commonPath = Application.persistentDataPath + "/res/android";
         }
         else if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
@@ -608,7 +608,7 @@ class SysConf
             || Application.platform == RuntimePlatform.WindowsPlayer
             || Application.platform == RuntimePlatform.OSXEditor)
         {
-            commonPath = Application.persistentDataPath + "/res/webplayer";
+            commonPath = Application.persistentDataPath + "/res/android";
         }
         else if (Application.platform == RuntimePlatform.IPhonePlayer)
         {

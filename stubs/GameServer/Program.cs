@@ -1,0 +1,40 @@
+// Stands in for the game's server: the console program.
+//   GameServer [port] [--conf FOLDER] [--data FOLDER]
+// port: as servers.txt names it (default 9000; 0 picks a free one). --conf: the .dk tables (default: the
+// ones the client ships). --data (or $GAME_SERVER_DATA): keep players there as JSON across restarts
+// (default: in memory only). It runs until stopped (Ctrl+C).
+using System;
+using System.Threading;
+
+internal static class Program
+{
+    static int Main(string[] args)
+    {
+        int port = 9000;
+        string conf = Configs.DefaultFolder;
+        string data = Environment.GetEnvironmentVariable("GAME_SERVER_DATA");
+        for (int i = 0; i < args.Length; i++)
+        {
+            if (args[i] == "--conf" && i + 1 < args.Length) conf = args[++i];
+            else if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
+            else if (!int.TryParse(args[i], out port))
+            {
+                Console.Error.WriteLine("usage: GameServer [port] [--conf FOLDER] [--data FOLDER]");
+                return 2;
+            }
+        }
+        if (string.IsNullOrEmpty(data)) data = null;
+
+        var server = new GameServer(conf, data);
+        server.Start(port);
+        var stopped = new ManualResetEvent(false);
+        Console.CancelKeyPress += (sender, e) =>
+        {
+            e.Cancel = true;
+            stopped.Set();
+        };
+        stopped.WaitOne();
+        server.Stop();
+        return 0;
+    }
+}

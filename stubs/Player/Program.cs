@@ -1,0 +1,171 @@
+// The Unity player's stand-in, part 2: runs the game's frames in real time at
+// Application.targetFrameRate and lets a person use the game without a screen. Commands are read
+// from standard input on a background thread and run on the frame thread between frames:
+//   click NAME        a touch on the shown object whose name or path ends with NAME
+//   type NAME TEXT    TEXT typed into that UIInput
+//   wait SECONDS      frames keep running that long before the next command
+//   show              the shown labels (those with text), inputs and buttons
+//   quit              (or the end of input) OnApplicationQuit, then the program ends
+// The game's log goes to standard output.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.Threading;
+using UnityEngine;
+
+namespace Player
+{
+    public static class Program
+    {
+        const int DefaultFrameRate = 30;
+        const double MaximumDeltaTime = 1.0 / 3.0;
+
+        public static void Main(string[] args)
+        {
+            var commands = new ConcurrentQueue<string>();
+            var reader = new Thread(() =>
+            {
+                string line;
+                while ((line = Console.In.ReadLine()) != null) commands.Enqueue(line);
+                commands.Enqueue("quit");
+            });
+            reader.IsBackground = true;
+
+            Scene.Build();
+            reader.Start();
+
+            Stopwatch clock = Stopwatch.StartNew();
+            double last = -1.0, waitUntil = 0.0;
+            bool quit = false;
+            while (!quit && !Application.isQuitting)
+            {
+                double period = 1.0 / (Application.targetFrameRate > 0 ? Application.targetFrameRate : DefaultFrameRate);
+                double now = clock.Elapsed.TotalSeconds;
+                double dt = last < 0.0 ? period : Math.Min(now - last, MaximumDeltaTime);
+                last = now;
+                PlayerLoop.Step((float)dt);
+
+                string command;
+                if (clock.Elapsed.TotalSeconds >= waitUntil && commands.TryDequeue(out command))
+                {
+                    double wait = 0.0;
+                    quit = !Run(command, ref wait);
+                    waitUntil = clock.Elapsed.TotalSeconds + wait;
+                }
+
+                double sleep = last + period - clock.Elapsed.TotalSeconds;
+                if (sleep > 0) Thread.Sleep(TimeSpan.FromSeconds(sleep));
+            }
+            PlayerLoop.SendQuit();
+            Console.Out.Flush();
+            Environment.Exit(0);
+        }
+
+        // Runs one command; false for quit.
+        static bool Run(string line, ref double wait)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) return true;
+            Console.WriteLine("> " + line);
+            string[] parts = line.Split(new[] { ' ', '\t' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            string verb = parts[0].ToLowerInvariant();
+            try
+            {
+                switch (verb)
+                {
+                    case "quit":
+                        return false;
+                    case "wait":
+                        double seconds;
+                        if (parts.Length < 2 || !double.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                            Console.WriteLine("usage: wait SECONDS");
+                        else wait = seconds;
+                        break;
+                    case "show":
+                        Show();
+                        break;
+                    case "click":
+                        if (parts.Length < 2) { Console.WriteLine("usage: click NAME"); break; }
+                        GameObject target = Find(line.Substring(line.IndexOf(parts[1], 5, StringComparison.Ordinal)).Trim(), false);
+                        if (target != null) UICamera.Click(target);
+                        break;
+                    case "type":
+                        if (parts.Length < 2) { Console.WriteLine("usage: type NAME TEXT"); break; }
+                        GameObject input = Find(parts[1], true);
+                        if (input != null) UIInput.Type(input, parts.Length > 2 ? parts[2] : "");
+                        break;
+                    default:
+                        Console.WriteLine("commands: click NAME, type NAME TEXT, wait SECONDS, show, quit");
+                        break;
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("[exception] " + e);
+            }
+            return true;
+        }
+
+        // The shown object whose name or path ends with name: one that can be touched first, then one
+        // whose own name is name.
+        static GameObject Find(string name, bool input)
+        {
+            GameObject best = null;
+            int bestRank = -1;
+            foreach (GameObject go in Shown())
+            {
+                string path = go.transform.GetPath();
+                if (!path.EndsWith(name, StringComparison.Ordinal)) continue;
+                bool fits = input ? go.GetComponent<UIInput>() != null : Touchable(go) || go.GetComponent<UIInput>() != null;
+                int rank = (fits ? 2 : 0) + (go.name == name ? 1 : 0);
+                if (rank > bestRank) { best = go; bestRank = rank; }
+            }
+            if (best == null) Console.WriteLine("no such object: " + name);
+            return best;
+        }
+
+        static bool Touchable(GameObject go)
+        {
+            return go.GetComponent<UIEventListener>() != null || go.GetComponent<UICheckbox>() != null
+                || go.GetComponent<UIImageButton>() != null
+                || (go.GetComponent<Collider>() != null && NGUITools.FindInParents<UIRoot>(go) != null);
+        }
+
+        static void Show()
+        {
+            foreach (GameObject go in Shown())
+            {
+                string path = go.transform.GetPath();
+                UILabel label = go.GetComponent<UILabel>();
+                UIPanel panel = NGUITools.FindInParents<UIPanel>(go);
+                if (label != null && label.text.Length > 0 && (panel == null || panel.alpha > 0f))
+                    Console.WriteLine("label " + path + " = " + label.text.Replace("\n", "\\n"));
+                UIInput input = go.GetComponent<UIInput>();
+                if (input != null) Console.WriteLine("input " + path + " = " + input.text);
+                if (Touchable(go)) Console.WriteLine("button " + path);
+            }
+        }
+
+        // The shown objects, in hierarchy order: active, and not under a frame that BaseFrame.DeActive
+        // has moved out of sight (to -100000).
+        static List<GameObject> Shown()
+        {
+            var result = new List<GameObject>();
+            foreach (UnityEngine.Object found in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
+            {
+                var t = (Transform)found;
+                if (t.parent == null) Collect(t, result);
+            }
+            return result;
+        }
+
+        static void Collect(Transform t, List<GameObject> result)
+        {
+            if (!t.gameObject.activeInHierarchy || t.localPosition.x <= -50000f) return;
+            result.Add(t.gameObject);
+            for (int i = 0; i < t.childCount; i++) Collect(t.GetChild(i), result);
+        }
+    }
+}
