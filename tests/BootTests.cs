@@ -13,15 +13,24 @@ public class BootTests
     static readonly Lazy<bool> s_Booted = new Lazy<bool>(BootOnce);
 
     // The scene is built once; frames are stepped until LOGIN_STATE (false after 60 s).
-    static bool Boot() { return s_Booted.Value; }
+    internal static bool Boot() { return s_Booted.Value; }
 
     static bool BootOnce()
     {
         if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_DATA_DIR")))
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N")));
         Player.Scene.Build();
-        return StepUntil(() => App.State.ActivedState is LoginState, 60f);
+        bool reached = StepUntil(() => App.State.ActivedState is LoginState, 60f);
+        var login = (LoginFrame)App.UI.GetFrame(FrameID.LOGIN_FRAME);
+        s_LoginShown = login.Actived;
+        s_ChosenServer = login.CurServerInfo;
+        s_LastServer = ServerConf.ServerList.Count > 0 ? ServerConf.ServerList[ServerConf.ServerList.Count - 1] : null;
+        return reached;
     }
+
+    // What the boot showed (the tests that play on, GameSession's, leave the login screen).
+    static bool s_LoginShown;
+    static ServerConf.ServerInfo s_ChosenServer, s_LastServer;
 
     static bool StepUntil(Func<bool> done, float seconds)
     {
@@ -44,10 +53,28 @@ public class BootTests
         Assert.True(Boot());
         Assert.True(ConfFact.AllLoaded);
         Assert.True(SysConf.Loaded);
-        Assert.Equal("127.0.0.1", ServerConf.ServerList[ServerConf.ServerList.Count - 1].Addr);
-        var login = (LoginFrame)App.UI.GetFrame(FrameID.LOGIN_FRAME);
-        Assert.True(login.Actived);
-        Assert.Same(ServerConf.ServerList[ServerConf.ServerList.Count - 1], login.CurServerInfo);
+        Assert.Equal("127.0.0.1", s_LastServer.Addr);
+        Assert.True(s_LoginShown);
+        Assert.Same(s_LastServer, s_ChosenServer);
+    }
+
+    [Fact]
+    public void ConfFactHandsEachTableItsTextAndTurnsAllLoadedWithTheLastOne()
+    {
+        Assert.True(Boot());
+        ConfFact.LoadAll();
+        Assert.False(ConfFact.AllLoaded);
+        DateTime end = DateTime.Now.AddSeconds(30);
+        while (!ConfFact.AllLoaded)
+        {
+            Assert.True(ConfFact.LoadedCount < ConfFact.TotalCount);
+            Assert.True(DateTime.Now < end, "tables still loading");
+            PlayerLoop.Step(1f / 30f);
+        }
+        Assert.Equal(ConfFact.TotalCount, ConfFact.LoadedCount);
+        string[] rows = File.ReadAllText(PackageRes + "/conf/RandNameConfig.dk").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+        Assert.Equal(rows.Length, RandNameConfig.arr.Count);
+        Assert.Equal(DesUtil.Decrypt(rows[0]).Split(',')[1], RandNameConfig.arr[0].firstName);
     }
 
     [Fact]

@@ -169,6 +169,7 @@ public class ServerTests : IDisposable
         c.Auth("eve");
         c.Next("PlayerAuth");
         c.Next("PlayerEnterCreate");
+        foreach (string act in new[] { "UpdateActTasks", "UpdateActTaskAwards", "UpdateActTaskState", "UpdateActPointAndProgress" }) c.Next(act);
 
         c.Call("playerSign", 0);
         var month = (SignedWrap[])c.Next("PlayerResetSigns")[0];
@@ -262,7 +263,7 @@ public class ServerTests : IDisposable
 
     // The client's side of the wire as the game's RPCMgr wires it: StreamSock sends and receives, and each
     // received packet's opcode and body go to ClientInvoker.
-    class TestClient : IDisposable
+    internal class TestClient : IDisposable
     {
         readonly StreamSock _sock = new StreamSock();
         readonly List<Call> _calls = new List<Call>();

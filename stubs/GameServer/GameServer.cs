@@ -47,6 +47,25 @@ internal class GameServer
 
     public int Port { get; private set; }
 
+    // The sessions logged in as a player: messages to every player go to them (chat, news).
+    public List<Session> LoggedIn
+    {
+        get { lock (_lock) return _sessions.FindAll(s => s.Player != null); }
+    }
+
+    // A line typed on the server's console (see Program): "news TEXT" sends TEXT to every player logged in
+    // as a news ticker; "clock HH:MM" sets the server's clock to that local time today (BossHandlers.cs).
+    public void Command(string line)
+    {
+        line = line.Trim();
+        lock (_lock)
+        {
+            if (line.StartsWith("news ", StringComparison.Ordinal)) _handlers.News(line.Substring(5).Trim());
+            else if (line.StartsWith("clock ", StringComparison.Ordinal)) _handlers.Clock(line.Substring(6).Trim());
+            else if (line.Length > 0) Log(0, "commands: news TEXT, clock HH:MM");
+        }
+    }
+
     public static void Log(int session, string text)
     {
         Console.WriteLine("[server" + (session > 0 ? " #" + session : string.Empty) + "] " + text);

@@ -7,13 +7,19 @@
 //   playerLogout    -> nothing; the connection is no longer logged in
 //   playerSign(0)   -> PlayerResetSigns(this month's signs), PlayerSign(days, signed)
 //   playerSign(1)   -> the day's award (+ again for the VIP double), PlayerSign(days, signed)
+// At login the daily counts of a new day are reset (NewDay) and the act tasks are sent (SendActTasks).
 using System;
+using System.Collections.Generic;
 
 internal partial class Handlers
 {
     // What each day of the month gives for signing. The tables hold no sign rewards (the real server
-    // decided them); the stand-in gives the plainest one: coin.
+    // decided them); the stand-in gives the plainest ones the tables allow, in turn: coin, one of ItemConfig's
+    // consumables (type 6, not junk), gold. Every fifth day is doubled for a VIP of VIPConfig's next level
+    // (day 5: VIP 1, day 10: VIP 2, ...).
     const int SignCoin = 1000;
+    const int SignGold = 20;
+    const int SignVipEvery = 5;
 
     public void playerAuth(Session s, string account, string version, string createDev, bool isAttach, string platform,
         string retention1, string retention2, string retention3, string retention4, string retention5, string retention6)
@@ -45,11 +51,13 @@ internal partial class Handlers
         a.retention6 = retention6;
         p.Player.lastLoginTime = Now;
         s.Player = p;
+        NewDay(p);
 
         s.Client.PlayerAuth(a.name);
         p.Full.sysTime = Now;
         if (created) s.Client.PlayerEnterCreate(p.Full);
         else s.Client.PlayerLogin(p.Full);
+        SendActTasks(s);
     }
 
     public void playerReconnect(Session s, string account, bool isAttach)
@@ -61,8 +69,10 @@ internal partial class Handlers
             return;
         }
         s.Player = p;
+        NewDay(p);
         p.Full.sysTime = Now;
         s.Client.PlayerReconnect(p.Full);
+        SendActTasks(s);
     }
 
     public void playerSyncTime(Session s)
@@ -117,22 +127,26 @@ internal partial class Handlers
 
     void GiveSign(Session s, SignedWrap day)
     {
-        for (int i = 0; i < day.bonusTypes.Length; i++) AddAward(s, day.bonusTypes[i], day.bonusCounts[i]);
+        GiveBonus(s, day.bonusTypes, day.bonusCounts, day.itemIDs, day.itemCounts);
     }
 
     static SignedWrap[] MonthSigns(DateTime today)
     {
+        List<ItemConfig> consumables = ItemConfig.arr.FindAll(c => c.type == ItemTypeConsume && c.useType != 2);
+        int topVip = VIPConfig.arr[VIPConfig.arr.Count - 1].id;
         var month = new SignedWrap[DateTime.DaysInMonth(today.Year, today.Month)];
         for (int i = 0; i < month.Length; i++)
         {
+            int day = i + 1;
+            int kind = i % 3;
             month[i] = new SignedWrap
             {
-                days = i + 1,
-                vipLvDouble = 0,
-                bonusTypes = new[] { (int)PlayerProp.AwardType.COIN },
-                bonusCounts = new[] { SignCoin },
-                itemIDs = new int[0],
-                itemCounts = new int[0],
+                days = day,
+                vipLvDouble = day % SignVipEvery == 0 ? Math.Min(day / SignVipEvery, topVip) : 0,
+                bonusTypes = kind == 1 ? new int[0] : new[] { (int)(kind == 0 ? PlayerProp.AwardType.COIN : PlayerProp.AwardType.GOLD) },
+                bonusCounts = kind == 1 ? new int[0] : new[] { kind == 0 ? SignCoin : SignGold },
+                itemIDs = kind == 1 ? new[] { consumables[(i / 3) % consumables.Count].id } : new int[0],
+                itemCounts = kind == 1 ? new[] { 1 } : new int[0],
                 heroIDs = new int[0],
             };
         }
@@ -177,10 +191,11 @@ internal partial class Handlers
         int[] heroIDs = init != null ? init.heroIDs : new int[0];
         p.Full.heros = Array.ConvertAll(heroIDs, id => NewHero(p, id));
         p.Full.items = new ItemWrap[0];
-        p.Full.pveGroups = new PVEGroupWrap[0];
+        p.Full.pveGroups = PrologueGroups(p);
         p.Full.tasks = new TaskWrap[0];
-        p.Full.teams = new TeamWrap[0];
-        p.Full.mails = new MailWrap[0];
+        // The stage team (TeamConfig 1, the team of PVEConfig's stages, the prologue's too): the starting heroes.
+        p.Full.teams = new[] { new TeamWrap { teamID = 1, heros = p.Full.heros.Length > 5 ? p.Full.heros[..5] : p.Full.heros } };
+        p.Full.mails = new[] { WelcomeMail(p) };
         p.Full.gachas = new GachaWrap[0];
         p.Full.pvpReports = new BattleReportInfo[0];
         p.Full.shops = new ShopWrap[0];

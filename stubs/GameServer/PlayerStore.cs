@@ -19,6 +19,14 @@ internal class PlayerData
     // The last of this player's uids handed out (heroes, items, mails).
     public long LastUid { get; set; }
 
+    // The gift codes this player has redeemed (getAcAward), and the name of its arena team (pvpCreateTeam).
+    public List<string> UsedGiftCodes { get; set; } = new List<string>();
+
+    public string ArenaName { get; set; }
+
+    // What the shop, lotto, recharge and task handlers keep beyond the wraps (ShopHandlers.cs).
+    public ShopLedger Ledger { get; set; } = new ShopLedger();
+
     [JsonIgnore]
     public AccountWrap Account { get { return Full.account; } }
 
@@ -55,6 +63,8 @@ internal class PlayerStore
     }
 
     public int Count { get { return _players.Count; } }
+
+    public IEnumerable<PlayerData> All { get { return _players.Values; } }
 
     // By account name, or (isAttach) by the platform account attached to it.
     public PlayerData Find(string account, bool isAttach)

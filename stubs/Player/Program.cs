@@ -4,7 +4,8 @@
 //   click NAME        a touch on the shown object whose name or path ends with NAME
 //   type NAME TEXT    TEXT typed into that UIInput
 //   wait SECONDS      frames keep running that long before the next command
-//   show              the shown labels (those with text), inputs and buttons
+//   show              the shown labels (those with text), inputs and buttons, and the button the hint arrow points at
+//   spawn PATH        a live copy of the Resources prefab PATH (e.g. Examples/Components), at the top
 //   quit              (or the end of input) OnApplicationQuit, then the program ends
 // The game's log goes to standard output.
 using System;
@@ -91,13 +92,19 @@ namespace Player
                         GameObject target = Find(line.Substring(line.IndexOf(parts[1], 5, StringComparison.Ordinal)).Trim(), false);
                         if (target != null) UICamera.Click(target);
                         break;
+                    case "spawn":
+                        if (parts.Length < 2) { Console.WriteLine("usage: spawn PATH"); break; }
+                        var prefab = Resources.Load(parts[1]) as GameObject;
+                        if (prefab == null) Console.WriteLine("no such prefab: " + parts[1]);
+                        else UnityEngine.Object.Instantiate(prefab).name = prefab.name;
+                        break;
                     case "type":
                         if (parts.Length < 2) { Console.WriteLine("usage: type NAME TEXT"); break; }
                         GameObject input = Find(parts[1], true);
                         if (input != null) UIInput.Type(input, parts.Length > 2 ? parts[2] : "");
                         break;
                     default:
-                        Console.WriteLine("commands: click NAME, type NAME TEXT, wait SECONDS, show, quit");
+                        Console.WriteLine("commands: click NAME, type NAME TEXT, wait SECONDS, show, spawn PATH, quit");
                         break;
                 }
             }
@@ -142,10 +149,16 @@ namespace Player
                 UIPanel panel = NGUITools.FindInParents<UIPanel>(go);
                 if (label != null && label.text.Length > 0 && (panel == null || panel.alpha > 0f))
                     Console.WriteLine("label " + path + " = " + label.text.Replace("\n", "\\n"));
+                GUIText text = go.GetComponent<GUIText>();
+                if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) Console.WriteLine("label " + path + " = " + text.text);
                 UIInput input = go.GetComponent<UIInput>();
                 if (input != null) Console.WriteLine("input " + path + " = " + input.text);
                 if (Touchable(go)) Console.WriteLine("button " + path);
             }
+            // The hint arrow (NGUIRoot's HintObj, placed by UIMgr.ShowHint) and the button it points at.
+            GameObject pointed = App.Instance != null && App.UI != null && App.UI.Root != null && App.UI.Root.HintObj != null
+                && App.UI.Root.HintObj.activeInHierarchy ? App.UI.HintDest : null;
+            if (pointed != null) Console.WriteLine("pointer " + pointed.transform.GetPath());
         }
 
         // The shown objects, in hierarchy order: active, and not under a frame that BaseFrame.DeActive

@@ -10,7 +10,7 @@ using System.Globalization;
 namespace UnityEngine
 {
     // Not Unity's: where the platform SDK stand-in is plugged in.
-    public static class AndroidSdk
+    public static partial class AndroidSdk
     {
         public const string UnityPlayer = "com.unity3d.player.UnityPlayer";
         public const string Activity = "com.unity3d.player.UnityPlayerActivity";

@@ -9,6 +9,15 @@
 //                                                  a child path (made if missing) and its components
 //     ServerList/Label:                            a child with no components of its own
 //     -ServerList/ServerTmp                        '-' marks the child inactive (may carry ": components")
+//     Spinner: rotateAxis speed=90 zAxis=1         a word NAME=VALUE is a value the prefab holds: it sets
+//     Spinner: localPosition=0,200,0               that public field or property of the component named
+//                                                  before it on the line (of the Transform if none is)
+//
+// A VALUE ("quoted" if it holds spaces) is read by the member's type: a number, true/false, an enum
+// name, comma-separated numbers for a Vector2/3/4 or a Color, comma-separated items for an array or a
+// List<>, the path from the root of an object for a GameObject (or a component of that type on it,
+// added if missing), and a blank asset named VALUE for any other asset type (a material, a clip, ...).
+// Values are set once every line has made its objects, before the references below are filled.
 //
 // Type names are resolved in every loaded assembly, by full name first, then by simple name; names
 // may also be separated by commas. The root is named after the bundle (the file name).
@@ -60,6 +69,7 @@ namespace UnityEngine
         {
             GameObject root = NewChild(Holder, name);
             var made = new List<Component>();
+            var values = new List<KeyValuePair<object, string>>();
             foreach (string raw in (text ?? "").Split('\n'))
             {
                 string line = raw.Trim();
@@ -75,19 +85,113 @@ namespace UnityEngine
                     components = colon >= 0 ? line.Substring(colon + 1) : "";
                     target = Child(root.transform, path);
                 }
-                foreach (string typeName in components.Split(new[] { ' ', '\t', ',' }, StringSplitOptions.RemoveEmptyEntries))
+                object owner = target.transform;
+                foreach (string word in Words(components))
                 {
-                    Type t = FindType(typeName);
-                    if (t == null) { Debug.LogWarning("[view] " + name + ": no component type " + typeName); continue; }
-                    if (t == typeof(Transform)) continue;
-                    if (!CanAdd(t)) { Debug.LogWarning("[view] " + name + ": cannot add " + typeName); continue; }
-                    made.Add(target.AddComponent(t));
+                    if (word.IndexOf('=') > 0) { values.Add(new KeyValuePair<object, string>(owner, word)); continue; }
+                    foreach (string typeName in word.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        Type t = FindType(typeName);
+                        if (t == null) { Debug.LogWarning("[view] " + name + ": no component type " + typeName); continue; }
+                        if (t == typeof(Transform)) { owner = target.transform; continue; }
+                        if (!CanAdd(t)) { Debug.LogWarning("[view] " + name + ": cannot add " + typeName); continue; }
+                        Component c = target.AddComponent(t);
+                        made.Add(c);
+                        owner = c;
+                    }
                 }
                 if (inactive && target != root) target.SetActive(false);
             }
+            foreach (var v in values) SetValue(root.transform, v.Key, v.Value, made, name);
             var done = new HashSet<Component>();
             foreach (Component c in made) Fill(c, 0, done);
             return root;
+        }
+
+        // The words of a line, split at blanks; a "quoted" word keeps its blanks.
+        static List<string> Words(string line)
+        {
+            var words = new List<string>();
+            var word = new System.Text.StringBuilder();
+            bool quoted = false, any = false;
+            foreach (char ch in line)
+            {
+                if (ch == '"') { quoted = !quoted; any = true; }
+                else if (!quoted && (ch == ' ' || ch == '\t'))
+                {
+                    if (any) words.Add(word.ToString());
+                    word.Clear();
+                    any = false;
+                }
+                else { word.Append(ch); any = true; }
+            }
+            if (any) words.Add(word.ToString());
+            return words;
+        }
+
+        // Sets owner's public field or property NAME to VALUE, read by the member's type.
+        static void SetValue(Transform root, object owner, string word, List<Component> made, string bundle)
+        {
+            int eq = word.IndexOf('=');
+            string member = word.Substring(0, eq);
+            Type type = owner.GetType();
+            FieldInfo f = type.GetField(member, BindingFlags.Instance | BindingFlags.Public);
+            PropertyInfo p = f == null ? type.GetProperty(member, BindingFlags.Instance | BindingFlags.Public) : null;
+            if (f == null && (p == null || p.GetSetMethod() == null))
+            {
+                Debug.LogWarning("[view] " + bundle + ": " + type.Name + " has no member " + member);
+                return;
+            }
+            object value;
+            try { value = Parse(root, f != null ? f.FieldType : p.PropertyType, word.Substring(eq + 1), made); }
+            catch (Exception e) when (e is FormatException || e is ArgumentException || e is OverflowException)
+            {
+                Debug.LogWarning("[view] " + bundle + ": " + word + ": " + e.Message);
+                return;
+            }
+            if (f != null) f.SetValue(owner, value);
+            else p.SetValue(owner, value);
+        }
+
+        static object Parse(Transform root, Type t, string s, List<Component> made)
+        {
+            if (t == typeof(string)) return s;
+            if (t.IsEnum) return Enum.Parse(t, s, true);
+            if (t.IsPrimitive) return Convert.ChangeType(s, t, System.Globalization.CultureInfo.InvariantCulture);
+            string[] items = s.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            if (t == typeof(Vector2) || t == typeof(Vector3) || t == typeof(Vector4) || t == typeof(Color))
+            {
+                var n = new float[4];
+                n[3] = t == typeof(Color) ? 1f : 0f;
+                for (int i = 0; i < items.Length && i < 4; i++) n[i] = float.Parse(items[i], System.Globalization.CultureInfo.InvariantCulture);
+                if (t == typeof(Vector2)) return new Vector2(n[0], n[1]);
+                if (t == typeof(Vector3)) return new Vector3(n[0], n[1], n[2]);
+                if (t == typeof(Vector4)) return new Vector4(n[0], n[1], n[2], n[3]);
+                return new Color(n[0], n[1], n[2], n[3]);
+            }
+            if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
+            {
+                Type et = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+                IList list = t.IsArray ? Array.CreateInstance(et, items.Length) : (IList)Activator.CreateInstance(t);
+                for (int i = 0; i < items.Length; i++)
+                {
+                    object item = Parse(root, et, items[i].Trim(), made);
+                    if (t.IsArray) list[i] = item;
+                    else list.Add(item);
+                }
+                return list;
+            }
+            if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+            {
+                GameObject go = Child(root, s);
+                if (t == typeof(GameObject)) return go;
+                if (t == typeof(Transform)) return go.transform;
+                Component c = go.GetComponent(t);
+                if (c == null && CanAdd(t)) made.Add(c = go.AddComponent(t));
+                return c;
+            }
+            if (typeof(Object).IsAssignableFrom(t)) return AssetBundle.Blank(t, s);
+            throw new FormatException("cannot read a " + t.Name + " from " + s);
         }
 
         // Adds a component of that type to a view (unless it has one) and fills its references.

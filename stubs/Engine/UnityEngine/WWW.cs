@@ -39,8 +39,16 @@ namespace UnityEngine
             }
             m_Path = LocalPath(m_Url);
             if (m_Path == null) Finish(null, "cannot read " + m_Url);
-            else if (!File.Exists(m_Path)) Finish(null, "Couldn't open file " + m_Path);
+            else if (!File.Exists(m_Path)) Finish(IsArt(m_Path) ? new byte[0] : null, IsArt(m_Path) ? null : "Couldn't open file " + m_Path);
             else Finish(File.ReadAllBytes(m_Path), null);
+        }
+
+        // Art is not shipped: a bundle of textures, sound, animations, sprite collections, effects or shaders
+        // that is not there is read as an empty one, whose assets are blank.
+        static bool IsArt(string path)
+        {
+            string folder = Path.GetFileName(Path.GetDirectoryName(path) ?? "").ToLowerInvariant();
+            return Array.IndexOf(new[] { "texture", "audio", "animation", "spritecollection", "fx", "shader" }, folder) >= 0;
         }
 
         // "file:///C:/x", "file:////home/x", "file:///home/x" or a plain path -> a full local path;

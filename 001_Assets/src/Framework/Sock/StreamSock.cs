@@ -64,6 +64,7 @@ internal class StreamSock
         Logger.LogMsg("EndConnect!");
         try {
             _sock.EndConnect(async);
+            _isConnecting = false;
             if (OnConnected != null) {
                 OnConnected(_sock);
             }

@@ -77,7 +77,11 @@ class BossCmder {
         var bossHurtFrame = App.UI.GetFrame(FrameID.BOSS_HURT_RANK_FRAME) as BossHurtRankFrame;
         bossHurtFrame.SetWrap(wrap.topTen);
 
-        if (!(App.State.ActivedState is BattleState))
+        if (!(App.State.ActivedState is BattleState) && App.UI.GetActivedFrame(FrameID.BOSS_FRAME) != null)
+        {
+            bossFrame.Refresh();
+        }
+        else if (!(App.State.ActivedState is BattleState))
         {
             HallFrame.ActiveFrame(new BossData(), true);
         }

@@ -138,6 +138,11 @@ internal class BaseFrame : IFrame
 	/// </summary>
 	public virtual void Init()
 	{
+		if (FrameObj)
+		{
+			_viewports = FrameObj.GetComponentsInChildren<UIViewport>(true);
+		}
+
 		if (Actived)
 		{
 			Active();
@@ -145,11 +150,6 @@ internal class BaseFrame : IFrame
 		else if (FrameObj)
 		{
 			FrameObj.SetActive(false);
-		}
-
-		if (FrameObj)
-		{
-			_viewports = FrameObj.GetComponentsInChildren<UIViewport>(true);
 		}
 	}
 

@@ -1195,6 +1195,7 @@ class PropMgr
         _itemList = new List<ItemProp>();
         //道具索引列表
         _itemDic = new Dictionary<int, ItemProp>();
+        _garbageItemIDs = new List<int>();
         //阵型列表
         _teamList = new List<TeamProp>();
         //任务列表

@@ -4,7 +4,7 @@ using System.Text;
 using UnityFramework.Resource;
 
 /// <summary>
-/// 敏感词过滤(DFA): 词库为 text/filterwords.txt(每行一个词), 第一次过滤时加载.
+/// 敏感词过滤(DFA): 词库为 text/filterwords.txt(每行一个词), 由聊天界面初始化时加载(Load), 最迟在第一次过滤时.
 /// 匹配不区分英文大小写, 命中的字符替换为'*'.
 /// </summary>
 public class DFA
@@ -101,7 +101,10 @@ public class DFA
         return matched;
     }
 
-    private static void Load()
+    /// <summary>
+    /// 开始加载词库(异步), 加载完成前的过滤不会命中
+    /// </summary>
+    public static void Load()
     {
         if (s_loadStarted)
         {

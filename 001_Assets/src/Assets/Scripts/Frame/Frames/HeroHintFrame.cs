@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 英雄碎片获取途径界面(HeroHintData)
+/// 英雄灵魂石获取途径界面(HeroHintData)：拥有/需要的数量和掉落的关卡
 /// </summary>
 class HeroHintFrame : BaseFrame
 {
@@ -21,7 +21,7 @@ class HeroHintFrame : BaseFrame
             Script.ItemScript = App.UI.ReplaceItemIcon(Script.ItemScript);
             Script.BtnBackListener.onClick = delegate(GameObject go)
             {
-                App.UI.DeActive(ID);
+                HallFrame.ClickBack();
             };
         }
         base.Init();
@@ -38,6 +38,19 @@ class HeroHintFrame : BaseFrame
                 ItemProp.RefreshUI(Script.ItemScript, UIData.Item);
                 ItemProp.ShowCount(Script.ItemScript, false);
                 Script.CountLabel.text = UIData.Item.Count + "/" + UIData.NeedCount;
+
+                int[] pveIDs = UIData.Item.Conf.getPVEIDs;
+                for (int i = 0; i < Script.PVEHintScript.Length; i++)
+                {
+                    PVEProp pve = i < pveIDs.Length ? App.Prop.GetPVEByID(pveIDs[i]) : null;
+                    Script.PVEHintScript[i].gameObject.SetActive(pve != null);
+                    if (pve != null)
+                    {
+                        PVEProp.RefreshUI(Script.PVEHintScript[i], pve, UIData.Item.Conf.type == (int)ItemProp.ItemType.STONE);
+                    }
+                }
+                Script.NoneLabel.gameObject.SetActive(pveIDs.Length == 0);
+                Script.PVEsGrid.repositionNow = true;
             }
         }
     }

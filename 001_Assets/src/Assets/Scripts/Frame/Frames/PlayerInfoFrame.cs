@@ -1,7 +1,9 @@
 using UnityEngine;
+using UnityFramework.Resource;
+using UnityFramework.Runtime;
 
 /// <summary>
-/// 玩家信息界面，改名/换头像后刷新
+/// 玩家信息界面：帐号、名字、头像、等级和经验；改名、换头像(选一个英雄)、兑换码、设置、声音。改名/换头像后刷新
 /// </summary>
 class PlayerInfoFrame : BaseFrame
 {
@@ -24,6 +26,14 @@ class PlayerInfoFrame : BaseFrame
             {
                 PlayerNameFrame.ActiveFrame(false, false);
             };
+            Script.BtnChangeIconListener.onClick = delegate(GameObject go)
+            {
+                // 头像为所选英雄当前皮肤的头像，换好后(PlayerCmder.ResetIcon)关闭选择界面
+                SelectHeroFrame.ActiveFrame(delegate(UnitProp unit)
+                {
+                    App.RPC.Remote.playerResetIcon(unit.Icon[unit.SkinIdx]);
+                });
+            };
             Script.BtnGiftKeyListener.onClick = delegate(GameObject go)
             {
                 PlayerNameFrame.ActiveFrame(true, false);
@@ -31,6 +41,12 @@ class PlayerInfoFrame : BaseFrame
             Script.BtnSettingListener.onClick = delegate(GameObject go)
             {
                 App.UI.Active(FrameID.SYS_SETTING_FRAME);
+            };
+            Script.BtnSoundListener.onClick = delegate(GameObject go)
+            {
+                App.Prop.Account.SoundOpen = !App.Prop.Account.SoundOpen;
+                App.Prop.Account.SaveSetting();
+                Refresh();
             };
         }
         base.Init();
@@ -41,9 +57,30 @@ class PlayerInfoFrame : BaseFrame
         base.Refresh();
         if (Script)
         {
+            PlayerProp player = App.Prop.Player;
             Script.LabAccountLabel.text = App.Prop.Account.Name;
-            Script.LabNameLabel.text = App.Prop.Player.Name;
-            Script.LabLevelLabel.text = App.Prop.Player.Level.ToString();
+            Script.LabNameLabel.text = player.Name;
+            Script.LabLevelLabel.text = player.Level.ToString();
+            int toLvUp = PlayerProp.CalcExpToLvUP(player.ExpTotal);
+            Script.LabExpLabel.text = toLvUp >= 0 ? PlayerProp.CalcCurExp(player.ExpTotal) + "/" + (PlayerProp.CalcCurExp(player.ExpTotal) + toLvUp) : "Max";
+            Script.LabLvMaxLabel.text = string.Format(TextConfig.dic[11024].value, player.HeroMaxLv);
+
+            UILabel soundLabel = Script.BtnSoundListener.GetComponentInChildren<UILabel>();
+            if (soundLabel)
+            {
+                soundLabel.text = App.Prop.Account.SoundOpen ? TextConfig.dic[2701].value : TextConfig.dic[2700].value;
+            }
+
+            if (!string.IsNullOrEmpty(player.Icon))
+            {
+                UFResource.ReqTexture(ResPathManager.GetResPath(ResPathManager.TexturePath, player.Icon + ".bundle"), delegate(Texture tex)
+                {
+                    if (Script)
+                    {
+                        Script.HeadIconTexture.material = UFRuntime.GetMaterial(tex, Shader.Find("Unlit/Transparent Colored"));
+                    }
+                });
+            }
         }
     }
 }

@@ -29,9 +29,10 @@ class PlayerNameFrame : BaseFrame
             };
             Script.BtnNameOKListener.onClick = delegate(GameObject go)
             {
-                string text = Script.NameInInput.text;
+                string text = Script.NameInInput.text.Trim();
                 if (string.IsNullOrEmpty(text))
                 {
+                    App.UI.ErrorMsg(TextConfig.dic[_giftKey ? 11025 : 11020].value);
                     return;
                 }
 
@@ -59,6 +60,7 @@ class PlayerNameFrame : BaseFrame
         base.Refresh();
         if (Script)
         {
+            Script.TitleLabel.text = TextConfig.dic[_giftKey ? 11022 : (_arenaTeam ? 11023 : 11021)].value;
             Script.NameInInput.text = _giftKey ? string.Empty : RandName();
             NGUITools.SetActive(Script.BtnRandListener.gameObject, !_giftKey);
         }
@@ -70,9 +72,9 @@ class PlayerNameFrame : BaseFrame
         {
             return string.Empty;
         }
-        string lastName = RandNameConfig.arr[Random.Range(0, RandNameConfig.arr.Count)].lastName;
         string firstName = RandNameConfig.arr[Random.Range(0, RandNameConfig.arr.Count)].firstName;
-        return lastName + firstName;
+        string lastName = RandNameConfig.arr[Random.Range(0, RandNameConfig.arr.Count)].lastName;
+        return firstName + " " + lastName;
     }
 
     // 竞技场战队: 前5个英雄

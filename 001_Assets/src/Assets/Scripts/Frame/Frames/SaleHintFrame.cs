@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 出售道具界面，出售成功(道具更新)后关闭
+/// 出售道具界面：选择出售数量(加/减/最大)，确认后出售，出售成功(道具更新)后关闭
 /// </summary>
 class SaleHintFrame : BaseFrame
 {
@@ -13,6 +13,7 @@ class SaleHintFrame : BaseFrame
     }
 
     private ItemProp _item;
+    private int _saleCount = 1;
 
     public override void Init()
     {
@@ -22,6 +23,27 @@ class SaleHintFrame : BaseFrame
             Script.MaskListener.onClick = Script.BtnCloseListener.onClick = delegate(GameObject go)
             {
                 App.UI.DeActive(ID);
+            };
+            Script.BtnAddListener.onClick = delegate(GameObject go)
+            {
+                SetSaleCount(_saleCount + 1);
+            };
+            Script.BtnSubListener.onClick = delegate(GameObject go)
+            {
+                SetSaleCount(_saleCount - 1);
+            };
+            Script.BtnMaxListener.onClick = delegate(GameObject go)
+            {
+                SetSaleCount(_item.Count);
+            };
+            Script.BtnConfirmListener.onClick = delegate(GameObject go)
+            {
+                if (_item.Count <= 0)
+                {
+                    App.UI.ErrorMsg(TextConfig.dic[2509].value);
+                    return;
+                }
+                App.RPC.Remote.itemSale(_item.ID, _saleCount);
             };
         }
         base.Init();
@@ -35,8 +57,17 @@ class SaleHintFrame : BaseFrame
             ItemProp.RefreshUI(Script.ItemIconTmpScript, _item);
             ItemProp.ShowCount(Script.ItemIconTmpScript, false);
             Script.ItemNameLabel.text = _item.Conf.name;
-            Script.CountLabel.text = _item.Count.ToString();
+            Script.CountLabel.text = string.Format(TextConfig.dic[2900].value, _item.Count);
+            Script.LabPriceLabel.text = _item.Conf.salePrice.ToString();
+            SetSaleCount(_saleCount);
         }
+    }
+
+    private void SetSaleCount(int count)
+    {
+        _saleCount = Mathf.Clamp(count, 1, Mathf.Max(1, _item.Count));
+        Script.SaleCountLabel.text = _saleCount.ToString();
+        Script.GoldCountLabel.text = (_saleCount * _item.Conf.salePrice).ToString();
     }
 
     public static void ActiveFrame(ItemProp item)
@@ -45,6 +76,7 @@ class SaleHintFrame : BaseFrame
         if (frame != null)
         {
             frame._item = item;
+            frame._saleCount = 1;
         }
         App.UI.Active(FrameID.SALE_HINT_FRAME);
     }

@@ -37,9 +37,11 @@ class SelectHeroFrame : BaseFrame
         if (Script)
         {
             ClearHeros();
+            Script.TitleLabLabel.text = TextConfig.dic[11026].value;
             foreach (HeroProp hero in App.Prop.Heros)
             {
                 GameObject obj = App.UI.InsHeroIconTmp(Script.HeroGridGrid.transform, Script.HeroGridGrid.gameObject.layer);
+                obj.name = hero.ID.ToString();
                 HeroIconScript icon = obj.GetComponent<HeroIconScript>();
                 UnitProp.RefreshUI(icon, hero);
                 HeroProp selected = hero;

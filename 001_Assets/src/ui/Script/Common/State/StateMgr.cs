@@ -50,14 +50,14 @@ internal class StateMgr
 
             if (_onConnected)
             {
-                ActivedState.OnConnected();
                 _onConnected = false;
+                ActivedState.OnConnected();
             }
 
             if (_onDisConnected)
             {
-                ActivedState.OnDisConnected();
                 _onDisConnected = false;
+                ActivedState.OnDisConnected();
             }
         }
     }

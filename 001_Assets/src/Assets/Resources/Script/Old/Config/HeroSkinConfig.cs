@@ -8,6 +8,7 @@ public class HeroSkinConfig {
     public int id;
     public float[] scaleRate;
     public int[] strengthIDs;
+    public int unlockGold;
 
     public static Dictionary<int, HeroSkinConfig> dic = new Dictionary<int, HeroSkinConfig>();
     public static List<HeroSkinConfig> arr = new List<HeroSkinConfig>();
@@ -62,6 +63,7 @@ public class HeroSkinConfig {
                         continue;
                     d.strengthIDs[i] = System.Convert.ToInt32(fieldEx[i].Trim());
                 }
+                d.unlockGold = System.Convert.ToInt32(fieldArr[3] == string.Empty ? "0" : fieldArr[3].Trim());
                 dic.Add(d.id, d);
                 arr.Add(d);
             }

@@ -7,6 +7,9 @@ public class HeroSkinStrength {
 
     public int id;
     public int levelHero;
+    public int costItemID;
+    public int costItemCount;
+    public int costGold;
 
     public static Dictionary<int, HeroSkinStrength> dic = new Dictionary<int, HeroSkinStrength>();
     public static List<HeroSkinStrength> arr = new List<HeroSkinStrength>();
@@ -40,6 +43,9 @@ public class HeroSkinStrength {
                 var d = new HeroSkinStrength();
                 d.id = System.Convert.ToInt32(fieldArr[0] == string.Empty ? "0" : fieldArr[0].Trim());
                 d.levelHero = System.Convert.ToInt32(fieldArr[1] == string.Empty ? "0" : fieldArr[1].Trim());
+                d.costItemID = System.Convert.ToInt32(fieldArr[2] == string.Empty ? "0" : fieldArr[2].Trim());
+                d.costItemCount = System.Convert.ToInt32(fieldArr[3] == string.Empty ? "0" : fieldArr[3].Trim());
+                d.costGold = System.Convert.ToInt32(fieldArr[4] == string.Empty ? "0" : fieldArr[4].Trim());
                 dic.Add(d.id, d);
                 arr.Add(d);
             }

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 public class HeroSkinTransfer {
 
     public int id;
+    public int costGold;
 
     public static Dictionary<int, HeroSkinTransfer> dic = new Dictionary<int, HeroSkinTransfer>();
     public static List<HeroSkinTransfer> arr = new List<HeroSkinTransfer>();
@@ -38,6 +39,7 @@ public class HeroSkinTransfer {
                 }
                 var d = new HeroSkinTransfer();
                 d.id = System.Convert.ToInt32(fieldArr[0] == string.Empty ? "0" : fieldArr[0].Trim());
+                d.costGold = System.Convert.ToInt32(fieldArr[1] == string.Empty ? "0" : fieldArr[1].Trim());
                 dic.Add(d.id, d);
                 arr.Add(d);
             }

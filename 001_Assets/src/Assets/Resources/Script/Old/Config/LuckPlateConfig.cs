@@ -7,6 +7,9 @@ public class LuckPlateConfig {
 
     public int id;
     public int dailyFreeCount;
+    public int coinItemID;
+    public int coinPrice;
+    public int[] refreshPrices;
 
     public static Dictionary<int, LuckPlateConfig> dic = new Dictionary<int, LuckPlateConfig>();
     public static List<LuckPlateConfig> arr = new List<LuckPlateConfig>();
@@ -40,6 +43,13 @@ public class LuckPlateConfig {
                 var d = new LuckPlateConfig();
                 d.id = System.Convert.ToInt32(fieldArr[0] == string.Empty ? "0" : fieldArr[0].Trim());
                 d.dailyFreeCount = System.Convert.ToInt32(fieldArr[1] == string.Empty ? "0" : fieldArr[1].Trim());
+                d.coinItemID = System.Convert.ToInt32(fieldArr[2] == string.Empty ? "0" : fieldArr[2].Trim());
+                d.coinPrice = System.Convert.ToInt32(fieldArr[3] == string.Empty ? "0" : fieldArr[3].Trim());
+                string[] fieldEx = fieldArr[4] == string.Empty ? new string[0] : fieldArr[4].Split(',');
+                d.refreshPrices = new int[fieldEx.Length];
+                for (int i = 0; i < fieldEx.Length; ++i) {
+                    d.refreshPrices[i] = System.Convert.ToInt32(fieldEx[i].Trim());
+                }
                 dic.Add(d.id, d);
                 arr.Add(d);
             }

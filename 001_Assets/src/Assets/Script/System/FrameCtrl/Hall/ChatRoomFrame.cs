@@ -18,6 +18,7 @@ class ChatRoomFrame : BaseFrame
 
     public override void Init()
     {
+        DFA.Load();
         if (Script != null)
         {
 			closePos = Script.Tween.from;

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+class EmailItemNGUI : MonoBehaviour
+{
+    public UILabel              MailTitleLabel;
+    public UILabel              MailFromLabel;
+    public UILabel              MailTimeLabel;
+    public GameObject           NewObj;
+    public GameObject           AttachObj;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+class ExpeditionExplainFrameNGUI : MonoBehaviour
+{
+    public UILabel                  ContentLabel;
+    public UIEventListener          BtnBackListener;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+class GarbageSaleFrameNGUI : MonoBehaviour
+{
+    public UIEventListener      MaskListener;
+    public UIGrid               ItemGridGrid;
+    public UILabel              CoinLabel;
+    public UIEventListener      BtnSaleListener;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+class HeroBagFrameNGUI : MonoBehaviour
+{
+    public UIGrid               HeroGridGrid;
+    public BagHeroScript        HeroTmpScript;
+}

@@ -1,0 +1,77 @@
+// Stand-in for the sign-in part of the platform SDK behind UnityPlayerActivity (the publisher's account
+// SDK that CALVANIXMgr drives); AndroidSdk.Handler's default answer is SignIn's, else Billing's.
+//   Init(objectName, ...)  remembers the object the SDK answers through UnitySendMessage.
+//   Login()                signs in the account typed on the game's login screen (its shown UIInput named
+//                          AccountInput) and, on a later frame, answers LoginCallBack as the SDK does:
+//                          "cyletia,<account uid>,<token>,<isNewReg>" (an account the SDK already knows,
+//                          so isNewReg is false); an empty account is not signed in and answers "cancel".
+// Other calls are not answered here. A test that needs another answer sets AndroidSdk.Handler to its own
+// function and passes the rest to the one it replaces.
+// Written for this project from the game's calls; not the SDK maker's code.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static partial class AndroidSdk
+    {
+        static string s_CallbackObject = "PlatObj";
+        static readonly List<KeyValuePair<int, string[]>> s_Pending = new List<KeyValuePair<int, string[]>>();
+        static GameObject s_Thread;
+
+        static AndroidSdk()
+        {
+            Handler = (className, method, args) => SignIn(className, method, args) ?? Billing(className, method, args);
+        }
+
+        // The SDK's sign-in: answers Init and Login of the activity; null for anything else.
+        public static object SignIn(string className, string method, object[] args)
+        {
+            if (className != Activity) return null;
+            if (method == "Init" && args.Length > 0)
+            {
+                s_CallbackObject = Convert.ToString(args[0]);
+            }
+            else if (method == "Login")
+            {
+                string account = TypedAccount();
+                string answer = account.Length == 0 ? "cancel" : "cyletia," + account + "," + Guid.NewGuid().ToString("N") + ",false";
+                Post(s_CallbackObject, "LoginCallBack", answer);
+            }
+            return null;
+        }
+
+        // UnitySendMessage on a frame after this one, as the SDK's Java thread answers.
+        public static void Post(string gameObjectName, string methodName, string message)
+        {
+            if (s_Thread == null)
+            {
+                s_Thread = new GameObject("AndroidSdk");
+                s_Thread.AddComponent<SdkThread>();
+                Object.DontDestroyOnLoad(s_Thread);
+            }
+            s_Pending.Add(new KeyValuePair<int, string[]>(Time.frameCount, new[] { gameObjectName, methodName, message }));
+        }
+
+        static string TypedAccount()
+        {
+            GameObject field = GameObject.Find("AccountInput");
+            UIInput input = field != null ? field.GetComponent<UIInput>() : null;
+            return input != null ? input.text.Trim() : string.Empty;
+        }
+
+        // Delivers the posted messages once their frame has passed.
+        class SdkThread : MonoBehaviour
+        {
+            void Update()
+            {
+                foreach (KeyValuePair<int, string[]> m in s_Pending.ToArray())
+                {
+                    if (m.Key >= Time.frameCount) continue;
+                    s_Pending.Remove(m);
+                    UnitySendMessage(m.Value[0], m.Value[1], m.Value[2]);
+                }
+            }
+        }
+    }
+}
