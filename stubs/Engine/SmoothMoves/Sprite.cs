@@ -8,7 +8,6 @@ namespace SmoothMoves
     public class TextureAtlas : Object
     {
         public Material material;
-        public List<string> textureNames = new List<string>();
     }
 
     public class Sprite : MonoBehaviour

@@ -129,13 +129,7 @@ namespace UnityEngine
             if (m_States != null) m_States[newName] = NewState(newName, clip);
         }
 
-        public AnimationClip GetClip(string name)
-        {
-            AnimationState s = this[name];
-            return s == null ? null : s.clip;
-        }
 
-        public int GetClipCount() { return States().Count; }
 
         public bool isPlaying
         {

@@ -37,7 +37,6 @@ namespace UnityEngine
             return new AssetBundle(Path.GetFullPath(path), File.ReadAllBytes(path));
         }
 
-        public static AssetBundle LoadFromFile(string path) { return CreateFromFile(path); }
 
         string Text { get { return WWW.Decode(m_Bytes); } }
 
@@ -109,10 +108,6 @@ namespace UnityEngine
             return asset;
         }
 
-        public AssetBundleRequest LoadAsync(string name, Type type)
-        {
-            return new AssetBundleRequest { asset = Load(name, type), isDone = true, progress = 1f };
-        }
 
         public Object[] LoadAll() { return LoadAll(MainType); }
 

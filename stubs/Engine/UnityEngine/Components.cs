@@ -10,8 +10,6 @@ namespace UnityEngine
         public Material material { get { return m_Material ?? (m_Material = new Material((Shader)null)); } set { m_Material = value; } }
         public Material[] materials { get { return new[] { material }; } set { m_Material = value != null && value.Length > 0 ? value[0] : null; } }
         public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
-        public int sortingOrder { get; set; }
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
         public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
 
@@ -52,13 +50,8 @@ namespace UnityEngine
         public float depth { get; set; }
         public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 1f;
-        public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public int cullingMask { get; set; } = -1;
-        public CameraClearFlags clearFlags { get; set; }
-        public float aspect { get { return (float)Screen.width / Screen.height; } }
         public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
 
         // Orthographic projection: orthographicSize world units from the centre to the top edge; the
@@ -79,18 +72,7 @@ namespace UnityEngine
             return transform.position + transform.rotation * local;
         }
 
-        public Vector3 ViewportToWorldPoint(Vector3 v)
-        {
-            Rect px = pixelRect;
-            return ScreenToWorldPoint(new Vector3(px.x + v.x * px.width, px.y + v.y * px.height, v.z));
-        }
 
-        public Vector3 WorldToViewportPoint(Vector3 world)
-        {
-            Vector3 s = WorldToScreenPoint(world);
-            Rect px = pixelRect;
-            return new Vector3((s.x - px.x) / px.width, (s.y - px.y) / px.height, s.z);
-        }
     }
 
     public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
@@ -116,7 +98,6 @@ namespace UnityEngine
         public float startSize { get; set; } = 1f;
         public float startSpeed { get; set; } = 5f;
         public float gravityModifier { get; set; }
-        public float playbackSpeed { get; set; } = 1f;
         public bool loop { get; set; }
 
         public void Play() { isPlaying = true; isPaused = false; }
@@ -140,7 +121,6 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float volume { get; set; } = 1f;
-        public bool mute { get; set; }
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = clip != null; }

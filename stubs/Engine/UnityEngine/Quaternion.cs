@@ -156,14 +156,7 @@ namespace UnityEngine
             return r;
         }
 
-        public Vector3 MultiplyPoint3x4(Vector3 v) { return MultiplyPoint(v); }
 
-        public Vector3 MultiplyVector(Vector3 v)
-        {
-            var r = new Vector3();
-            for (int i = 0; i < 3; i++) r[i] = this[i, 0] * v.x + this[i, 1] * v.y + this[i, 2] * v.z;
-            return r;
-        }
 
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
         {

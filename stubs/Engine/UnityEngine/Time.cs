@@ -13,9 +13,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
 
@@ -31,7 +29,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
 
         // Where the log goes; the player leaves it on standard output.
         public static Action<string> logHandler = s => Console.WriteLine(s);
@@ -59,7 +56,6 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1136;
         public static int height { get; private set; } = 640;
-        public static float dpi { get { return 326f; } }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static bool fullScreen { get; set; }
 

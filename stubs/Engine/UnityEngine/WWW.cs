@@ -136,14 +136,6 @@ namespace UnityEngine
             }
         }
 
-        public AudioClip audioClip
-        {
-            get
-            {
-                if (!m_Done || m_Error != null) return null;
-                return m_AudioClip ?? (m_AudioClip = new AudioClip { name = AssetName });
-            }
-        }
 
         public void Dispose()
         {

@@ -36,7 +36,6 @@ public class iTween : MonoBehaviour
     bool m_VectorValue;
     AudioSource m_Audio;
 
-    public bool isRunning { get { return m_Running && !m_Done; } }
 
     public static Hashtable Hash(params object[] args)
     {

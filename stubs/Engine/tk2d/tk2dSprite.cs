@@ -55,11 +55,6 @@ public class tk2dBaseSprite : MonoBehaviour
         set { m_Scale = new Vector3(Mathf.Abs(m_Scale.x) * (value ? -1 : 1), m_Scale.y, m_Scale.z); }
     }
 
-    public bool FlipY
-    {
-        get { return m_Scale.y < 0; }
-        set { m_Scale = new Vector3(m_Scale.x, Mathf.Abs(m_Scale.y) * (value ? -1 : 1), m_Scale.z); }
-    }
 
     public void SetSprite(int newSpriteId) { spriteId = newSpriteId; }
 

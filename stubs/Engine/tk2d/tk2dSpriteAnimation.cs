@@ -12,8 +12,6 @@ public class tk2dSpriteAnimationFrame
     public int spriteId;
     public bool triggerEvent;
     public string eventInfo = "";
-    public int eventInt;
-    public float eventFloat;
 }
 
 public class tk2dSpriteAnimationClip
@@ -91,17 +89,7 @@ public class tk2dSpriteAnimation : MonoBehaviour
         return clip;
     }
 
-    public int GetClipIdByName(string name)
-    {
-        tk2dSpriteAnimationClip clip = GetClipByName(name);
-        return clip == null ? -1 : System.Array.IndexOf(m_Clips, clip);
-    }
 
-    public tk2dSpriteAnimationClip GetClipById(int id)
-    {
-        tk2dSpriteAnimationClip[] all = clips;
-        return id >= 0 && id < all.Length ? all[id] : null;
-    }
 
     void MakeBlank()
     {

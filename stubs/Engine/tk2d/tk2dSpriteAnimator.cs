@@ -38,7 +38,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 
     public bool Playing { get { return m_Playing; } }
     public bool Paused { get { return m_Paused; } }
-    public int CurrentFrame { get { return m_PreviousFrame < 0 ? 0 : m_PreviousFrame; } }
 
     public tk2dBaseSprite Sprite
     {

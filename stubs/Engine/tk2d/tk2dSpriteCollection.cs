@@ -21,7 +21,6 @@ public class tk2dSpriteCollectionData : MonoBehaviour
 
     public int Count { get { return spriteDefinitions.Length; } }
     public bool IsBlank { get { return m_Blank; } }
-    public tk2dSpriteCollectionData inst { get { return this; } }
 
     public bool IsValidSpriteId(int id) { return id >= 0 && id < spriteDefinitions.Length; }
 

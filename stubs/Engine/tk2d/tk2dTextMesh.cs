@@ -52,7 +52,6 @@ public class tk2dTextMesh : MonoBehaviour
     // The text as last committed (what a real text mesh would be showing).
     public string CommittedText { get; private set; } = "";
 
-    public bool NeedsCommit { get { return m_Dirty; } }
 
     public void Commit()
     {
