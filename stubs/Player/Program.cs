@@ -116,10 +116,14 @@ namespace Player
         }
 
         // The shown object whose name or path ends with name: one that can be touched first, then one
-        // whose own name is name.
+        // whose own name is name. "NAME#N" takes the N-th of the objects that share that path, in the order
+        // `show` prints them (the game names every stage icon "StageIcon").
         static GameObject Find(string name, bool input)
         {
-            GameObject best = null;
+            int nth = 1, mark = name.LastIndexOf('#');
+            if (mark > 0 && int.TryParse(name.Substring(mark + 1), out nth)) name = name.Substring(0, mark);
+            else nth = 1;
+            var best = new List<GameObject>();
             int bestRank = -1;
             foreach (GameObject go in Shown())
             {
@@ -127,10 +131,11 @@ namespace Player
                 if (!path.EndsWith(name, StringComparison.Ordinal)) continue;
                 bool fits = input ? go.GetComponent<UIInput>() != null : Touchable(go) || go.GetComponent<UIInput>() != null;
                 int rank = (fits ? 2 : 0) + (go.name == name ? 1 : 0);
-                if (rank > bestRank) { best = go; bestRank = rank; }
+                if (rank > bestRank) { best.Clear(); bestRank = rank; }
+                if (rank == bestRank) best.Add(go);
             }
-            if (best == null) Console.WriteLine("no such object: " + name);
-            return best;
+            if (nth < 1 || best.Count < nth) { Console.WriteLine("no such object: " + name + (nth > 1 ? "#" + nth : "")); return null; }
+            return best[nth - 1];
         }
 
         static bool Touchable(GameObject go)

@@ -285,8 +285,9 @@ class HallFrame : BaseFrame
     {
         if (int.Parse(TextConfig.dic[lvTextID].value) == _unlockLevel)
         {
-            UILabel label = button.GetComponentInChildren<UILabel>();
-            names.Add(label != null ? label.text : button.name);
+            // 大厅被其他界面盖住时按钮不在显示中, 名字照样取
+            UILabel[] labels = button.GetComponentsInChildren<UILabel>(true);
+            names.Add(labels.Length > 0 ? labels[0].text : button.name);
         }
     }
 
