@@ -29,6 +29,8 @@ class HallFrameNGUI : MonoBehaviour
     public UIEventListener      BtnHeroListener;
     public UISprite             HeroHintSprite;
     public UIEventListener      BtnBagListener;
+    public UIEventListener      BtnFragmentListener;
+    public UIEventListener      BtnGarbageSaleListener;
     public UIEventListener      BtnStageListener;
     public UIEventListener      BtnCavernsListener;
     public UILabel              CavernsLockLabel;

@@ -154,6 +154,8 @@ class HallFrame : BaseFrame
 
             Script.BtnHeroListener.onClick = delegate(GameObject go) { ActiveFrame(new UIData(FrameID.HERO_BAG_FRAME)); };
             Script.BtnBagListener.onClick = delegate(GameObject go) { ActiveFrame(new ItemBagData(false)); };
+            Script.BtnFragmentListener.onClick = delegate(GameObject go) { ActiveFrame(new ItemBagData(true)); };
+            Script.BtnGarbageSaleListener.onClick = delegate(GameObject go) { ActiveFrame(new UIData(FrameID.GARBAGE_SALE_FRAME)); };
             Script.BtnStageListener.onClick = delegate(GameObject go) { ActiveFrame(new StageInfoData(StageInfoFrame.Type.Common, StageInfoFrame.State.StageGroup)); };
             Script.BtnCavernsListener.onClick = delegate(GameObject go) { OpenFunc(UIDataProducer.ID.StageInfoFrame_CavernsOfTime); };
             Script.BtnTrialsListener.onClick = delegate(GameObject go) { OpenFunc(UIDataProducer.ID.StageInfoFrame_Trials); };
