@@ -214,7 +214,7 @@ public class ServerTests : IDisposable
     }
 
     // Every value distinct, so that two arguments or fields swapped on the wire are caught.
-    static object Fill(Type type, ref int seed, int depth)
+    internal static object Fill(Type type, ref int seed, int depth)
     {
         seed++;
         if (type == typeof(int)) return seed;

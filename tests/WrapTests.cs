@@ -21,7 +21,7 @@ public class WrapTests
     public void NewWrapRoundTripsThroughPackUtil(Type type)
     {
         int seed = 1;
-        object wrap = Fill(type, ref seed, 0);
+        object wrap = ServerTests.Fill(type, ref seed, 0);
         var pack = new Packet();
         PackUtil.Pack(pack, wrap);
         pack.Flip();
@@ -30,29 +30,6 @@ public class WrapTests
 
         AssertSame(wrap, back, type.Name);
         Assert.Equal(0, pack.Remaining);
-    }
-
-    // Every field gets its own value, so that two fields swapped on the wire are caught.
-    static object Fill(Type type, ref int seed, int depth)
-    {
-        seed++;
-        if (type == typeof(int)) return seed;
-        if (type == typeof(long)) return 1000000000000L + seed;
-        if (type == typeof(short)) return (short)seed;
-        if (type == typeof(bool)) return seed % 2 == 0;
-        if (type == typeof(float)) return seed + 0.5f;
-        if (type == typeof(double)) return seed + 0.25;
-        if (type == typeof(string)) return "s" + seed;
-        if (type.IsArray)
-        {
-            Array arr = Array.CreateInstance(type.GetElementType(), depth < 2 ? 2 : 0);
-            for (int i = 0; i < arr.Length; i++) arr.SetValue(Fill(type.GetElementType(), ref seed, depth + 1), i);
-            return arr;
-        }
-        object obj = Activator.CreateInstance(type);
-        foreach (FieldInfo f in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
-            f.SetValue(obj, Fill(f.FieldType, ref seed, depth + 1));
-        return obj;
     }
 
     static void AssertSame(object expected, object actual, string path)
