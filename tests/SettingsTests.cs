@@ -61,6 +61,8 @@ public class SettingsTests
         Assert.All(Audio, source => Assert.False(source.enabled));
         Assert.False(App.NotiCenter.IsON);
         Assert.Contains(sdk, call => call.Key == "StopJPush");
+        PlayerData server = GameSession.Server.Store.Find(account, false);
+        Assert.True(GameSession.StepUntil(() => server.NotifyId == ",False,"));
 
         // A restart: the saved preferences in a new data folder, read as App.Init reads them.
         string dataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
@@ -87,6 +89,7 @@ public class SettingsTests
         }
         Assert.True(App.Prop.Account.SoundOpen);
         Assert.True(App.NotiCenter.IsON);
+        Assert.True(GameSession.StepUntil(() => server.NotifyId == ",False," + App.PlatMgr.basePlatFuc.QueryRegistrationID()));
         Assert.Equal(1, PlayerPrefs.GetInt("soundOpen"));
         Assert.Equal(1, PlayerPrefs.GetInt("Noti_isOn"));
         Assert.All(Audio, source => Assert.True(source.enabled));
@@ -174,6 +177,36 @@ public class SettingsTests
         finally
         {
             App.NotiCenter.IsON = true;
+        }
+    }
+
+    [Fact]
+    public void OnADeviceLosingFocusSchedulesTheNotificationsAndRegainingItSyncsTheClock()
+    {
+        GameSession.LoginNewAccount();
+        App.RPC.Local.PlayerUpdateVigor(App.Prop.Player.MaxVigor - 1, App.Clock.LocalUTCMillis);
+        App.RPC.Local.PlayerUpdateSP(App.Prop.Player.MaxSP - 1, App.Clock.LocalUTCMillis);
+        Func<long> serverNow = GameSession.Server.Now;
+        long tomorrow = serverNow() + 24L * 3600 * 1000;
+        try
+        {
+            // In the editor the game leaves focus alone.
+            Assert.DoesNotContain(SdkCalls(() => PlayerLoop.SendFocus(false)), c => c.Key == "ScheduleNotification");
+
+            Application.platform = RuntimePlatform.Android;
+            var due = SdkCalls(() => PlayerLoop.SendFocus(false)).Where(c => c.Key == "ScheduleNotification").ToList();
+            Assert.Equal(new object[] { "1001", "1002" }, due.Select(c => c.Value[1]));
+
+            GameSession.Server.Now = () => tomorrow;
+            PlayerLoop.SendFocus(true);
+            Assert.True(GameSession.StepUntil(() => Math.Abs(App.Clock.LocalUTCMillis - tomorrow) < 60000));
+        }
+        finally
+        {
+            Application.platform = RuntimePlatform.WindowsEditor;
+            GameSession.Server.Now = serverNow;
+            App.RPC.Remote.playerSyncTime();
+            GameSession.StepUntil(() => Math.Abs(App.Clock.LocalUTCMillis - serverNow()) < 60000);
         }
     }
 

@@ -10,7 +10,8 @@
 //        too little gold, an empty message or one longer than the client allows (40 characters).
 //   News(text) (the console's "news TEXT") -> PostNewsTickerMsg([text]) to every player logged in; the client
 //        shows it in the system channel, which keeps it too
-//   pvpNotice(id)                     -> ArenaTeamNotifyIdChange(0) (the stand-in pushes nothing)
+//   pvpNotice(id)                     -> keeps the player's push id (PlayerData.NotifyId), ArenaTeamNotifyIdChange(0)
+//                                        (the stand-in pushes nothing)
 using System;
 using System.Collections.Generic;
 
@@ -64,7 +65,8 @@ internal partial class Handlers
     public void pvpNotice(Session s, string notifyId)
     {
         // "<bundle id>,<is iOS>,<push registration id, empty when the player turned notifications off>"
-        PlayerOf(s);
+        PlayerData p = PlayerOf(s);
+        p.NotifyId = notifyId;
         s.Client.ArenaTeamNotifyIdChange(0);
     }
 

@@ -24,6 +24,9 @@ internal class PlayerData
 
     public string ArenaName { get; set; }
 
+    // The push registration the client last reported (pvpNotice): "<bundle id>,<is iOS>,<registration id or empty>".
+    public string NotifyId { get; set; }
+
     // What the shop, lotto, recharge and task handlers keep beyond the wraps (ShopHandlers.cs).
     public ShopLedger Ledger { get; set; } = new ShopLedger();
 

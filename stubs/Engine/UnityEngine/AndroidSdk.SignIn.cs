@@ -1,5 +1,5 @@
 // Stand-in for the sign-in part of the platform SDK behind UnityPlayerActivity (the publisher's account
-// SDK that CALVANIXMgr drives); AndroidSdk.Handler's default answer is SignIn's, else Billing's.
+// SDK that CALVANIXMgr drives); AndroidSdk.Handler's default answer is SignIn's, else Billing's, else Push's.
 //   Init(objectName, ...)  remembers the object the SDK answers through UnitySendMessage.
 //   Login()                signs in the account typed on the game's login screen (its shown UIInput named
 //                          AccountInput) and, on a later frame, answers LoginCallBack as the SDK does:
@@ -21,7 +21,7 @@ namespace UnityEngine
 
         static AndroidSdk()
         {
-            Handler = (className, method, args) => SignIn(className, method, args) ?? Billing(className, method, args);
+            Handler = (className, method, args) => SignIn(className, method, args) ?? Billing(className, method, args) ?? Push(className, method, args);
         }
 
         // The SDK's sign-in: answers Init and Login of the activity; null for anything else.

@@ -24,7 +24,8 @@ namespace UnityEngine
     {
         static string s_RepoRoot;
 
-        public static RuntimePlatform platform { get { return RuntimePlatform.WindowsEditor; } }
+        // Only a test sets another platform, for the code that acts on a device alone (App.OnApplicationFocus).
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsEditor;
 
         // Frames per second the player runs at; -1 (Unity's default) lets the player choose.
         public static int targetFrameRate { get; set; } = -1;
