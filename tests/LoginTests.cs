@@ -179,6 +179,28 @@ public class LoginTests
     }
 
     [Fact]
+    public void ClockStartsFromTheServerTimeOfTheLogin()
+    {
+        Func<long> realTime = Server.Now;
+        long t = new DateTimeOffset(2030, 6, 1, 12, 0, 0, TimeSpan.Zero).ToUnixTimeMilliseconds();
+        Server.Now = () => t;
+        try
+        {
+            // No sync is asked: the login's own time (FullPlayerWrap.sysTime) sets the clock, for a new account and a known one.
+            string account = GameSession.LoginNewAccount();
+            Assert.True(Math.Abs(App.Clock.LocalUTCMillis - t) < 5000);
+            t += 24L * 3600 * 1000;
+            GameSession.Login(account);
+            Assert.True(Math.Abs(App.Clock.LocalUTCMillis - t) < 5000);
+        }
+        finally
+        {
+            Server.Now = realTime;
+            Resync();
+        }
+    }
+
+    [Fact]
     public void VigorAndSPGrowWithSysTimeConfig()
     {
         GameSession.LoginNewAccount();

@@ -587,6 +587,8 @@ class PropMgr
 
     public void ParseFullPlayerWrap(FullPlayerWrap wrap, bool isReconnect)
     {
+        App.Clock.ResetSysTimeByUTC(wrap.sysTime);
+
         //账户
         _account.ParseWrap(wrap.account);
 
