@@ -95,6 +95,12 @@ public class ArenaTests
     {
         string account = NewArenaPlayer();
         OpenArena();
+        // A second hero into the defence from Set: the arena shows the team that the team screen saved.
+        GameSession.Click("BtnSetListener");
+        Assert.True(Run(() => Shows(FrameID.TEAM_FRAME) && GameSession.Shown("HeroGridGrid/0001") != null, 20f), "no team screen");
+        GameSession.Click("HeroGridGrid/0001");
+        GameSession.Click("BtnStartListener");
+        Assert.True(Run(() => !Shows(FrameID.TEAM_FRAME) && GameSession.Shown("DefObj/Def2/LvObj/Level") != null, 20f), "the saved defence is not shown");
         GameSession.Click("Challenger1/BtnChallengeListener");
         PickFirstHeroAndFight();
         BattleReport report = ServerHandlers.ArenaReports[Battle.ReportInfo.uid];
@@ -208,6 +214,13 @@ public class ArenaTests
             w.coin = 100000;
             App.RPC.Remote.BossInfo();
             Assert.True(Run(() => Shows(FrameID.BOSS_FRAME) && GameSession.Shown("BtnStartBattleListener") != null, 20f), "the boss is not out");
+            // Its rules and damage ranking, from the boss screen's own buttons.
+            GameSession.Click("BossFrame/BtnManualListener");
+            Assert.True(Run(() => GameSession.Label("BossExplainFrame/Offset/ContentLabel") == TextConfig.dic[7001].value.Replace("\\n", "\n"), 5f), "no rules");
+            GameSession.Click("BossExplainFrame/Offset/BtnBackListener");
+            GameSession.Click("BossFrame/BtnRankingListener");
+            Assert.True(Run(() => GameSession.Shown("BossHurtRankFrame/Offset/BtnBackListener") != null, 5f), "no ranking");
+            GameSession.Click("BossHurtRankFrame/Offset/BtnBackListener");
 
             // The stone boost costs the first PurchaseConfig.bossBoost gold, the gold boost boostCoinCost coin.
             GameSession.Click("BtnStoneSupportListener");

@@ -198,6 +198,12 @@ public class HeroTests
         OpenHero(BladeKnight);
         Assert.Equal(3, Hero(BladeKnight).Level);
         int sp = App.Prop.Player.SP;
+        // The pages are tabs of one group: Stats first; Skills in its place, and kept by a second click.
+        Assert.NotNull(GameSession.Shown("InfoObj/HeroPropLabel"));
+        Assert.Null(GameSession.Shown("SkillsScript/0/BtnAdd"));
+        GameSession.Click("CBSkillCheckbox");
+        GameSession.Click("CBSkillCheckbox");
+        Assert.Null(GameSession.Shown("InfoObj/HeroPropLabel"));
 
         GameSession.Click("SkillsScript/0/BtnAdd");
         Wait(() => Hero(BladeKnight).GetSkillLv(skill) == 2);
@@ -228,6 +234,7 @@ public class HeroTests
             p.Player.lastSPTime = GameSession.Server.Now();
         });
         OpenHero(BladeKnight);
+        GameSession.Click("CBSkillCheckbox");
         Assert.StartsWith("Next point in ", GameSession.Label("BuyObj/SPCDLabel"));
         int price = PurchaseConfig.dic[0].skillPointPrice;
 
@@ -369,6 +376,7 @@ public class HeroTests
         Assert.Equal(10, Count(ShieldGuard));
         Assert.Equal(10, ServerCount(Player(account), ShieldGuard));
         Assert.Null(App.UI.GetActivedFrame(FrameID.PLAYER_NAME_FRAME));
+        Assert.Equal("10", GameSession.Label("PlayerInfoFrame/MainObj/LabLevelLabel"));
 
         Assert.Equal("This gift code has already been used.", ShopTests.ToastAfter(() => App.RPC.Remote.getAcAward("HEROPACK")));
         Assert.Equal("This gift code is not valid.", ShopTests.ToastAfter(() => App.RPC.Remote.getAcAward("NOPE")));
@@ -510,6 +518,7 @@ public class HeroTests
         GameSession.Click("cardGridGrid/0");
         GameSession.Click("Btn1Listener");
         Wait(() => Hero(BladeKnight).SkinIdx == 0);
+        Wait(() => GameSession.Shown("Btn1Listener") == null);   // worn: nothing to wear
         GameSession.Click("cardGridGrid/1");
         GameSession.Click("Btn1Listener");
         Wait(() => Hero(BladeKnight).SkinIdx == 1);
@@ -685,8 +694,7 @@ public class HeroTests
             Give(p, 6202, 2);
         });
         long before = App.Prop.Player.Coin;
-        App.UI.Active(FrameID.GARBAGE_SALE_FRAME);
-        Frame<GarbageSaleFrame>(FrameID.GARBAGE_SALE_FRAME);
+        ShopTests.Open<GarbageSaleFrame>("BtnGarbageSaleListener", FrameID.GARBAGE_SALE_FRAME);
         int coin = 3 * ItemConfig.dic[6201].salePrice + 2 * ItemConfig.dic[6202].salePrice;
         Wait(() => GameSession.Label("GarbageSaleFrame/MainObj/CoinLabel") == "[19f5ff]" + coin);
 
@@ -694,6 +702,7 @@ public class HeroTests
         Wait(() => App.Prop.Player.Coin == before + coin);
         Assert.Equal(0, Count(6201) + Count(6202));
         Assert.Null(App.UI.GetActivedFrame(FrameID.GARBAGE_SALE_FRAME));
+        Assert.Empty(((HallState)App.State.GetState(StateID.HALL_STATE)).UIStack);   // the hall is back with its buttons
         Assert.Equal(before + coin, Player(account).Player.coin);
 
         App.UI.Active(FrameID.GARBAGE_SALE_FRAME);

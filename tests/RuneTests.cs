@@ -76,8 +76,13 @@ public class RuneTests
         ShopTests.Wait(() => App.Prop.Player.RunePower == guard.energyDecomposed[0]);
         Assert.Equal(0, App.Prop.RuneProps.Single(r => r.Idx == 1).RuneId);
 
-        // Equip the fury rune on a hero's first slot (runeType 1), through the client's network code.
+        // Equip the fury rune on a hero's first slot (runeType 1), the hero chosen on the frame's hero page.
         HeroProp hero = App.Prop.Heros.First(h => h.Conf.runeType[0] == fury.type);
+        GameSession.Click("Tabs/CBPropCheckbox");
+        GameSession.Click("btn_selectHeroListener");
+        ShopTests.Wait(() => GameSession.Shown("SelectHeroFrame/MainObj/HeroGridGrid/" + hero.ID) != null);
+        GameSession.Click("SelectHeroFrame/MainObj/HeroGridGrid/" + hero.ID);
+        ShopTests.Wait(() => App.UI.GetActivedFrame(FrameID.SELECT_HERO_FRAME) == null);
         App.RPC.Remote.RuneEquip(0, hero.UID, 0);
         ShopTests.Wait(() => App.Prop.GetHeroByUID(hero.UID).Runes[0].RuneId == fury.id);
         Assert.Equal(0, App.Prop.RuneProps.Single(r => r.Idx == 0).RuneId);

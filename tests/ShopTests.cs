@@ -230,6 +230,7 @@ public class ShopTests
     public void TreasureGivesTheFreeCopperDrawThenChargesCoin()
     {
         string account = LoginWith(p => p.Player.coin = 15000);
+        Assert.NotNull(GameSession.Shown("BtnTreasureListener/TreasureHintSprite"));   // the hall's "!": a free draw waits
         Open<TreasureFrame>("BtnTreasureListener", FrameID.TREASURE_FRAME);
         Wait(() => GameSession.Label("copper/buttonBuyOne/labelSinglePayNum") == TextConfig.dic[208].value);
         int items = App.Prop.Items.Sum(i => i.Count);
@@ -253,6 +254,10 @@ public class ShopTests
         GameSession.Click("copper/buttonBuyOne");
         Wait(() => Message == TextConfig.dic[500].value);
         GameSession.Click("BtnNoListener");
+
+        // Back to the hall, as the shop's Back goes.
+        GameSession.Click("TreasureFrame/back/eventButtonBack");
+        Wait(() => App.UI.GetActivedFrame(FrameID.TREASURE_FRAME) == null && GameSession.Shown("BtnTreasureListener") != null);
     }
 
     [Fact]

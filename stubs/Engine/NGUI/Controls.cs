@@ -7,12 +7,14 @@ using UnityEngine;
 
 // A toggle: a click flips isChecked; each change calls onStateChange. The prefab's start state is not
 // shipped, so a checkbox starts unchecked; its Start reports that state once, as NGUI's does.
-// (Radio groups are a prefab setting too, so each checkbox toggles on its own.)
+// Checkboxes that a view gives one radioButtonRoot are one group: checking one unchecks the others,
+// and a click on the checked one leaves it checked.
 public class UICheckbox : MonoBehaviour
 {
     public delegate void OnStateChange(bool state);
 
     public bool startsChecked;
+    public Transform radioButtonRoot;
     [NonSerialized] public OnStateChange onStateChange;
 
     [NonSerialized] bool mChecked;
@@ -21,7 +23,7 @@ public class UICheckbox : MonoBehaviour
     public bool isChecked
     {
         get { return mChecked; }
-        set { Set(value); }
+        set { if (radioButtonRoot == null || value || !mStarted) Set(value); }
     }
 
     // A clickable control carries a collider in NGUI's prefabs; the bundles here do not list it.
@@ -46,6 +48,13 @@ public class UICheckbox : MonoBehaviour
             return;
         }
         if (mChecked == state) return;
+        if (state && radioButtonRoot != null)
+        {
+            foreach (UICheckbox other in radioButtonRoot.GetComponentsInChildren<UICheckbox>(true))
+            {
+                if (other != this && other.radioButtonRoot == radioButtonRoot) other.Set(false);
+            }
+        }
         mChecked = state;
         if (onStateChange != null) onStateChange(mChecked);
     }

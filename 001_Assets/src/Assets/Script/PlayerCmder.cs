@@ -150,6 +150,10 @@ public class PlayerCmder
                 LevelUpFrame.TryActive();
             }
         }
+        if (App.UI.GetActivedFrame(FrameID.PLAYER_INFO_FRAME) is PlayerInfoFrame playerInfoFrame)
+        {
+            playerInfoFrame.Refresh();
+        }
         
     }
 

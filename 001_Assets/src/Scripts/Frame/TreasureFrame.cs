@@ -101,6 +101,10 @@ class TreasureFrame : BaseFrame
             tutorial.Singleton<tutorial.TutorialManager>.Get().RegistUIButton(Script.golden.buttonShowDown, "treasure_golden_view");
             tutorial.Singleton<tutorial.TutorialManager>.Get().RegistUIButton(Script.golden.buttonBuyOne, "treasure_golden_buyone");
             tutorial.Singleton<tutorial.TutorialManager>.Get().RegistUIButton(Script.back.eventButtonBack, "treasure_return");
+            Script.back.eventButtonBack.onClick += delegate(GameObject go)
+            {
+                HallFrame.ClickBack();
+            };
 
             Script.mysterious.buttonShowDown.onClick += delegate(GameObject go)
             {

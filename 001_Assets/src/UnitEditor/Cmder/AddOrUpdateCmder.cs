@@ -50,6 +50,12 @@ class AddOrUpdateCmder
 			runestoneFrame.PlayAttrAdd(UnitPropAttr.CompareAttrs(oldProp, newProp));
 			runestoneFrame.RefreshProp();
 		}
+		//更新皮肤界面
+		var skinSysFrame = App.UI.GetActivedFrame(FrameID.SKIN_SYS_FRAME) as SkinSysFrame;
+		if (skinSysFrame != null)
+		{
+			skinSysFrame.Refresh();
+		}
 
 		var connectFrame = App.UI.GetFrame(FrameID.CONNECTING_FRAME) as ConnectingFrame;
 		if (connectFrame.Actived)
@@ -175,6 +181,12 @@ class AddOrUpdateCmder
 			else
 				HallFrame.PopUIStack();
 		}
+		//更新竞技场防守阵容
+		var arenaFrame = App.UI.GetActivedFrame(FrameID.ARENA_FRAME) as ArenaFrame;
+		if (arenaFrame != null)
+		{
+			arenaFrame.RefreshTeam();
+		}
 	}
 
 	internal void TeamAddOrUpdate(int teamId, long[] heroIds)
@@ -277,6 +289,7 @@ class AddOrUpdateCmder
 	internal void TreasureStateUpdate(GachaWrap wraps)
 	{
 		App.Prop.TreasureStateUpdate(wraps);
+		App.Prop.RefreshGachaState();
 
 		// 更新抽蛋界面
 		var frame = App.UI.GetActivedFrame(FrameID.TREASURE_FRAME) as TreasureFrame;

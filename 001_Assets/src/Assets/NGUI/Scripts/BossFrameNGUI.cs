@@ -2,6 +2,9 @@ using UnityEngine;
 
 class BossFrameNGUI : MonoBehaviour
 {
+    public UIEventListener      BtnManualListener;
+    public UIEventListener      BtnRankingListener;
+
     // 未开启
     public GameObject           UnOpenObj;
     public UIEventListener      openTimeListener;

@@ -64,6 +64,8 @@ internal class BossFrame : BaseFrame
             }
 
             Script.changeHpLabel.gameObject.SetActive(false);
+            Script.BtnManualListener.onClick = (go) => { App.UI.Active(FrameID.BOSS_EXPLAIN_FRAME); };
+            Script.BtnRankingListener.onClick = (go) => { App.UI.Active(FrameID.BOSS_HURT_RANK_FRAME); };
             Singleton<TutorialManager>.Get().RegistUIButton(Script.BtnStartBattleListener, "start_boss_battle");
         }
 

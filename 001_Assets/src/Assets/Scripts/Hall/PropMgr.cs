@@ -764,6 +764,7 @@ class PropMgr
         }
         RefreshFreeLottoHint();
         RefreshMailState();
+        RefreshGachaState();
 
         App.RPC.Remote.playerSign(0);
 
@@ -959,6 +960,7 @@ class PropMgr
         {
             gsp.UsedFreeCount = 0;
         }
+        RefreshGachaState();
     }
 
     public CampTeamProp GetCampTeamByID(int id)

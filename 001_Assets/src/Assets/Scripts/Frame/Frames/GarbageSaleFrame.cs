@@ -22,7 +22,7 @@ class GarbageSaleFrame : BaseFrame
         {
             Script.MaskListener.onClick = delegate(GameObject go)
             {
-                App.UI.DeActive(ID);
+                HallFrame.ClickBack();
             };
             Script.BtnSaleListener.onClick = delegate(GameObject go)
             {
@@ -36,7 +36,7 @@ class GarbageSaleFrame : BaseFrame
                 {
                     App.RPC.Remote.itemSale(item.ID, item.Count);
                 }
-                App.UI.DeActive(ID);
+                HallFrame.ClickBack();
             };
         }
         base.Init();
