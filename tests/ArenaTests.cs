@@ -166,8 +166,10 @@ public class ArenaTests
         LeaveBattle();
         Assert.True(App.Prop.Player.RemainPVPSec > 0);
 
-        // Cooling down: the arena refuses a challenge before the team screen.
+        // Cooling down: the arena refuses a challenge before the team screen (its button resets the cool-down
+        // from a VIP level on, and changes the rivals before).
         OpenArena();
+        Assert.Equal("Change", GameSession.Label("BtnChangeListener/Label"));
         GameSession.Click("Challenger1/BtnChallengeListener");
         GameSession.Step(0.5f);
         Assert.False(Shows(FrameID.TEAM_FRAME));

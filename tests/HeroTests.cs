@@ -506,6 +506,7 @@ public class HeroTests
 
         GameSession.Click("BtnBuyListener");
         Wait(() => ShopTests.Message == string.Format(TextConfig.dic[11052].value, skin.unlockGold));
+        Assert.Equal(new[] { "OK", "Cancel" }, new[] { GameSession.Label("BtnYesListener/Label"), GameSession.Label("BtnNoListener/Label") });
         GameSession.Click("BtnYesListener");
         Wait(() => Hero(BladeKnight).SkinsLevel[0] == 0 && App.UI.GetActivedFrame(FrameID.HERO_SHOW_FRAME) is HeroShowFrame show && show.Loaded);
         Assert.Equal(1, Hero(BladeKnight).SkinIdx);

@@ -286,6 +286,8 @@ public class LoginTests
         Assert.Empty(UIStack);
         Assert.Null(App.UI.GetActivedFrame(FrameID.ARENA_FRAME));
         Assert.Equal(locked, GameSession.Label("ErrorMsg/Label"));
+        GameSession.Step(3.5f);   // the toast fades (its TweenAlpha)
+        Assert.Equal(0f, GameSession.Shown("NGUIRoot/ErrorMsg").GetComponent<UIPanel>().alpha);
 
         // The level the arena opens at, as the server announces a level-up.
         int level = int.Parse(TextConfig.dic[3105].value);

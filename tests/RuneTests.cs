@@ -85,6 +85,8 @@ public class RuneTests
         ShopTests.Wait(() => App.UI.GetActivedFrame(FrameID.SELECT_HERO_FRAME) == null);
         App.RPC.Remote.RuneEquip(0, hero.UID, 0);
         ShopTests.Wait(() => App.Prop.GetHeroByUID(hero.UID).Runes[0].RuneId == fury.id);
+        GameSession.Click("PropItemListener/0");
+        Assert.Equal("Remove", GameSession.Label("ReplaceLabel"));   // a worn rune, none chosen in the bag
         Assert.Equal(0, App.Prop.RuneProps.Single(r => r.Idx == 0).RuneId);
         Assert.Equal(fury.propValue[0], App.Prop.GetHeroByUID(hero.UID).Runes[0].Prop);
 

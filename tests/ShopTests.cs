@@ -106,6 +106,7 @@ public class ShopTests
 
         GameSession.Click("items/grid/00");
         Wait(() => GameSession.Label("BuyHintFrame/Main/NameLabel") == ItemConfig.dic[goods.ItemID].name);
+        Assert.Equal("Quantity: [3e7aff]" + goods.Counts, GameSession.Label("BuyHintFrame/Main/BuyCountLabel"));
         GameSession.Click("BtnBuyListener");
         Wait(() => App.Prop.Shop[ShopProp.ShopType.normal].Items[0].Counts == 0);
 
@@ -242,6 +243,7 @@ public class ShopTests
         Assert.Equal(TextConfig.dic[202].value + "4/5", GameSession.Label("TreasureFrame/copper/labelTip"));
         Assert.StartsWith("Free in 00:09:", GameSession.Label("copper/buttonBuyOne/labelBuyOneLeftTime"));
         Assert.Equal(1, Player(account).Full.tasks.Single(t => t.taskID == 204).progress);
+        Assert.Equal(0, Player(account).Full.tasks.Single(t => t.taskID == 207).progress);
 
         // The cool-down runs: the next draw costs costOneCount coin.
         CloseResult();
@@ -327,6 +329,7 @@ public class ShopTests
         GameSession.Click("btn_lottoOnceListener");
         Wait(() => App.Prop.Player.FreeLottoCnt == 0 && GameSession.Label("AwardHintFrame/TitleLabel") == TextConfig.dic[2400].value);
         GameSession.Click("AwardHintFrame/BtnBackListener");
+        Assert.Equal(new[] { 0, 1 }, Player(account).Full.tasks.Where(t => t.taskID == 204 || t.taskID == 207).OrderBy(t => t.taskID).Select(t => t.progress));
 
         // No free spin and no lucky coin: the buy panel; two coins for their gold.
         GameSession.Step(0.5f);

@@ -310,7 +310,7 @@ internal partial class Handlers
         if (won.type == LottoAward) AddAward(s, won.awardType, won.count);
         else AddItem(s, won.id, won.count);
         p.Ledger.Plate[idx] = LottoSlot();
-        TaskProgress(s, TaskConditionDraw, 1);
+        TaskProgress(s, TaskConditionSpin, 1);
         s.Client.LottoResult(idx, p.Ledger.Plate[idx], p.Player.freeLottoCnt);
     }
 

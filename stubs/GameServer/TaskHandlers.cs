@@ -9,7 +9,7 @@
 //   ActivityList()               -> ActivityAddOrUpdate(the activities of OperationActivityConfig)
 //   ActivityReceiveAward(uid, g) -> a grade reached and not taken: its awards, ActivityRecvAward(uid, g, grade)
 //   actSystemList()              -> ActiveSystemList(no running event)
-// Progress: the handlers that do what a task counts call TaskProgress (draws, coin making); team level, owned
+// Progress: the handlers that do what a task counts call TaskProgress (draws, spins, coin making); team level, owned
 // heroes and VIP logins are counted from the player. Daily and meal tasks start again each day (NewDay).
 // The act tasks are the daily tasks, ActPointPerTask points each when done; the act levels are
 // ActivityBonusConfig's rows, ActPointPerLevel points apart. The tables hold no act or activity awards (a
@@ -26,6 +26,7 @@ internal partial class Handlers
     const int TaskConditionHeroes = 4;
     const int TaskConditionDraw = 7;
     const int TaskConditionMakeCoin = 8;
+    const int TaskConditionSpin = 13;
     const int TaskConditionVip = 12;
     const int ActPointPerTask = 20;
     const int ActPointPerLevel = 20;
