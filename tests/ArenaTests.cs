@@ -10,7 +10,7 @@ public class ArenaTests
 {
     static PlayerData PlayerOf(string account)
     {
-        return GameSession.Server.Store.Find(account, false);
+        return GameSession.Server.Store.Find(AndroidSdk.UserId(account), false);
     }
 
     static Handlers ServerHandlers

@@ -16,7 +16,7 @@ public class BattleTests
 
     static PlayerData ServerPlayer(string account)
     {
-        return GameSession.Server.Store.Find(account, false);
+        return GameSession.Server.Store.Find(AndroidSdk.UserId(account), false);
     }
 
     // A new account logged in through the login screen; `prepare` changes its server copy, which the

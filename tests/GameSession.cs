@@ -10,7 +10,8 @@ using Xunit;
 //   - LoginNewAccount() logs a fresh account in as a player does: back to the login screen (the sign-in
 //     SDK's account switch if signed in), choose the server, type the account, Enter (the SDK stand-in signs
 //     the account in on a later frame), Enter again (connect, playerAuth), then frames until the hall is
-//     shown. Login(account) does the same for a given (new or known) account.
+//     shown. Login(account) does the same for a given (new or known) account. The SDK signs an account in
+//     with its user id (AndroidSdk.UserId(account)), which names the player on the server.
 //   - StepUntil(() => condition) runs frames (1/30 s each) until the condition holds (false after a time-out);
 //     Step(seconds) runs that much game time; Click(name) touches the shown object whose name or path ends
 //     with name, as the player's "click" does; Shown(name) finds it (null if none).

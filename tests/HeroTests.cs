@@ -317,7 +317,7 @@ public class HeroTests
 
         UIInput.Type(GameSession.Shown("NameInInput"), string.Empty);
         Assert.Equal(TextConfig.dic[11020].value, ShopTests.ToastAfter(() => GameSession.Click("BtnNameOKListener")));
-        UIInput.Type(GameSession.Shown("NameInInput"), other);
+        UIInput.Type(GameSession.Shown("NameInInput"), AndroidSdk.UserId(other));
         Assert.Equal("This name is taken.", ShopTests.ToastAfter(() => GameSession.Click("BtnNameOKListener")));
         Assert.NotNull(App.UI.GetActivedFrame(FrameID.PLAYER_NAME_FRAME));
 

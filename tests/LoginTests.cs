@@ -19,10 +19,10 @@ public class LoginTests
     {
         string account = GameSession.LoginNewAccount();
 
-        PlayerData p = Server.Store.Find(account, true);
+        PlayerData p = Server.Store.Find(AndroidSdk.UserId(account), true);
         Assert.NotNull(p);
         PlayerWrap w = p.Player;
-        Assert.Equal(account, GameSession.Label("HallFrame/TopObj/NameLabel"));
+        Assert.Equal(AndroidSdk.UserId(account), GameSession.Label("HallFrame/TopObj/NameLabel"));
         Assert.Equal(w.level.ToString(), GameSession.Label("HallFrame/TopObj/LevelLabel"));
         Assert.Equal(w.vip.ToString(), GameSession.Label("HallFrame/TopObj/BtnVIPListener/VIPLabel"));
         Assert.Equal(w.gold.ToString(), GameSession.Label("HallFrame/TopObj/GoldLabel"));
@@ -50,8 +50,8 @@ public class LoginTests
         GameSession.Login(account);
 
         Assert.Equal(uid, App.Prop.Player.UID);
-        Assert.Equal(account, GameSession.Label("HallFrame/TopObj/NameLabel"));
-        Assert.Equal(1, Server.Store.All.Count(x => x.Account.name == account));
+        Assert.Equal(AndroidSdk.UserId(account), GameSession.Label("HallFrame/TopObj/NameLabel"));
+        Assert.Equal(1, Server.Store.All.Count(x => x.Account.name == AndroidSdk.UserId(account)));
     }
 
     [Fact]
@@ -75,7 +75,7 @@ public class LoginTests
     public void SuspendedAccountIsRefusedWithTheAuthErrorMessage()
     {
         string account = GameSession.LoginNewAccount();
-        PlayerData p = Server.Store.Find(account, true);
+        PlayerData p = Server.Store.Find(AndroidSdk.UserId(account), true);
         p.Account.status = 7;
         try
         {
@@ -100,7 +100,7 @@ public class LoginTests
         Assert.True(GameSession.StepUntil(() => GameSession.Label("MsgFrame/Offset/LabDescLabel") == TextConfig.dic[2502].value));
         Assert.False(App.RPC.Connected);
         // Meanwhile the server's copy changed.
-        Server.Store.Find(account, true).Player.gold = 123;
+        Server.Store.Find(AndroidSdk.UserId(account), true).Player.gold = 123;
 
         Server.Start(port);
         GameSession.Click("BtnOkListener");
@@ -108,7 +108,7 @@ public class LoginTests
         Assert.True(GameSession.StepUntil(() => App.Prop.Player.Gold == 123 && App.UI.GetActivedFrame(FrameID.CONNECTING_FRAME) == null));
         Assert.True(App.RPC.Connected);
         Assert.IsType<HallState>(App.State.ActivedState);
-        Assert.Equal(account, App.Prop.Player.Name);
+        Assert.Equal(AndroidSdk.UserId(account), App.Prop.Player.Name);
         Assert.True(GameSession.StepUntil(() => App.UI.GetActivedFrame(FrameID.MSG_FRAME) == null));
     }
 
@@ -305,7 +305,7 @@ public class LoginTests
 
         // The day's sign, as the sign screen sends it: the award comes back as updates.
         App.RPC.Remote.playerSign(1);
-        PlayerWrap w = Server.Store.Find(account, true).Player;
+        PlayerWrap w = Server.Store.Find(AndroidSdk.UserId(account), true).Player;
         Assert.True(GameSession.StepUntil(() => GameSession.Shown("SignHintSprite") == null));
         Assert.Equal(w.coin.ToString(), GameSession.Label("HallFrame/TopObj/CoinLabel"));
         Assert.Equal(w.gold.ToString(), GameSession.Label("HallFrame/TopObj/GoldLabel"));

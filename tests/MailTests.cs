@@ -14,7 +14,7 @@ public class MailTests
 
     static PlayerData ServerPlayer(string account)
     {
-        return Server.Store.Find(account, false);
+        return Server.Store.Find(AndroidSdk.UserId(account), false);
     }
 
     static bool Shows(FrameID id)

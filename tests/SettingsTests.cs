@@ -61,7 +61,7 @@ public class SettingsTests
         Assert.All(Audio, source => Assert.False(source.enabled));
         Assert.False(App.NotiCenter.IsON);
         Assert.Contains(sdk, call => call.Key == "StopJPush");
-        PlayerData server = GameSession.Server.Store.Find(account, false);
+        PlayerData server = GameSession.Server.Store.Find(AndroidSdk.UserId(account), false);
         Assert.True(GameSession.StepUntil(() => server.NotifyId == ",False,"));
 
         // A restart: the saved preferences in a new data folder, read as App.Init reads them.
@@ -78,7 +78,7 @@ public class SettingsTests
             Assert.False(App.Prop.Account.SoundOpen);
             Assert.False(App.NotiCenter.IsON);
             Assert.All(Audio, source => Assert.False(source.enabled));
-            Assert.Equal(account, App.Prop.Account.Name);
+            Assert.Equal(AndroidSdk.UserId(account), App.Prop.Account.Name);
         }
         finally
         {
@@ -112,7 +112,7 @@ public class SettingsTests
         Assert.True(UIInput.Type(GameSession.Shown("NameInInput"), "HEROPACK"));
         GameSession.Click("BtnNameOKListener");
 
-        PlayerWrap w = GameSession.Server.Store.Find(account, false).Player;
+        PlayerWrap w = GameSession.Server.Store.Find(AndroidSdk.UserId(account), false).Player;
         Assert.True(GameSession.StepUntil(() => w.gold > 0 && App.Prop.Player.Gold == w.gold && App.Prop.Player.Level == w.level));
         Assert.True(GameSession.StepUntil(() => !Shows(FrameID.PLAYER_NAME_FRAME) && Shows(FrameID.AWARD_HINT_FRAME)));
         GameSession.Click("AwardHintFrame/BtnBackListener");
@@ -226,7 +226,7 @@ public class SettingsTests
     public void ExpeditionRulesOpenFromTheExpeditionMap()
     {
         string account = GameSession.LoginNewAccount();
-        PlayerWrap w = GameSession.Server.Store.Find(account, false).Player;
+        PlayerWrap w = GameSession.Server.Store.Find(AndroidSdk.UserId(account), false).Player;
         w.level = int.Parse(TextConfig.dic[3111].value);
         w.exp = LevelConfig.dic[w.level].expRequire;
         GameSession.Login(account);

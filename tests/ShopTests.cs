@@ -15,7 +15,7 @@ public class ShopTests
 
     internal static PlayerData Player(string account)
     {
-        return Server.Store.Find(account, true);
+        return Server.Store.Find(AndroidSdk.UserId(account), true);
     }
 
     // A new account whose server copy `setup` changes before it logs in again.
@@ -429,6 +429,10 @@ public class ShopTests
         Assert.Equal(0, App.Prop.Player.Gold);
         Assert.Empty(App.Prop.RechargeDic);
         Assert.Equal(0, Player(account).Player.gold);
+        GameSession.Click("BtnOkListener");
+        // So does the other payment, which passes the SDK's user id as the player's id.
+        GameSession.Click("BtnPayListener");
+        Wait(() => Message == TextConfig.dic[702].value);
         GameSession.Click("BtnOkListener");
 
         // A payment the test makes: playerRecharge, then the pack's gold with the first top-up's bonus.

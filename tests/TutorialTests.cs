@@ -25,12 +25,14 @@ public class TutorialTests
         GameSession.Step(0.1f);
     }
 
-    // A new account in the hall with no tutorial started yet (not FORCE_TUTORIAL: PropMgr leaves them alone).
-    static void NewAccountInTheHall()
+    // A new account in the hall with no tutorial started yet (not FORCE_TUTORIAL: PropMgr leaves them alone);
+    // returns the account typed.
+    static string NewAccountInTheHall()
     {
-        GameSession.LoginNewAccount();
+        string account = GameSession.LoginNewAccount();
         Tutorial.HideCurTutorialItem();
         Assert.False(Tutorial.IsInTutorial());
+        return account;
     }
 
     [Fact]
@@ -100,8 +102,7 @@ public class TutorialTests
     [Fact]
     public void FinishedTutorialDoesNotStartAgainAfterARestart()
     {
-        NewAccountInTheHall();
-        string account = App.Prop.Account.Name;
+        string account = NewAccountInTheHall();
         Tutorial.FinishTutorial(20001);
         Tutorial.FinishTutorial(10002);
         Tutorial.FinishTutorial(20002);

@@ -5,11 +5,15 @@
 //                          AccountInput) and, on a later frame, answers LoginCallBack as the SDK does:
 //                          "cyletia,<account uid>,<token>,<isNewReg>" (an account the SDK already knows,
 //                          so isNewReg is false); an empty account is not signed in and answers "cancel".
+//                          The uid is the SDK's user id, a number (CALVANIXMgr parses it as an int): each
+//                          account has its own, the same at each sign-in (UserId).
 // Other calls are not answered here. A test that needs another answer sets AndroidSdk.Handler to its own
 // function and passes the rest to the one it replaces.
 // Written for this project from the game's calls; not the SDK maker's code.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
 
 namespace UnityEngine
 {
@@ -35,7 +39,7 @@ namespace UnityEngine
             else if (method == "Login")
             {
                 string account = TypedAccount();
-                string answer = account.Length == 0 ? "cancel" : "cyletia," + account + "," + Guid.NewGuid().ToString("N") + ",false";
+                string answer = account.Length == 0 ? "cancel" : "cyletia," + UserId(account) + "," + Guid.NewGuid().ToString("N") + ",false";
                 Post(s_CallbackObject, "LoginCallBack", answer);
             }
             return null;
@@ -51,6 +55,14 @@ namespace UnityEngine
                 Object.DontDestroyOnLoad(s_Thread);
             }
             s_Pending.Add(new KeyValuePair<int, string[]>(Time.frameCount, new[] { gameObjectName, methodName, message }));
+        }
+
+        // The user id of an account: a hash of its name (FNV-1a) below 2^31, so the same account keeps its id.
+        public static string UserId(string account)
+        {
+            uint hash = 2166136261;
+            foreach (byte b in Encoding.UTF8.GetBytes(account)) hash = (hash ^ b) * 16777619;
+            return (hash & 0x7fffffff).ToString(CultureInfo.InvariantCulture);
         }
 
         static string TypedAccount()
