@@ -113,6 +113,8 @@ public class MailTests
         Assert.Equal(w.gold.ToString(), GameSession.Label("HallFrame/TopObj/GoldLabel"));
         Assert.Equal(w.coin.ToString(), GameSession.Label("HallFrame/TopObj/CoinLabel"));
         Assert.Equal(w.level.ToString(), GameSession.Label("HallFrame/TopObj/LevelLabel"));
+        // The level task ("Rising Commander") counts the new level.
+        Assert.True(GameSession.StepUntil(() => App.Prop.GetTaskByID(104).Progress == w.level));
         Assert.Equal(new[] { welcome.title }.Concat(welcome.awardCounts.Select(n => "x" + n)).Concat(new[] { "OK" }), Texts(FrameID.AWARD_HINT_FRAME));
         Assert.Equal("1", GameSession.Label("LevelUpFrame/Offset/LvOldLabel"));
         Assert.Equal(w.level.ToString(), GameSession.Label("LevelUpFrame/Offset/LvNewLabel"));

@@ -114,7 +114,8 @@ internal partial class Handlers
     }
 
     // Player exp: the level follows the total as PlayerProp.CalcLevel counts it (LevelConfig), and a level-up
-    // adds the new level's rewardVigor, as LevelUpFrame shows it (once, however many levels were gained).
+    // adds the new level's rewardVigor, as LevelUpFrame shows it (once, however many levels were gained), and
+    // counts for the level tasks.
     void AddExp(Session s, int count)
     {
         PlayerWrap w = PlayerOf(s).Player;
@@ -128,6 +129,7 @@ internal partial class Handlers
             SettleVigor(w, oldLevel);
             w.vigor += LevelConfig.dic[w.level].rewardVigor;
             s.Client.PlayerUpdateVigor(w.vigor, w.lastVigorTime);
+            TaskProgress(s, TaskConditionLevel, 0);
         }
     }
 
