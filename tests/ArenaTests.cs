@@ -192,14 +192,11 @@ public class ArenaTests
     [Fact]
     public void BossBoostsAndRevivesAtTheirPricesAndItsBattlePlaysBackToTheReportedHP()
     {
-        // The server's clock at half past the boss's start today, so that it is out (the client's clock
-        // follows the server's at login).
+        // The server's clock (its console's "clock") half an hour before the boss's start today: the boss
+        // screen counts down to it.
         Func<long> realNow = GameSession.Server.Now;
         BossDataConfig boss = BossDataConfig.dic[0];
-        DateTime local = DateTimeUtils.GetDateTimeByUTC(realNow());
-        long start = DateTimeUtils.GetUtcMsByDateTime(new DateTime(local.Year, local.Month, local.Day, boss.startTime[0], boss.startTime[1], 0));
-        long offset = start + 30 * 60 * 1000L - realNow();
-        GameSession.Server.Now = () => realNow() + offset;
+        GameSession.Server.Command("clock " + (boss.startTime[0] - 1) + ":30");
         try
         {
             string account = NewArenaPlayer();
@@ -207,7 +204,10 @@ public class ArenaTests
             w.gold = 1000;
             w.coin = 100000;
             App.RPC.Remote.BossInfo();
-            Assert.True(Run(() => Shows(FrameID.BOSS_FRAME) && GameSession.Shown("BtnStartBattleListener") != null, 20f), "the boss is not out");
+            Assert.True(Run(() => Shows(FrameID.BOSS_FRAME) && GameSession.Label("remainOpenTimeLabel") != null, 20f), "no count-down");
+            // Half past the start: the server's BossStart has the open screen offer the fight.
+            GameSession.Server.Command("clock " + boss.startTime[0] + ":30");
+            Assert.True(Run(() => GameSession.Shown("BtnStartBattleListener") != null, 20f), "the boss is not out");
 
             // The stone boost costs the first PurchaseConfig.bossBoost gold, the gold boost boostCoinCost coin.
             GameSession.Click("BtnStoneSupportListener");
@@ -218,7 +218,7 @@ public class ArenaTests
             Assert.True(Run(() => GameSession.Shown("BtnYesListener") != null, 5f));
             GameSession.Click("BtnYesListener");
             Assert.True(Run(() => App.Prop.Player.Coin == 100000 - boss.boostCoinCost, 10f), "no coin boost");
-            Assert.Contains("20%", GameSession.Label("hurtAddLabel"));
+            Assert.True(Run(() => GameSession.Label("hurtAddLabel").Contains("20%"), 10f), "the boosts are not shown");
             // The coin boost cools down: a second one at once is refused.
             App.RPC.Remote.BossBoost(false);
             GameSession.Step(0.5f);
@@ -261,6 +261,9 @@ public class ArenaTests
             Assert.Equal("[19f5ff]" + BossBonusConfig.dic[1].coin, GameSession.Label("getcoinLabel"));
             Assert.Equal(BossBonusConfig.dic[1].minGold, App.Prop.Player.Gold);
             Assert.Equal(1, App.Prop.Player.KillBossRank);
+            // The fallen boss is not offered again: the screen counts down to the next day's.
+            Assert.True(Run(() => GameSession.Label("remainOpenTimeLabel") != null, 20f), "the fallen boss is still out");
+            Assert.Null(GameSession.Shown("BtnStartBattleListener"));
         }
         finally
         {

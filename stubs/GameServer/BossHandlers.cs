@@ -6,6 +6,8 @@
 // `reviveGoldCost` gold. A gold boost (useGold) costs PurchaseConfig.bossBoost by the boosts bought; a coin boost
 // `boostCoinCost` coin once in `boostTime` s. When the boss falls, its level rises and each player who hurt it
 // gets BossBonusConfig's award for his rank (the first row whose rank is at least his, rank 0 for the rest).
+// The boss is started (BossWrap.bossStarted: the boss screen offers the fight) while it is out and alive; when
+// its time begins, every player logged in is sent BossStart (a boss screen open asks for the boss again).
 using System;
 using System.Collections.Generic;
 
@@ -21,9 +23,11 @@ internal partial class Handlers
     readonly Dictionary<long, BossDamWrap> _bossDamages = new Dictionary<long, BossDamWrap>();
     readonly Dictionary<long, BossWrap> _bossPlayers = new Dictionary<long, BossWrap>();
     internal BossBattleReport LastBossReport;
+    bool? _bossWasOut;
 
     // The server console's "clock HH:MM": the server's clock runs on from that local time today (e.g. the
-    // boss's time); the players logged in are sent the new time (as the answer to their time sync).
+    // boss's time); the players logged in are sent the new time (as the answer to their time sync), and
+    // BossStart when that brings the boss out.
     internal void Clock(string hhmm)
     {
         string[] parts = hhmm.Split(':');
@@ -33,6 +37,7 @@ internal partial class Handlers
         _server.Now = () => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + offset;
         GameServer.Log(0, "clock set to " + LocalTime(Now).ToString("yyyy-MM-dd HH:mm"));
         foreach (Session s in _server.LoggedIn) s.Client.PlayerSyncTime(Now);
+        BossTick();
     }
 
     static BossDataConfig BossConf { get { return BossDataConfig.dic[0]; } }
@@ -86,12 +91,21 @@ internal partial class Handlers
         }
         w.bossLv = _bossLv;
         w.bossHP = BossHP;
-        w.bossStarted = BossOpen();
+        w.bossStarted = BossOpen() && BossHP > 0;
         w.killer = _bossKiller ?? new BossDamWrap();
         w.topTen = BossTopTen();
         BossDamWrap mine;
         w.rank = _bossDamages.TryGetValue(p.Player.uid, out mine) ? mine.rank : 0;
         return w;
+    }
+
+    // Each second (GameServer.Tick) and on "clock": BossStart to the players logged in as the boss's time
+    // begins; the first call only notes whether the boss is out.
+    internal void BossTick()
+    {
+        bool open = BossOpen();
+        if (open && _bossWasOut == false) foreach (Session s in _server.LoggedIn) s.Client.BossStart();
+        _bossWasOut = open;
     }
 
     BossDamWrap[] BossTopTen()
@@ -147,8 +161,8 @@ internal partial class Handlers
     {
         PlayerData p = PlayerOf(s);
         BossWrap w = BossStateOf(p);
-        if (!w.bossStarted) throw new InvalidOperationException("The boss is not out.");
         if (BossHP <= 0) throw new InvalidOperationException("The boss has fallen.");
+        if (!w.bossStarted) throw new InvalidOperationException("The boss is not out.");
         HeroWrap[] heroes = TeamHeroes(p, heroUIDs, false);
         foreach (HeroWrap h in heroes)
         {

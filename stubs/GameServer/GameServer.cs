@@ -66,6 +66,13 @@ internal class GameServer
         }
     }
 
+    // What comes at a time of day (Handlers.BossTick: the boss's time begins), checked between requests; the
+    // console program calls it each second.
+    public void Tick()
+    {
+        lock (_lock) _handlers.BossTick();
+    }
+
     public static void Log(int session, string text)
     {
         Console.WriteLine("[server" + (session > 0 ? " #" + session : string.Empty) + "] " + text);

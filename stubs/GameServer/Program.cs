@@ -3,7 +3,7 @@
 // port: as servers.txt names it (default 9000; 0 picks a free one). --conf: the .dk tables (default: the
 // ones the client ships). --data (or $GAME_SERVER_DATA): keep players there as JSON across restarts
 // (default: in memory only). It runs until stopped (Ctrl+C). Typed on its console: "news TEXT" sends a
-// news ticker to every player logged in.
+// news ticker to every player logged in. Each second it lets the server see the time of day (GameServer.Tick).
 using System;
 using System.IO;
 using System.Threading;
@@ -39,6 +39,7 @@ internal static class Program
                 while ((line = Console.In.ReadLine()) != null) server.Command(line);
             }) { IsBackground = true, Name = "GameServer console" }.Start();
         }
+        var ticks = new System.Threading.Timer(_ => server.Tick(), null, 1000, 1000);
         var stopped = new ManualResetEvent(false);
         Console.CancelKeyPress += (sender, e) =>
         {
@@ -46,6 +47,7 @@ internal static class Program
             stopped.Set();
         };
         stopped.WaitOne();
+        ticks.Dispose();
         server.Stop();
         return 0;
     }
