@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -97,7 +99,7 @@ public class ArenaTests
         OpenArena();
         GameSession.Click("Challenger1/BtnChallengeListener");
         PickFirstHeroAndFight();
-        BattleReport report = ServerHandlers.ArenaReports[Battle.ReportInfo.uid];
+        BattleReport report = PlayerOf(account).ArenaReports.Single(r => r.info.uid == Battle.ReportInfo.uid);
         Assert.True(Run(() => Battle == null || Battle.Result != BattleState.BattleResult.InValid, 120f), "the battle did not end");
         Assert.Equal(report.info.isLeftWin ? BattleState.BattleResult.Win : BattleState.BattleResult.Lose, Battle.Result);
         AssertEndsAsReported(report.reportEffect);
@@ -134,7 +136,7 @@ public class ArenaTests
         GameSession.Click("Challenger3/BtnChallengeListener");
         int rivalRank = oldRank - 1;
         PickFirstHeroAndFight();
-        BattleReport report = ServerHandlers.ArenaReports[Battle.ReportInfo.uid];
+        BattleReport report = PlayerOf(account).ArenaReports.Single(r => r.info.uid == Battle.ReportInfo.uid);
         Assert.True(report.info.isLeftWin, "the veteran lost");
         Assert.Equal(rivalRank, report.info.rightTeam.rank);
         Assert.True(Run(() => Battle.Result != BattleState.BattleResult.InValid, 120f), "the battle did not end");
@@ -147,6 +149,59 @@ public class ArenaTests
         Assert.Equal((oldRank - rivalRank).ToString(), GameSession.Label("BonusCountLabel"));
         Assert.Equal(gold + oldRank - rivalRank, App.Prop.Player.Gold);
         LeaveBattle();
+
+        // The next player's rivals include this team, whose info counts the win.
+        NewArenaPlayer();
+        OpenArena();
+        string challenger = new[] { "Challenger1", "Challenger2", "Challenger3" }.Single(c => GameSession.Label(c + "/LabNameLabel") == "Team " + account);
+        GameSession.Click(challenger + "/IconListener");
+        Assert.True(Run(() => GameSession.Label("ArenaPlayerInfoFrame/Offset/WinCountLabel") == "1", 10f), "the win is not counted");
+    }
+
+    [Fact]
+    public void KeptReportsReplayAfterARestartWithADataFolderAndNewOnesJoinThem()
+    {
+        // The test's server makes way for one that keeps its players in a folder (--data).
+        Assert.True(BootTests.Boot());
+        int port = GameSession.Server.Port;
+        string data = Path.Combine(Path.GetTempPath(), "arena-" + Guid.NewGuid().ToString("N"));
+        GameSession.Server.Stop();
+        GameSession.StepUntil(() => !App.RPC.Connected, 5f);
+        var server = new GameServer(Configs.DefaultFolder, data);
+        server.Start(port);
+        try
+        {
+            string account = NewArenaPlayer();
+            OpenArena();
+            GameSession.Click("Challenger1/BtnChallengeListener");
+            PickFirstHeroAndFight();
+            long kept = Battle.ReportInfo.uid;
+            LeaveBattle();
+
+            // A restart on the same folder; the client reconnects.
+            server.Stop();
+            Assert.True(Run(() => GameSession.Shown("BtnOkListener") != null, 20f), "the drop was not noticed");
+            server = new GameServer(Configs.DefaultFolder, data);
+            server.Start(port);
+            GameSession.Click("BtnOkListener");
+            Assert.True(Run(() => App.RPC.Connected && App.UI.GetActivedFrame(FrameID.CONNECTING_FRAME) == null, 20f), "no reconnect");
+
+            App.RPC.Remote.pvpReplay(kept);
+            Assert.True(Run(() => Battle != null && Battle.BattleType == BattleType.PVP_REPLAY && BattleApp.aBattle != null && BattleApp.aBattle.aInitWaveEnd, 30f), "no replay");
+            LeaveBattle();
+            server.Store.Find(AndroidSdk.UserId(account), true).Player.lastPVPTime = 0;
+            App.RPC.Remote.pvpBattleStart(new[] { App.Prop.Heros[0].UID, 0L, 0L, 0L, 0L }, App.Prop.Player.ArenaRank - 1);
+            Assert.True(Run(() => Battle != null && BattleApp.aBattle != null && BattleApp.aBattle.aInitWaveEnd, 30f), "the battle did not start");
+            Assert.Equal(2, App.Prop.PVPReports.Count);
+            LeaveBattle();
+        }
+        finally
+        {
+            server.Stop();
+            GameSession.StepUntil(() => !App.RPC.Connected, 5f);
+            GameSession.Server.Start(port);
+            Directory.Delete(data, true);
+        }
     }
 
     [Fact]

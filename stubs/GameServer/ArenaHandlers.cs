@@ -2,16 +2,14 @@
 // A rank is held by a player's arena team (pvpCreateTeam, HeroHandlers.cs) or else by the robots that
 // ArenaRobotConfig lists for it. A challenge is fought by the stand-in as the plainest report it can make
 // (ReportBuilder): each unit casts its skills in turn with damage from SkillConfig/ImpSkillConfig, so that the
-// client's playback runs to the winner and the HPs the report states.
+// client's playback runs to the winner and the HPs the report states. Both sides keep the report with their
+// player (PlayerData.ArenaReports, for pvpReplay, across restarts with a data folder), and a player's team
+// counts the battles it won (ArenaWrap.win).
 using System;
 using System.Collections.Generic;
 
 internal partial class Handlers
 {
-    // The reports fought on this server, by uid, for pvpReplay (kept in memory).
-    internal readonly Dictionary<long, BattleReport> ArenaReports = new Dictionary<long, BattleReport>();
-    long _lastReportUid;
-
     const int ArenaChallengers = 3;
     const int ArenaReportsKept = 10;
 
@@ -48,10 +46,11 @@ internal partial class Handlers
         ArenaWrap right = ArenaTeamOfRank(challengeRank);
         PlayerData rival = ArenaHolder(challengeRank);
         BattleReport report = ReportBuilder.Arena(left, right);
-        report.info.uid = ++_lastReportUid;
+        report.info.uid = Store.NewReportUid();
         report.info.sysTime = Now;
-        ArenaReports[report.info.uid] = report;
         bool win = report.info.isLeftWin;
+        if (win) p.ArenaWins++;
+        else if (rival != null) rival.ArenaWins++;
 
         w.pvpCount = used + 1;
         w.lastPVPTime = Now;
@@ -75,10 +74,10 @@ internal partial class Handlers
                 s.Client.ArenaRankTopup(oldTop, w.arenaRank, bonus);
             }
         }
-        long removed = KeepReport(p, report.info);
+        long removed = KeepReport(p, report);
         if (rival != null)
         {
-            long rivalRemoved = KeepReport(rival, report.info);
+            long rivalRemoved = KeepReport(rival, report);
             foreach (Session other in _server.LoggedIn)
             {
                 if (other.Player == rival) other.Client.ArenaAddReport(report.info, rivalRemoved);
@@ -90,12 +89,8 @@ internal partial class Handlers
     public void pvpReplay(Session s, long reportUID)
     {
         PlayerData p = PlayerOf(s);
-        BattleReport report;
-        if (!ArenaReports.TryGetValue(reportUID, out report)
-            || Array.FindIndex(p.Full.pvpReports ?? new BattleReportInfo[0], r => r.uid == reportUID) < 0)
-        {
-            throw new InvalidOperationException("The report is gone.");
-        }
+        BattleReport report = p.ArenaReports.Find(r => r.info.uid == reportUID);
+        if (report == null) throw new InvalidOperationException("The report is gone.");
         s.Client.ArenaPlayBattle(report, 0, true);
     }
 
@@ -194,6 +189,7 @@ internal partial class Handlers
             level = p.Player.level,
             rank = p.Player.arenaRank,
             maxRank = p.Player.arenaRankTop,
+            win = p.ArenaWins,
             heros = heroes.ToArray(),
         };
     }
@@ -215,17 +211,17 @@ internal partial class Handlers
     }
 
     // Adds the report to the player's list; returns the uid of the oldest one it pushed out (0 if none).
-    static long KeepReport(PlayerData p, BattleReportInfo info)
+    static long KeepReport(PlayerData p, BattleReport report)
     {
-        var reports = new List<BattleReportInfo>(p.Full.pvpReports ?? new BattleReportInfo[0]);
-        reports.Add(info);
+        List<BattleReport> reports = p.ArenaReports;
+        reports.Add(report);
         long removed = 0;
         if (reports.Count > ArenaReportsKept)
         {
-            removed = reports[0].uid;
+            removed = reports[0].info.uid;
             reports.RemoveAt(0);
         }
-        p.Full.pvpReports = reports.ToArray();
+        p.Full.pvpReports = reports.ConvertAll(r => r.info).ToArray();
         return removed;
     }
 }

@@ -24,6 +24,11 @@ internal class PlayerData
 
     public string ArenaName { get; set; }
 
+    // The arena battles this player has won (ArenaWrap.win), and those of the reports it keeps (pvpReplay).
+    public int ArenaWins { get; set; }
+
+    public List<BattleReport> ArenaReports { get; set; } = new List<BattleReport>();
+
     // The push registration the client last reported (pvpNotice): "<bundle id>,<is iOS>,<registration id or empty>".
     public string NotifyId { get; set; }
 
@@ -50,6 +55,7 @@ internal class PlayerStore
     readonly Dictionary<string, PlayerData> _players = new Dictionary<string, PlayerData>();
     readonly string _dir;
     long _lastPlayerUid;
+    long _lastReportUid;
 
     // dir: where players are written; null keeps them in memory only.
     public PlayerStore(string dir)
@@ -62,6 +68,7 @@ internal class PlayerStore
             PlayerData p = JsonSerializer.Deserialize<PlayerData>(File.ReadAllText(file), s_json);
             _players[p.Account.name] = p;
             _lastPlayerUid = Math.Max(_lastPlayerUid, p.Player.uid);
+            foreach (BattleReport r in p.ArenaReports) _lastReportUid = Math.Max(_lastReportUid, r.info.uid);
         }
     }
 
@@ -87,6 +94,12 @@ internal class PlayerStore
     public long NewPlayerUid()
     {
         return ++_lastPlayerUid;
+    }
+
+    // Arena report uids go on from the last one a player keeps, so that a client never has one twice.
+    public long NewReportUid()
+    {
+        return ++_lastReportUid;
     }
 
     public void Add(PlayerData p)
