@@ -4,7 +4,7 @@
 //   click NAME        a touch on the shown object whose name or path ends with NAME
 //   type NAME TEXT    TEXT typed into that UIInput
 //   wait SECONDS      frames keep running that long before the next command
-//   show              the shown labels (those with text), inputs and buttons, and the button the hint arrow points at
+//   show              the shown labels (enabled, with text), inputs and buttons, and the button the hint arrow points at
 //   spawn PATH        a live copy of the Resources prefab PATH (e.g. Examples/Components), at the top
 //   quit              (or the end of input) OnApplicationQuit, then the program ends
 // The game's log goes to standard output.
@@ -152,7 +152,7 @@ namespace Player
                 string path = go.transform.GetPath();
                 UILabel label = go.GetComponent<UILabel>();
                 UIPanel panel = NGUITools.FindInParents<UIPanel>(go);
-                if (label != null && label.text.Length > 0 && (panel == null || panel.alpha > 0f))
+                if (label != null && label.enabled && label.text.Length > 0 && (panel == null || panel.alpha > 0f))
                     Console.WriteLine("label " + path + " = " + label.text.Replace("\n", "\\n"));
                 GUIText text = go.GetComponent<GUIText>();
                 if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) Console.WriteLine("label " + path + " = " + text.text);
