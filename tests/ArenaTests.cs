@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -10,7 +12,7 @@ public class ArenaTests
 {
     static PlayerData PlayerOf(string account)
     {
-        return GameSession.Server.Store.Find(account, false);
+        return GameSession.Server.Store.Find(AndroidSdk.UserId(account), false);
     }
 
     static Handlers ServerHandlers
@@ -103,7 +105,7 @@ public class ArenaTests
         Assert.True(Run(() => !Shows(FrameID.TEAM_FRAME) && GameSession.Shown("DefObj/Def2/LvObj/Level") != null, 20f), "the saved defence is not shown");
         GameSession.Click("Challenger1/BtnChallengeListener");
         PickFirstHeroAndFight();
-        BattleReport report = ServerHandlers.ArenaReports[Battle.ReportInfo.uid];
+        BattleReport report = PlayerOf(account).ArenaReports.Single(r => r.info.uid == Battle.ReportInfo.uid);
         Assert.True(Run(() => Battle == null || Battle.Result != BattleState.BattleResult.InValid, 120f), "the battle did not end");
         Assert.Equal(report.info.isLeftWin ? BattleState.BattleResult.Win : BattleState.BattleResult.Lose, Battle.Result);
         AssertEndsAsReported(report.reportEffect);
@@ -140,7 +142,7 @@ public class ArenaTests
         GameSession.Click("Challenger3/BtnChallengeListener");
         int rivalRank = oldRank - 1;
         PickFirstHeroAndFight();
-        BattleReport report = ServerHandlers.ArenaReports[Battle.ReportInfo.uid];
+        BattleReport report = PlayerOf(account).ArenaReports.Single(r => r.info.uid == Battle.ReportInfo.uid);
         Assert.True(report.info.isLeftWin, "the veteran lost");
         Assert.Equal(rivalRank, report.info.rightTeam.rank);
         Assert.True(Run(() => Battle.Result != BattleState.BattleResult.InValid, 120f), "the battle did not end");
@@ -153,6 +155,59 @@ public class ArenaTests
         Assert.Equal((oldRank - rivalRank).ToString(), GameSession.Label("BonusCountLabel"));
         Assert.Equal(gold + oldRank - rivalRank, App.Prop.Player.Gold);
         LeaveBattle();
+
+        // The next player's rivals include this team, whose info counts the win.
+        NewArenaPlayer();
+        OpenArena();
+        string challenger = new[] { "Challenger1", "Challenger2", "Challenger3" }.Single(c => GameSession.Label(c + "/LabNameLabel") == "Team " + account);
+        GameSession.Click(challenger + "/IconListener");
+        Assert.True(Run(() => GameSession.Label("ArenaPlayerInfoFrame/Offset/WinCountLabel") == "1", 10f), "the win is not counted");
+    }
+
+    [Fact]
+    public void KeptReportsReplayAfterARestartWithADataFolderAndNewOnesJoinThem()
+    {
+        // The test's server makes way for one that keeps its players in a folder (--data).
+        Assert.True(BootTests.Boot());
+        int port = GameSession.Server.Port;
+        string data = Path.Combine(Path.GetTempPath(), "arena-" + Guid.NewGuid().ToString("N"));
+        GameSession.Server.Stop();
+        GameSession.StepUntil(() => !App.RPC.Connected, 5f);
+        var server = new GameServer(Configs.DefaultFolder, data);
+        server.Start(port);
+        try
+        {
+            string account = NewArenaPlayer();
+            OpenArena();
+            GameSession.Click("Challenger1/BtnChallengeListener");
+            PickFirstHeroAndFight();
+            long kept = Battle.ReportInfo.uid;
+            LeaveBattle();
+
+            // A restart on the same folder; the client reconnects.
+            server.Stop();
+            Assert.True(Run(() => GameSession.Shown("BtnOkListener") != null, 20f), "the drop was not noticed");
+            server = new GameServer(Configs.DefaultFolder, data);
+            server.Start(port);
+            GameSession.Click("BtnOkListener");
+            Assert.True(Run(() => App.RPC.Connected && App.UI.GetActivedFrame(FrameID.CONNECTING_FRAME) == null, 20f), "no reconnect");
+
+            App.RPC.Remote.pvpReplay(kept);
+            Assert.True(Run(() => Battle != null && Battle.BattleType == BattleType.PVP_REPLAY && BattleApp.aBattle != null && BattleApp.aBattle.aInitWaveEnd, 30f), "no replay");
+            LeaveBattle();
+            server.Store.Find(AndroidSdk.UserId(account), true).Player.lastPVPTime = 0;
+            App.RPC.Remote.pvpBattleStart(new[] { App.Prop.Heros[0].UID, 0L, 0L, 0L, 0L }, App.Prop.Player.ArenaRank - 1);
+            Assert.True(Run(() => Battle != null && BattleApp.aBattle != null && BattleApp.aBattle.aInitWaveEnd, 30f), "the battle did not start");
+            Assert.Equal(2, App.Prop.PVPReports.Count);
+            LeaveBattle();
+        }
+        finally
+        {
+            server.Stop();
+            GameSession.StepUntil(() => !App.RPC.Connected, 5f);
+            GameSession.Server.Start(port);
+            Directory.Delete(data, true);
+        }
     }
 
     [Fact]
@@ -200,14 +255,11 @@ public class ArenaTests
     [Fact]
     public void BossBoostsAndRevivesAtTheirPricesAndItsBattlePlaysBackToTheReportedHP()
     {
-        // The server's clock at half past the boss's start today, so that it is out (the client's clock
-        // follows the server's at login).
+        // The server's clock (its console's "clock") half an hour before the boss's start today: the boss
+        // screen counts down to it.
         Func<long> realNow = GameSession.Server.Now;
         BossDataConfig boss = BossDataConfig.dic[0];
-        DateTime local = DateTimeUtils.GetDateTimeByUTC(realNow());
-        long start = DateTimeUtils.GetUtcMsByDateTime(new DateTime(local.Year, local.Month, local.Day, boss.startTime[0], boss.startTime[1], 0));
-        long offset = start + 30 * 60 * 1000L - realNow();
-        GameSession.Server.Now = () => realNow() + offset;
+        GameSession.Server.Command("clock " + (boss.startTime[0] - 1) + ":30");
         try
         {
             string account = NewArenaPlayer();
@@ -215,7 +267,10 @@ public class ArenaTests
             w.gold = 1000;
             w.coin = 100000;
             App.RPC.Remote.BossInfo();
-            Assert.True(Run(() => Shows(FrameID.BOSS_FRAME) && GameSession.Shown("BtnStartBattleListener") != null, 20f), "the boss is not out");
+            Assert.True(Run(() => Shows(FrameID.BOSS_FRAME) && GameSession.Label("remainOpenTimeLabel") != null, 20f), "no count-down");
+            // Half past the start: the server's BossStart has the open screen offer the fight.
+            GameSession.Server.Command("clock " + boss.startTime[0] + ":30");
+            Assert.True(Run(() => GameSession.Shown("BtnStartBattleListener") != null, 20f), "the boss is not out");
             // Its rules and damage ranking, from the boss screen's own buttons.
             GameSession.Click("BossFrame/BtnManualListener");
             Assert.True(Run(() => GameSession.Label("BossExplainFrame/Offset/ContentLabel") == TextConfig.dic[7001].value.Replace("\\n", "\n"), 5f), "no rules");
@@ -233,7 +288,7 @@ public class ArenaTests
             Assert.True(Run(() => GameSession.Shown("BtnYesListener") != null, 5f));
             GameSession.Click("BtnYesListener");
             Assert.True(Run(() => App.Prop.Player.Coin == 100000 - boss.boostCoinCost, 10f), "no coin boost");
-            Assert.Contains("20%", GameSession.Label("hurtAddLabel"));
+            Assert.True(Run(() => GameSession.Label("hurtAddLabel").Contains("20%"), 10f), "the boosts are not shown");
             // The coin boost cools down: a second one at once is refused.
             App.RPC.Remote.BossBoost(false);
             GameSession.Step(0.5f);
@@ -276,6 +331,9 @@ public class ArenaTests
             Assert.Equal("[19f5ff]" + BossBonusConfig.dic[1].coin, GameSession.Label("getcoinLabel"));
             Assert.Equal(BossBonusConfig.dic[1].minGold, App.Prop.Player.Gold);
             Assert.Equal(1, App.Prop.Player.KillBossRank);
+            // The fallen boss is not offered again: the screen counts down to the next day's.
+            Assert.True(Run(() => GameSession.Label("remainOpenTimeLabel") != null, 20f), "the fallen boss is still out");
+            Assert.Null(GameSession.Shown("BtnStartBattleListener"));
         }
         finally
         {
