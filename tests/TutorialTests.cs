@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using tutorial;
@@ -133,6 +134,26 @@ public class TutorialTests
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
             Directory.Delete(restarted, true);
         }
+    }
+
+    [Fact]
+    public void TasksTutorialLeadsBackToTheHallOnceTheClaimedAwardIsClosed()
+    {
+        ShopTests.LoginWith(p => p.Full.tasks.Single(t => t.taskID == 101).progress = 1);
+        Tutorial.FinishTutorial(20002);
+        SendHallShown();
+        GameSession.Click("BtnTaskListener");
+        Assert.True(GameSession.StepUntil(() => Pointer != null && Pointer.transform.parent.name == "GridGrid"), "no arrow on the done task");
+
+        // The claim's award interrupts "Back to the hall."; its OK brings the step back on the task screen.
+        UICamera.Click(Pointer);
+        ShopTests.Wait(() => GameSession.Shown("AwardHintFrame/BtnBackListener") != null);
+        Assert.Null(Pointer);
+        GameSession.Click("AwardHintFrame/BtnBackListener");
+        Assert.True(GameSession.StepUntil(() => Pointer != null && Pointer == Tutorial.GetButton("task_return").gameObject), "no arrow back to the hall");
+        Assert.Equal(TutorialItemConfig.dic[200033].tip, GameSession.Label("TutorialFrame/hintObj/hintInfoLabel"));
+        UICamera.Click(Pointer);
+        Assert.Equal(1, PlayerPrefs.GetInt("tutorial_" + App.Prop.Account.UID + "_20003"));
     }
 
     [Fact]
