@@ -135,7 +135,7 @@ internal static class GameSession
     {
         GameObject best = null;
         int bestRank = -1;
-        foreach (GameObject go in ShownObjects())
+        foreach (GameObject go in Player.Program.Shown())
         {
             if (!go.transform.GetPath().EndsWith(name, StringComparison.Ordinal)) continue;
             int rank = (go.GetComponent<UIEventListener>() != null || go.GetComponent<UIInput>() != null ? 2 : 0) + (go.name == name ? 1 : 0);
@@ -150,23 +150,5 @@ internal static class GameSession
         GameObject go = Shown(name);
         UILabel label = go != null ? go.GetComponent<UILabel>() : null;
         return label != null ? label.text : null;
-    }
-
-    static List<GameObject> ShownObjects()
-    {
-        var result = new List<GameObject>();
-        foreach (UnityEngine.Object found in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
-        {
-            var t = (Transform)found;
-            if (t.parent == null) Collect(t, result);
-        }
-        return result;
-    }
-
-    static void Collect(Transform t, List<GameObject> result)
-    {
-        if (!t.gameObject.activeInHierarchy || t.localPosition.x <= -50000f) return;
-        result.Add(t.gameObject);
-        for (int i = 0; i < t.childCount; i++) Collect(t.GetChild(i), result);
     }
 }

@@ -168,7 +168,7 @@ namespace Player
 
         // The shown objects, in hierarchy order: active, and not under a frame that BaseFrame.DeActive
         // has moved out of sight (to -100000).
-        static List<GameObject> Shown()
+        public static List<GameObject> Shown()
         {
             var result = new List<GameObject>();
             foreach (UnityEngine.Object found in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
