@@ -55,6 +55,24 @@ public class LoginTests
     }
 
     [Fact]
+    public void RememberedAccountSignsInAgainAsTheSamePlayer()
+    {
+        string account = GameSession.LoginNewAccount();
+        long uid = App.Prop.Player.UID;
+
+        // Signed out, then a start: the saved account is read, and the login screen shows the user id the SDK answered.
+        GameSession.ToLoginScreen();
+        App.Prop.Account.LoadSetting();
+        GameSession.ToLoginScreen();
+        string remembered = GameSession.Shown("AccountInput").GetComponent<UIInput>().text;
+        Assert.Equal(AndroidSdk.UserId(account), remembered);
+        GameSession.Login(remembered);
+
+        Assert.Equal(uid, App.Prop.Player.UID);
+        Assert.Equal(1, Server.Store.All.Count(x => x.Account.name == remembered));
+    }
+
+    [Fact]
     public void EmptyAccountIsNotSignedInAndATypedOneThenIs()
     {
         int players = Server.Store.Count;

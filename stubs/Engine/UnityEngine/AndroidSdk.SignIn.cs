@@ -6,7 +6,9 @@
 //                          "cyletia,<account uid>,<token>,<isNewReg>" (an account the SDK already knows,
 //                          so isNewReg is false); an empty account is not signed in and answers "cancel".
 //                          The uid is the SDK's user id, a number (CALVANIXMgr parses it as an int): each
-//                          account has its own, the same at each sign-in (UserId).
+//                          account has its own, the same at each sign-in (UserId). An account typed as a
+//                          user id (a number, as the SDK answers them: the game remembers the id it was
+//                          given) signs in as that user.
 // Other calls are not answered here. A test that needs another answer sets AndroidSdk.Handler to its own
 // function and passes the rest to the one it replaces.
 // Written for this project from the game's calls; not the SDK maker's code.
@@ -57,9 +59,12 @@ namespace UnityEngine
             s_Pending.Add(new KeyValuePair<int, string[]>(Time.frameCount, new[] { gameObjectName, methodName, message }));
         }
 
-        // The user id of an account: a hash of its name (FNV-1a) below 2^31, so the same account keeps its id.
+        // The user id of an account: a hash of its name (FNV-1a) below 2^31, so the same account keeps its id;
+        // a user id typed as the account is that user's.
         public static string UserId(string account)
         {
+            int id;
+            if (int.TryParse(account, NumberStyles.None, CultureInfo.InvariantCulture, out id)) return id.ToString(CultureInfo.InvariantCulture);
             uint hash = 2166136261;
             foreach (byte b in Encoding.UTF8.GetBytes(account)) hash = (hash ^ b) * 16777619;
             return (hash & 0x7fffffff).ToString(CultureInfo.InvariantCulture);
