@@ -45,7 +45,7 @@ public class LuckPlateConfig {
                 d.dailyFreeCount = System.Convert.ToInt32(fieldArr[1] == string.Empty ? "0" : fieldArr[1].Trim());
                 d.coinItemID = System.Convert.ToInt32(fieldArr[2] == string.Empty ? "0" : fieldArr[2].Trim());
                 d.coinPrice = System.Convert.ToInt32(fieldArr[3] == string.Empty ? "0" : fieldArr[3].Trim());
-                string[] fieldEx = fieldArr[4] == string.Empty ? new string[0] : fieldArr[4].Split(',');
+                string[] fieldEx = fieldArr[4] == string.Empty ? new string[0] : fieldArr[4].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 d.refreshPrices = new int[fieldEx.Length];
                 for (int i = 0; i < fieldEx.Length; ++i) {
                     d.refreshPrices[i] = System.Convert.ToInt32(fieldEx[i].Trim());
