@@ -328,8 +328,9 @@ namespace dalmetor
             if (m_gObj)
             {
                 ReleaseFigure();
-                UnityEngine.Object.Destroy(m_root);
             }
+            if (m_root)
+                UnityEngine.Object.Destroy(m_root);
             m_animator = null;
         }
     }
