@@ -9,6 +9,8 @@ namespace dalmetor
     {
         protected Sprite m_sm2dSprite;
         protected Vector3 m_scale = Vector3.one;
+        private bool m_bScaleSet = false;
+        private Color? m_pendingColor = null;
 
         public override void Init(string bundleName, Action finishLoadedHandler)
         {
@@ -20,6 +22,10 @@ namespace dalmetor
                     return;
                 m_sm2dSprite =m_root.AddComponent<Sprite>();
                 m_sm2dSprite.atlas=atlas;
+                if (m_bScaleSet)
+                    m_sm2dSprite.SetScale(m_scale);
+                if (m_pendingColor.HasValue)
+                    m_sm2dSprite.SetColor(m_pendingColor.Value);
                 if (finishLoadedHandler != null)
                     finishLoadedHandler();
             });
@@ -46,12 +52,17 @@ namespace dalmetor
 
         public override void SetScale(Vector3 value)
         {
-            m_sm2dSprite.SetScale(value);
+            m_scale = value;
+            m_bScaleSet = true;
+            if (m_sm2dSprite != null)
+                m_sm2dSprite.SetScale(value);
         }
 
         public override void SetColor(Color value)
         {
-            m_sm2dSprite.SetColor(value);
+            m_pendingColor = value;
+            if (m_sm2dSprite != null)
+                m_sm2dSprite.SetColor(value);
         }
 
         public override void SetIsFlipX(bool value)
