@@ -223,9 +223,12 @@ namespace dalmetor
 
         public void Play(string name, dalmetorAnimator.WrapMode mode, Action<string> aniCompleted, Action<string, string> aniEventTriggered, bool forceSwitch)
         {
+            if (!m_animator)
+                return;
             string preClipName = m_animator.CurrentClip != null ? m_animator.CurrentClip.name : string.Empty;
             m_animator.AnimationEventTriggered = (Animator, clip, frameId) =>
             {
+                OnEventTrigger(Animator, clip, frameId);
                 tk2dSpriteAnimationFrame frame = clip.frames[frameId];
                 if(frame == null)
                     return;
@@ -238,6 +241,7 @@ namespace dalmetor
             {
                 if (aniCompleted != null) 
                     aniCompleted(clip.name);
+                OnComplete(Animator, clip);
             };
 
 
@@ -258,6 +262,7 @@ namespace dalmetor
                 return;
             m_animator.AnimationEventTriggered = (Animator, clip, frameId) =>
             {
+                OnEventTrigger(Animator, clip, frameId);
                 tk2dSpriteAnimationFrame clipFrame = clip.frames[frameId];
                 if (clipFrame == null)
                     return;
@@ -269,6 +274,7 @@ namespace dalmetor
             {
                 if (aniCompleted != null)
                     aniCompleted(clip.name);
+                OnComplete(Animator, clip);
             };
             
             tk2dSpriteAnimationClip clipr = m_animator.GetClipByName(name);
@@ -334,8 +340,9 @@ namespace dalmetor
             if (m_gObj)
             {
                 UnityEngine.GameObject.Destroy(m_gObj);
-                UnityEngine.GameObject.Destroy(m_root);
             }
+            if (m_root)
+                UnityEngine.GameObject.Destroy(m_root);
             m_animator = null;
             m_tk2dSprite = null;
 		}
