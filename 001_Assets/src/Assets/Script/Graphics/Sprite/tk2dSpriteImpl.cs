@@ -9,6 +9,9 @@ namespace dalmetor
     {
         protected tk2dSprite m_tk2dSprite;
         protected Vector3 m_scale = Vector3.one;
+        private Color? m_pendingColor;
+        private int m_pendingSpriteId = -1;
+        private string m_pendingSpriteName;
 
 		public override void Init(string bundleName, Action finishLoadedHandler)
 		{
@@ -22,6 +25,13 @@ namespace dalmetor
                 m_tk2dSprite = m_root.AddComponent<tk2dSprite>();
                 m_tk2dSprite.Collection = coll.spriteCollection;
                 m_tk2dSprite.SetSprite(-1);
+                m_tk2dSprite.scale = m_scale;
+                if (m_pendingColor.HasValue)
+                    m_tk2dSprite.color = m_pendingColor.Value;
+                if (m_pendingSpriteName != null)
+                    m_tk2dSprite.SetSprite(m_pendingSpriteName);
+                else if (m_pendingSpriteId >= 0)
+                    m_tk2dSprite.SetSprite(m_pendingSpriteId);
                 if (finishLoadedHandler != null)
                     finishLoadedHandler();
             });
@@ -29,23 +39,33 @@ namespace dalmetor
 
         public void SetSprite(int spriteId)
         {
-            m_tk2dSprite.SetSprite(spriteId);
+            m_pendingSpriteId = spriteId;
+            m_pendingSpriteName = null;
+            if (m_tk2dSprite != null)
+                m_tk2dSprite.SetSprite(spriteId);
         }
 
         public void SetSprite(string spriteName)
         {
-            m_tk2dSprite.SetSprite(spriteName);
+            m_pendingSpriteName = spriteName;
+            m_pendingSpriteId = -1;
+            if (m_tk2dSprite != null)
+                m_tk2dSprite.SetSprite(spriteName);
         }
 
      
         public override void SetScale(Vector3 value)
         {
-            m_tk2dSprite.scale = value;
+            m_scale = value;
+            if (m_tk2dSprite != null)
+                m_tk2dSprite.scale = value;
         }
 
         public override void SetColor(Color value)
         {
-            m_tk2dSprite.color = value;
+            m_pendingColor = value;
+            if (m_tk2dSprite != null)
+                m_tk2dSprite.color = value;
         }
 
         public override void SetIsFlipX(bool value)
