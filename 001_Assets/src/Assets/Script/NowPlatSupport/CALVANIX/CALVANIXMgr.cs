@@ -169,7 +169,7 @@ class CALVANIXMgr : BasePlatFunc,IPlatCallBack,IPlatFuncs
             AddParameter("loginway", "cyletia");
             uid =infos[1];
             string token=infos[2];
-            isNewReg = bool.Parse(infos[3]);
+            isNewReg = infos.Length > 3 && bool.Parse(infos[3]);
             _isLogined = true;
             if (loginCallBackDelegate != null)
             {
