@@ -251,7 +251,7 @@ class ChatRoomFrame : BaseFrame
         }
         else
         {
-            App.RPC.Remote.SendChatMessage(channelId, str);
+            App.RPC.Remote.SendChatMessage(channelId, validStr);
             Script.Input.text = string.Empty;
         }
     }
