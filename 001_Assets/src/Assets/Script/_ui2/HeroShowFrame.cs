@@ -157,7 +157,7 @@ class HeroShowFrame : BaseFrame
 			// 初始星级
 			var ori = s_hero.SkinIdx == 0;
 			Script.titleSprite.spriteName = ori ? "huodehero" : "hdpf";
-			for (int i = 0; i < Script.CardSkillTexture.Length; i++)
+			for (int i = 0; i < Script.CardSkillTexture.Length && i < skillIDs.Count; i++)
 			{
 				RefreshSkillIcon(Script.CardSkillTexture[i], skillIDs[i], false);
 			}
