@@ -192,7 +192,12 @@ public class UnitFigure
         {
             return;
         }
-        Material[] materials = m_animator.GetComponentInChildren<BoneAnimation>().mRenderer.sharedMaterials;
+        BoneAnimation anim = m_animator.GetComponentInChildren<BoneAnimation>();
+        if (anim == null)
+        {
+            return;
+        }
+        Material[] materials = anim.mRenderer.sharedMaterials;
         foreach (Material m in materials)
         {
             if (m == null)
