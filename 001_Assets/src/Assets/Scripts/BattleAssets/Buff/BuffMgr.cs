@@ -432,6 +432,7 @@ class BuffMgr : IUpdate
 
             foreach (BuffStateFunction buffState in buff.aBuffFuncs)
             {
+                if ((BuffStateType)buffState.aBuffStateFuncConf.buffStateType != type) continue;
                 switch (type)
                 {
                     case BuffStateType.MagAvoid:
