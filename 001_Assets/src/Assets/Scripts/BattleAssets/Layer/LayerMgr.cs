@@ -33,7 +33,7 @@ class LayerMgr
                 }
             case TK_UNIT:
                 {
-                    return m_Layers[1];
+                    return (y * BattleSysConf.UnitPosZScale);
                 }
             case TK_UNIT_FRONT:
                 {
