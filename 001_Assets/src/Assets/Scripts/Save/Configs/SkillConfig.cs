@@ -107,11 +107,11 @@ using System;
 					one.skillPropType = System.Convert.ToInt32(fields[ 12 ]==string.Empty?"0":fields[ 12 ].Trim());
 					one.skillType = System.Convert.ToInt32(fields[ 13 ]==string.Empty?"0":fields[ 13 ].Trim());
 					one.targetSelectorId = System.Convert.ToInt32(fields[ 14 ]==string.Empty?"0":fields[ 14 ].Trim());
-					one.initCD = System.Convert.ToDouble(fields[ 15 ]==string.Empty?"0":fields[ 15 ].Trim());
-					one.cdTimeLength = System.Convert.ToDouble(fields[ 16 ]==string.Empty?"0":fields[ 16 ].Trim());
+					one.initCD = System.Convert.ToDouble(fields[ 15 ]==string.Empty?"0":fields[ 15 ].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+					one.cdTimeLength = System.Convert.ToDouble(fields[ 16 ]==string.Empty?"0":fields[ 16 ].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 					one.priority = System.Convert.ToInt32(fields[ 17 ]==string.Empty?"0":fields[ 17 ].Trim());
-					one.preAttackTime = System.Convert.ToDouble(fields[ 18 ]==string.Empty?"0":fields[ 18 ].Trim());
-					one.atferAttackTime = System.Convert.ToDouble(fields[ 19 ]==string.Empty?"0":fields[ 19 ].Trim());
+					one.preAttackTime = System.Convert.ToDouble(fields[ 18 ]==string.Empty?"0":fields[ 18 ].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+					one.atferAttackTime = System.Convert.ToDouble(fields[ 19 ]==string.Empty?"0":fields[ 19 ].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 					one.triggerCondtion = System.Convert.ToInt32(fields[ 20 ]==string.Empty?"0":fields[ 20 ].Trim());
 					string[] _triggerCountLimit;	
 					if(fields[21] == string.Empty){
@@ -146,7 +146,7 @@ using System;
 					one.effectPos = new float[_effectPos.Length];
 					for(int j=0;j< _effectPos.Length;j++){
 						if(_effectPos[j]==string.Empty) continue;
-						one.effectPos[ j ] = System.Convert.ToSingle(_effectPos[j].Trim());
+						one.effectPos[ j ] = System.Convert.ToSingle(_effectPos[j].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 					}
 					string[] _effectDelayTime;	
 					if(fields[26] == string.Empty){
@@ -157,7 +157,7 @@ using System;
 					one.effectDelayTime = new float[_effectDelayTime.Length];
 					for(int j=0;j< _effectDelayTime.Length;j++){
 						if(_effectDelayTime[j]==string.Empty) continue;
-						one.effectDelayTime[ j ] = System.Convert.ToSingle(_effectDelayTime[j].Trim());
+						one.effectDelayTime[ j ] = System.Convert.ToSingle(_effectDelayTime[j].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 					}
 					string[] _effectDestroyTimeLength;	
 					if(fields[27] == string.Empty){
@@ -168,7 +168,7 @@ using System;
 					one.effectDestroyTimeLength = new float[_effectDestroyTimeLength.Length];
 					for(int j=0;j< _effectDestroyTimeLength.Length;j++){
 						if(_effectDestroyTimeLength[j]==string.Empty) continue;
-						one.effectDestroyTimeLength[ j ] = System.Convert.ToSingle(_effectDestroyTimeLength[j].Trim());
+						one.effectDestroyTimeLength[ j ] = System.Convert.ToSingle(_effectDestroyTimeLength[j].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 					}
 					
 					dic.Add(one.id,one);
