@@ -309,6 +309,11 @@ class NGUIDragCycleEffect : MonoBehaviour
     {
         for (int i = 0; i < NodeObjList.Count; i++)
         {
+            if (NodePosTransList.Count < 2)
+            {
+                NodeObjList[i].transform.localScale = new Vector3(1f, 1f, 1f);
+                continue;
+            }
             float scale = Vector3.Distance(NodePosTransList[1].transform.localPosition, NodePosTransList[0].transform.localPosition);
             float distance = Vector3.Distance(NodeObjList[i].transform.localPosition, NodePosTransList[0].transform.localPosition);
             float value = 1f - (distance / scale) * 0.2f;
