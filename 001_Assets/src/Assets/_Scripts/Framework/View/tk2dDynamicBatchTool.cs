@@ -36,6 +36,7 @@ public class tk2dDynamicBatchTool : MonoBehaviour
 			m_batchObjDic.Add(figureID, gameObject);
 		}
 		sprite.GetComponent<MeshRenderer>().enabled = false;
+		UpdateBatchObject(m_batchObjDic[figureID], m_spriteDic[figureID]);
 	}
 
 	private void UpdateBatchObject(GameObject gObj, List<tk2dSprite> sprites)
