@@ -138,15 +138,16 @@ public class MathUtil
 		{
 			return list;
 		}
-		for (int num = 8; num > 0; num--)
+		List<T> list2 = new List<T>(list);
+		for (int num = 0; num < count; num++)
 		{
-			int index = UnityEngine.Random.Range(0, list.Count);
-			int index2 = UnityEngine.Random.Range(0, list.Count);
-			T value = list[index];
-			list[index] = list[index2];
-			list[index2] = value;
+			int index = num;
+			int index2 = UnityEngine.Random.Range(num, list2.Count);
+			T value = list2[index];
+			list2[index] = list2[index2];
+			list2[index2] = value;
 		}
-		return list.GetRange(0, count);
+		return list2.GetRange(0, count);
 	}
 
 	public static Vector3 GetParabolaPoint(Vector3 p1, Vector3 p2, float h, float x, out float slop)
