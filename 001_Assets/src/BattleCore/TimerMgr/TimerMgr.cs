@@ -14,9 +14,10 @@ public class TimerMgr
     public void Update(float dt)
     {
 		//计时更新
-        foreach (Timer item in m_TimerList)
+        foreach (Timer item in m_TimerList.ToArray())
         {
-            item.Update(dt);
+            if (m_TimerList.Contains(item))
+                item.Update(dt);
         }
 		//移除计时器
         foreach (Timer item in m_TimerRemoveList)
