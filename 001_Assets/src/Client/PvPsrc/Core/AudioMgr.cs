@@ -100,7 +100,7 @@ class AudioMgr
                 {
                     if (Math.Abs(volumeScale) < float.Epsilon)
                     {
-                        volumeScale = 1.0f;
+                        return;
                     }
                     m_se.PlayOneShot(sound, volumeScale);
                 }
