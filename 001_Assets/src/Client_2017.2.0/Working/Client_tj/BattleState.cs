@@ -314,6 +314,7 @@ internal class BattleState : BaseState
         {
             if (TutorialManager.Get().IsTutorialFinishOp(m_battleEndTutorial))
             {
+                m_status = Status.ShowResult;
                 if (m_result == BattleResult.Win)
                 {
                     Win();
