@@ -18,6 +18,7 @@ internal class StreamSock
     private bool _isConnecting;
     private int _recvSize;
     private int _lastSendSize;
+    private int _lastSentSize;
 
     public Socket NativeSock { get { return _sock; } }
     public SockEvent OnConnected { get; set; }
@@ -42,7 +43,7 @@ internal class StreamSock
             IPAddress[] addresses = Dns.EndGetHostAddresses(async);
             if (PrefetchSocketPolicy(addresses[0].ToString())) {
                 IPEndPoint remote = new IPEndPoint(addresses[0], port);
-                _sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                _sock = new Socket(addresses[0].AddressFamily, SocketType.Stream, ProtocolType.Tcp);
                 _sock.Blocking = false;
 
                 Logger.LogMsg("Begin connect to " + addresses[0] + "  Port : " + port);
@@ -121,6 +122,7 @@ internal class StreamSock
         _recvSize = 0;
         Array.Clear(_recvBuffer, 0, _recvBuffer.Length);
         Array.Clear(_sendBuffer, 0, _sendBuffer.Length);
+        _lastSentSize = 0;
     }
 
     public void Send (Packet pack)
@@ -182,6 +184,15 @@ internal class StreamSock
             return;
         }
 
+        if (_lastSentSize > 0) {
+            _lastSentSize += _sock.Send(_lastSendBuffer, _lastSentSize, _lastSendSize - _lastSentSize, SocketFlags.None);
+            if (_lastSentSize < _lastSendSize) {
+                return;
+            }
+            _lastSentSize = 0;
+            _lastSendSize = 0;
+        }
+
         int bufferLen = 0;
         while (true) {
             if (_sendQueue.Count <= 0) {
@@ -207,8 +218,11 @@ internal class StreamSock
         if (bufferLen > 0) {
             _lastSendSize = bufferLen;
             Array.Copy(_sendBuffer, 0, _lastSendBuffer, 0, bufferLen);
-            _sock.Send(_sendBuffer, 0, bufferLen, SocketFlags.None);
-            _lastSendSize = 0;
+            _lastSentSize = _sock.Send(_sendBuffer, 0, bufferLen, SocketFlags.None);
+            if (_lastSentSize == bufferLen) {
+                _lastSentSize = 0;
+                _lastSendSize = 0;
+            }
         }
     }
 
