@@ -82,7 +82,7 @@ class EquipHintFrame : BaseFrame
             for (int i = 0; i < conf.propIDs.Length; i++)
             {
                 bool showDecinmal = UnitProp.ShowDecimal((UnitProp.PropDef)conf.propIDs[i]);
-                int value = (i < conf.propValues.Length) ? (int)conf.propValues[i] : 0;
+                double value = (i < conf.propValues.Length) ? conf.propValues[i] : 0;
                 if (value > 0)
                 {
                     PropStr.Append(PropTypes.dic[conf.propIDs[i]].desc + " +" + value.ToString(showDecinmal ? "F1" : "F0"));
