@@ -91,7 +91,7 @@ class PreLoaderMgr
             figureIDs[count] = HeroConfig.dic[heroIds[count]].figureID;
             skinIdxs[count] = 0;
         }
-        ReqFigure(figureIDs, skinIdxs, unitType, null);
+        ReqFigure(figureIDs, skinIdxs, unitType, loadedCallback);
     }
 
     public void LoadScene(int sceneId, Action loadedCallback)
@@ -120,6 +120,15 @@ class PreLoaderMgr
             if (!FigureUnitConfig.dic.ContainsKey(figureIds[count]))
             {
                 Logger.LogError("the dic not contain th key figureId:" + figureIds[count]);
+                if (unitType == UnitPropType.Hero)
+                {
+                    m_OwnFigureCount--;
+                }
+                else
+                {
+                    m_EnemyFigureCount--;
+                }
+                continue;
             }
             ResManager.ReqPreLoadedAnimation(FigureUnitConfig.dic[figureIds[count]].unitCollectionName[skinIdxs[count]],
                     () =>
