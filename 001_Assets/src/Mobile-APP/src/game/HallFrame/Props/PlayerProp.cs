@@ -297,7 +297,7 @@ internal class PlayerProp
     /// </summary>
     public int SP
     {
-        get { return GetTimeValue(_sp, MaxSP, LastSPTime, SysTimeConf.spTime); }
+        get { return Math.Max(_sp, GetTimeValue(_sp, MaxSP, LastSPTime, SysTimeConf.spTime)); }
         set { _sp = value; }
     }
 
@@ -918,7 +918,7 @@ internal class PlayerProp
     {
         int vipLevel = CalcVIP(vipExp);
 
-        if (vipLevel == VIPConfig.arr.Count + 1)
+        if (!VIPConfig.dic.ContainsKey(vipLevel + 1))
         {
             return 1;
         }
@@ -938,7 +938,7 @@ internal class PlayerProp
     public static int CalcVIPExpToLvUP(int vipExp)
     {
         int vipLevel = CalcVIP(vipExp);
-        if (vipLevel == VIPConfig.arr.Count)
+        if (!VIPConfig.dic.ContainsKey(vipLevel + 1))
         {
             return -1;
         }
