@@ -181,6 +181,10 @@ class CallUnitProp : UnitProp
     public override UnitProp Clone()
     {
         CallUnitProp unit = new CallUnitProp();
+        unit._uid = _uid;
+        unit._figureID = _figureID;
+        unit._level = _level;
+        unit._skinIdx = _skinIdx;
 
         foreach (int key in _skillDic.Keys)
         {
