@@ -72,7 +72,7 @@ class ItemProp
             {
                 return null;
             }
-            return EquipConfig.dic.ContainsKey(ID) ? EquipConfig.dic[Conf.equipRefID] : null;
+            return EquipConfig.dic.ContainsKey(Conf.equipRefID) ? EquipConfig.dic[Conf.equipRefID] : null;
         }
     }
 
@@ -217,7 +217,7 @@ class ItemProp
                 {
                     middleItemDic.Add(prop.ID, 1);
                 }
-                prop.QueryMixItemCostDic(dic, isteaddic, middleItemDic, needCount);
+                prop.QueryMixItemCostDic(dic, isteaddic, middleItemDic, needCount * count);
             }
         }
     }
