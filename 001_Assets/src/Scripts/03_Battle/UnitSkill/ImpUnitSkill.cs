@@ -276,7 +276,7 @@ internal class ImpUnitSkill
             beAttackerEpAddPoint += impSkill.targetEPRet;
         }
 
-        if (trgHpCurHurt < 0)
+        if (!dodge && trgHpCurHurt < 0)
         {
             if (m_UnitSkill.aSkillConf.skillPropType == (int) SkillPropType.Physic)
             {
@@ -343,7 +343,7 @@ internal class ImpUnitSkill
         {
             target.aUnitBrain.BeHurted((int) (-trgHpCurHurt), m_UnitSkill.aSkillOwner, this, crt);
         }
-        else
+        else if (trgHpCurHurt >= 0)
         {
             ChangeHp((int) trgCurHpChgPoint, target, crt);
         }
