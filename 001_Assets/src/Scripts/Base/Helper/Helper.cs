@@ -19,7 +19,7 @@ public class Helper : MonoBehaviour
             battle = go.AddComponent<BattleApp>();
         }
 
-        tk2dCamera[] cams = new tk2dCamera[2];
+        tk2dCamera[] cams = new tk2dCamera[3];
         battle.Cameras = cams;
 
         go = GameObject.Find("tk2dCamera");
