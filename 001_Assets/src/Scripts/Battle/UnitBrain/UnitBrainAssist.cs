@@ -299,7 +299,10 @@ internal class UnitBrainAssist
         for (int i = 0; i < aSkills.Length; i++)
         {
             UnitSkill result = aSkills[i];
-            return result;
+            if (result.aSkillConf.skillType == (int)skillType)
+            {
+                return result;
+            }
         }
         return null;
     }
