@@ -122,7 +122,7 @@ internal class BattleMgr : IUpdate
             Win();
             SwitchStateBattle(StateBattle.Win);
         }
-        if (m_BattleUnit.aRightCount > 0 && m_BattleUnit.aLeftCount < 0)
+        if (m_BattleUnit.aRightCount > 0 && m_BattleUnit.aLeftCount == 0)
         {
             SwitchStateBattle(StateBattle.Loss);
         }
