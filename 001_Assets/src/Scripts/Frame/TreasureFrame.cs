@@ -646,7 +646,8 @@ class TreasureFrame : BaseFrame
             {
                 case 0:
                     Debug.LogError("Not Support Award Yet.");
-                    break;
+                    ++nowIndex;
+                    continue;
                 case 1:
                     newObject = UFRuntime.Instantiate(App.UI.Root.ItemIconTmp.gameObject, true);
                     SysUtil.ClearUIEventListenerDelegate(newObject);
