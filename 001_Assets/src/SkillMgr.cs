@@ -51,7 +51,7 @@ class SkillMgr
                 skillList = m_unitSkillDic[skill.aSkillOwner];
                 if (skillList.Contains(skill))
                 {
-                    break;
+                    continue;
                 }
                 skill.InitRandomValue(null);
 
