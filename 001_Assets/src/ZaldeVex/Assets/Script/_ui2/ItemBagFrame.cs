@@ -151,9 +151,13 @@ class ItemBagFrame : BaseFrame
 		else
 		{
 			// 创建新的物件
-			clone = App.UI.InsItemIconTmp(Script.OffsetGrid.transform, Script.OffsetGrid.gameObject.layer);
-			SysUtil.GetComponent<UIDragPanelContents>(clone).draggablePanel = _dragPanel;
-			_itemObjs.Add(clone);
+			do
+			{
+				clone = App.UI.InsItemIconTmp(Script.OffsetGrid.transform, Script.OffsetGrid.gameObject.layer);
+				SysUtil.GetComponent<UIDragPanelContents>(clone).draggablePanel = _dragPanel;
+				clone.SetActive(false);
+				_itemObjs.Add(clone);
+			} while (_itemObjs.Count <= idx);
 		}
 
 		clone.name = objName;
