@@ -80,6 +80,7 @@ class ResCollection {
     public void Resume() {
         if (m_Anis != null) {
             foreach (var item in m_Anis) {
+                if (item as UnityEngine.Object == null) continue;
                 item.Resume();
             }
         }
