@@ -87,7 +87,7 @@ public class PVEGroupConfig
 				for(int index=0; index < words.Length ; ++index)
 				{
 					if(words[index] == string.Empty) continue;
-					newData.pvePos[index]=Convert.ToSingle( words[index].Trim() );
+					newData.pvePos[index]=Convert.ToSingle( words[index].Trim(), System.Globalization.CultureInfo.InvariantCulture );
 				}
 				if(sps[9] == string.Empty)
 				{
