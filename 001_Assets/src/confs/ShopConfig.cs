@@ -92,7 +92,7 @@ public class ShopConfig
 				newData.name=sps[1];
 				newData.lvRequired=Convert.ToInt32( sps[2]==string.Empty?"0":sps[2].Trim() );
 				newData.openType=Convert.ToInt32( sps[3]==string.Empty?"0":sps[3].Trim() );
-				newData.openProbability=Convert.ToDouble( sps[4]==string.Empty?"0":sps[4].Trim() );
+				newData.openProbability=Convert.ToDouble( sps[4]==string.Empty?"0":sps[4].Trim(), System.Globalization.CultureInfo.InvariantCulture );
 				if(sps[5] == string.Empty)
 				{
 					words = new string[0];
