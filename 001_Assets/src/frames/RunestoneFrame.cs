@@ -240,6 +240,8 @@ class RunestoneFrame : BaseFrame
                 temp.onClick = (go) =>
                 {
                     int index = int.Parse(go.name);
+                    if (mSelectedHero == null)
+                        return;
                     if (mSelectedHero.SkinAddedLevel < mSelectedHero.Conf.runeLvRequired[index])
                     {
                         //文字提示
