@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityFramework.Resource;
 
 [System.Serializable]
@@ -73,7 +74,7 @@ public class BattleInitConfig
 				{
 					if(temp[j] == string.Empty)
 						continue;
-					c.offsetX[j] = Convert.ToSingle(temp[j].Trim()); 
+					c.offsetX[j] = Convert.ToSingle(temp[j].Trim(), CultureInfo.InvariantCulture); 
 				}
 				if (cells[2] == string.Empty)
 					temp = new string[0];
@@ -84,7 +85,7 @@ public class BattleInitConfig
 				{
 					if(temp[j] == string.Empty)
 						continue;
-					c.offsetY[j] = Convert.ToSingle(temp[j].Trim()); 
+					c.offsetY[j] = Convert.ToSingle(temp[j].Trim(), CultureInfo.InvariantCulture); 
 				}
 				c.pubCD = Convert.ToInt32((cells[3]==string.Empty)?"0":cells[3].Trim()); 
 				c.moveSpd = Convert.ToInt32((cells[4]==string.Empty)?"0":cells[4].Trim()); 
