@@ -16,7 +16,10 @@ namespace tutorial
                 Singleton<TutorialManager>.Get().TutorialFrame.HideDialogue();
             }
 
-            BattleApp.aBattle.Resume();
+            if (BattleApp.aBattle != null)
+            {
+                BattleApp.aBattle.Resume();
+            }
 
             BattleState bState = App.State.ActivedState as BattleState;
             if (bState != null)
@@ -64,7 +67,10 @@ namespace tutorial
             DialogureGroupConfig dgConf = DialogureGroupConfig.dic[m_dialogueGroupID];
             ShowDialogue(dgConf, 0);
 
-            BattleApp.aBattle.Pause();
+            if (BattleApp.aBattle != null)
+            {
+                BattleApp.aBattle.Pause();
+            }
 
             BattleState bState = App.State.ActivedState as BattleState;
             if (bState != null)
