@@ -41,7 +41,8 @@ public class ResPathManager
             ResPersistentBasePath = "file:///" + Application.persistentDataPath + "/res/";
             PlatformFolder = "android/";
         }
-        else if (Application.platform == RuntimePlatform.WindowsWebPlayer)
+        else if (Application.platform == RuntimePlatform.WindowsWebPlayer ||
+                 Application.platform == RuntimePlatform.OSXWebPlayer)
         {
             ResPackageBasePath = Application.dataPath + "/";
             ResPersistentBasePath = ResPackageBasePath;
