@@ -9,6 +9,7 @@ internal class SceneMgr
     private Dictionary<SceneID, IScene> _sceneDic = new Dictionary<SceneID, IScene>();
     private SceneID activedID;
     private AsyncOperation _loadOperation = null;
+    private IEnumerator _loadRoutine = null;
     private string _reqPath = string.Empty;
 
     public IScene ActivedScene
@@ -62,7 +63,8 @@ internal class SceneMgr
     void OnResLoaded(string scenePath)
     {
         _reqPath = string.Empty;
-        App.Instance.StartCoroutine(LoadLevelAsync(GetSceneName(scenePath)));
+        _loadRoutine = LoadLevelAsync(GetSceneName(scenePath));
+        App.Instance.StartCoroutine(_loadRoutine);
     }
 
     void DestroyActivedScene()
@@ -75,7 +77,7 @@ internal class SceneMgr
 
         if (_loadOperation != null)
         {
-            App.Instance.StopCoroutine("LoadLevelAsync");
+            App.Instance.StopCoroutine(_loadRoutine);
             _loadOperation = null;
         }
 
