@@ -274,6 +274,9 @@ class Buff : IUpdate
             }
             if (count >= m_BuffConf.overLayCount)
             {
+                firstBuff.m_EndBuffTag = true;
+                firstBuff.DeInit(true, true);
+                BattleApp.aBuff.RemoveBuff(firstBuff);
                 target.aBuffList.Remove(firstBuff);
             }
             OnAddBuffToBevUnit(target);
