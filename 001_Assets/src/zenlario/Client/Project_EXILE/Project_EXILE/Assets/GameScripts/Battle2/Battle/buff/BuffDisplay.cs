@@ -30,7 +30,7 @@ class BuffDisplay
 
     public void BuffEnd()
     {
-        if (m_BuffResLoader.aAnis == null || m_Tk2dAniPlayingIdx >= m_BuffResLoader.aAnis.Length)
+        if (m_BuffResLoader == null || m_BuffResLoader.aAnis == null || m_Tk2dAniPlayingIdx >= m_BuffResLoader.aAnis.Length)
         {
             DeInit();
             m_SkillBuff.DeInit(false, true);
@@ -72,12 +72,12 @@ class BuffDisplay
 
     public Vector3 GetPos()
     {
-        return m_BuffResLoader.GetIdx0Pos();
+        return m_BuffResLoader != null ? m_BuffResLoader.GetIdx0Pos() : m_WorldBuffPos;
     }
 
     public void DeInit()
     {
-        m_BuffResLoader.Destroy();
+        if (m_BuffResLoader != null) m_BuffResLoader.Destroy();
     }
 
     protected virtual void OnAniLoaded(int confIdx)
@@ -126,12 +126,12 @@ class BuffDisplay
 
     public void Pause()
     {
-        m_BuffResLoader.Pause();
+        if (m_BuffResLoader != null) m_BuffResLoader.Pause();
     }
 
     public void Resume()
     {
-        m_BuffResLoader.Resume();
+        if (m_BuffResLoader != null) m_BuffResLoader.Resume();
     }
 
 }
