@@ -57,7 +57,7 @@ public class PropTypes
             PropTypes newData = new PropTypes();
 				newData.id=Convert.ToInt32( sps[0]==string.Empty?"0":sps[0].Trim() );
 				newData.desc=sps[1];
-				newData.combatParam=Convert.ToDouble( sps[2]==string.Empty?"0":sps[2].Trim() );
+				newData.combatParam=Convert.ToDouble( sps[2]==string.Empty?"0":sps[2].Trim() , System.Globalization.CultureInfo.InvariantCulture);
 				dic.Add(newData.id, newData);
 				arr.Add(newData);
 			}

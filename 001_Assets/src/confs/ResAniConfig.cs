@@ -111,7 +111,7 @@ public class ResAniConfig
 					newData.aniResType[index]=Convert.ToInt32( words[index].Trim() );
 				}
 				newData.wrapMode=Convert.ToInt32( sps[4]==string.Empty?"0":sps[4].Trim() );
-				newData.playTime=Convert.ToDouble( sps[5]==string.Empty?"0":sps[5].Trim() );
+				newData.playTime=Convert.ToDouble( sps[5]==string.Empty?"0":sps[5].Trim() , System.Globalization.CultureInfo.InvariantCulture);
 				string noParentStr  =  (sps[6]== string.Empty ? "0" : sps[6].Trim() =="1"?"1":"0"); 
 				newData.noParent = noParentStr=="1"?true:false;
 				

@@ -114,7 +114,7 @@ public class BattleSceneConfig
 				{
 					if(temp[j] == string.Empty)
 						continue;
-					c.sceneBgs1MoveSpd[j] = Convert.ToSingle(temp[j].Trim()); 
+					c.sceneBgs1MoveSpd[j] = Convert.ToSingle(temp[j].Trim(), System.Globalization.CultureInfo.InvariantCulture); 
 				}
 				if (cells[7] == string.Empty)
 					temp = new string[0];
@@ -125,7 +125,7 @@ public class BattleSceneConfig
 				{
 					if(temp[j] == string.Empty)
 						continue;
-					c.sceneBgs2MoveSpd[j] = Convert.ToSingle(temp[j].Trim()); 
+					c.sceneBgs2MoveSpd[j] = Convert.ToSingle(temp[j].Trim(), System.Globalization.CultureInfo.InvariantCulture); 
 				}
 				if (cells[8] == string.Empty)
 					temp = new string[0];
@@ -136,7 +136,7 @@ public class BattleSceneConfig
 				{
 					if(temp[j] == string.Empty)
 						continue;
-					c.sceneBgs3MoveSpd[j] = Convert.ToSingle(temp[j].Trim()); 
+					c.sceneBgs3MoveSpd[j] = Convert.ToSingle(temp[j].Trim(), System.Globalization.CultureInfo.InvariantCulture); 
 				}
 				if (cells[9] == string.Empty)
 					temp = new string[0];

@@ -83,7 +83,7 @@ public class BossDataConfig
 				c.reviveTime = Convert.ToInt32((cells[5]==string.Empty)?"0":cells[5].Trim()); 
 				c.boostCoinCost = Convert.ToInt32((cells[6]==string.Empty)?"0":cells[6].Trim()); 
 				c.reviveGoldCost = Convert.ToInt32((cells[7]==string.Empty)?"0":cells[7].Trim()); 
-				c.boostPerLv = Convert.ToDouble((cells[8]==string.Empty)?"0":cells[8].Trim()); 
+				c.boostPerLv = Convert.ToDouble((cells[8]==string.Empty)?"0":cells[8].Trim(), System.Globalization.CultureInfo.InvariantCulture); 
 				if (cells[9] == string.Empty)
 					temp = new string[0];
 				else
@@ -104,7 +104,7 @@ public class BossDataConfig
 				{
 					if(temp[j] == string.Empty)
 						continue;
-					c.baseProps[j] = Convert.ToSingle(temp[j].Trim()); 
+					c.baseProps[j] = Convert.ToSingle(temp[j].Trim(), System.Globalization.CultureInfo.InvariantCulture); 
 				}
 				if (cells[11] == string.Empty)
 					temp = new string[0];
@@ -115,7 +115,7 @@ public class BossDataConfig
 				{
 					if(temp[j] == string.Empty)
 						continue;
-					c.propPerLvs[j] = Convert.ToSingle(temp[j].Trim()); 
+					c.propPerLvs[j] = Convert.ToSingle(temp[j].Trim(), System.Globalization.CultureInfo.InvariantCulture); 
 				}
 				if (cells[12] == string.Empty)
 					temp = new string[0];

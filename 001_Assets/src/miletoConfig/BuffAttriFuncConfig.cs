@@ -51,8 +51,8 @@ public class BuffAttriFuncConfig
                 BuffAttriFuncConfig c = new BuffAttriFuncConfig();
 				c.id = Convert.ToInt32((cells[0]==string.Empty)?"0":cells[0].Trim()); 
 				c.propType = Convert.ToInt32((cells[1]==string.Empty)?"0":cells[1].Trim()); 
-				c.propBaseValue = Convert.ToDouble((cells[2]==string.Empty)?"0":cells[2].Trim()); 
-				c.propGrownValue = Convert.ToDouble((cells[3]==string.Empty)?"0":cells[3].Trim()); 
+				c.propBaseValue = Convert.ToDouble((cells[2]==string.Empty)?"0":cells[2].Trim(), System.Globalization.CultureInfo.InvariantCulture); 
+				c.propGrownValue = Convert.ToDouble((cells[3]==string.Empty)?"0":cells[3].Trim(), System.Globalization.CultureInfo.InvariantCulture); 
                 
                 dic.Add(c.id, c);
                 BuffAttriFuncConfig.arr.Add(c);

@@ -53,10 +53,10 @@ using System;
 					
 					one.id = System.Convert.ToInt32(fields[0]==string.Empty?"0":fields[0].Trim());
 					one.trajectoryTypeId = System.Convert.ToInt32(fields[ 1 ]==string.Empty?"0":fields[ 1 ].Trim());
-					one.trajectorySpeed = System.Convert.ToSingle(fields[ 2 ]==string.Empty?"0":fields[ 2 ].Trim());
+					one.trajectorySpeed = System.Convert.ToSingle(fields[ 2 ]==string.Empty?"0":fields[ 2 ].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 					one.rotation = (fields[ 3 ]==string.Empty?false:fields[ 3 ].Trim()=="1");
-					one.acc = System.Convert.ToSingle(fields[ 4 ]==string.Empty?"0":fields[ 4 ].Trim());
-					one.delayTime = System.Convert.ToSingle(fields[ 5 ]==string.Empty?"0":fields[ 5 ].Trim());
+					one.acc = System.Convert.ToSingle(fields[ 4 ]==string.Empty?"0":fields[ 4 ].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+					one.delayTime = System.Convert.ToSingle(fields[ 5 ]==string.Empty?"0":fields[ 5 ].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 					one.useTargetPos = System.Convert.ToInt32(fields[ 6 ]==string.Empty?"0":fields[ 6 ].Trim());
 					string[] _targetPosOffset;	
 					if(fields[7] == string.Empty){
@@ -67,7 +67,7 @@ using System;
 					one.targetPosOffset = new float[_targetPosOffset.Length];
 					for(int j=0;j< _targetPosOffset.Length;j++){
 						if(_targetPosOffset[j]==string.Empty) continue;
-						one.targetPosOffset[ j ] = System.Convert.ToSingle(_targetPosOffset[j].Trim());
+						one.targetPosOffset[ j ] = System.Convert.ToSingle(_targetPosOffset[j].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 					}
 					string[] _beginPosOffset;	
 					if(fields[8] == string.Empty){
@@ -78,7 +78,7 @@ using System;
 					one.beginPosOffset = new float[_beginPosOffset.Length];
 					for(int j=0;j< _beginPosOffset.Length;j++){
 						if(_beginPosOffset[j]==string.Empty) continue;
-						one.beginPosOffset[ j ] = System.Convert.ToSingle(_beginPosOffset[j].Trim());
+						one.beginPosOffset[ j ] = System.Convert.ToSingle(_beginPosOffset[j].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 					}
 					
 					dic.Add(one.id,one);

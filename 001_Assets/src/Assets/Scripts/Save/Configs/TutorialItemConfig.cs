@@ -109,7 +109,7 @@ using System;
 					one.tipOffset = new float[_tipOffset.Length];
 					for(int j=0;j< _tipOffset.Length;j++){
 						if(_tipOffset[j]==string.Empty) continue;
-						one.tipOffset[ j ] = System.Convert.ToSingle(_tipOffset[j].Trim());
+						one.tipOffset[ j ] = System.Convert.ToSingle(_tipOffset[j].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 					}
 					one.tipAnimDir = System.Convert.ToInt32(fields[ 14 ]==string.Empty?"0":fields[ 14 ].Trim());
 					

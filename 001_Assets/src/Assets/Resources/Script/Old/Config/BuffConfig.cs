@@ -88,8 +88,8 @@ public class BuffConfig {
                 d.desc = fieldArr[3];
                 d.isAdvanceBuff = (fieldArr[4] == string.Empty ? false : fieldArr[4].Trim() == "1" ? true : false);
                 d.targetSelectorId = System.Convert.ToInt32(fieldArr[5] == string.Empty ? "0" : fieldArr[5].Trim());
-                d.timeLength = System.Convert.ToDouble(fieldArr[6] == string.Empty ? "0" : fieldArr[6].Trim());
-                d.triggerSpace = System.Convert.ToDouble(fieldArr[7] == string.Empty ? "0" : fieldArr[7].Trim());
+                d.timeLength = System.Convert.ToDouble(fieldArr[6] == string.Empty ? "0" : fieldArr[6].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+                d.triggerSpace = System.Convert.ToDouble(fieldArr[7] == string.Empty ? "0" : fieldArr[7].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 d.triggerInInit = (fieldArr[8] == string.Empty ? false : fieldArr[8].Trim() == "1" ? true : false);
                 if (fieldArr[9] == string.Empty) {
                     fieldEx = new string[0];

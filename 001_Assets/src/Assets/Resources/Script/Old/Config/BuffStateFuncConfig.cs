@@ -95,9 +95,9 @@ public class BuffStateFuncConfig {
                 for (int i = 0; i < fieldEx.Length; ++i) {
                     if (fieldEx[i] == string.Empty)
                         continue;
-                    d.color[i] = System.Convert.ToSingle(fieldEx[i].Trim());
+                    d.color[i] = System.Convert.ToSingle(fieldEx[i].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
-                d.scale = System.Convert.ToDouble(fieldArr[11] == string.Empty ? "0" : fieldArr[11].Trim());
+                d.scale = System.Convert.ToDouble(fieldArr[11] == string.Empty ? "0" : fieldArr[11].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 d.stateAniName = fieldArr[12];
                 if (fieldArr[13] == string.Empty) {
                     fieldEx = new string[0];
@@ -124,7 +124,7 @@ public class BuffStateFuncConfig {
                 }
                 d.forbidHp = (fieldArr[16] == string.Empty ? false : fieldArr[16].Trim() == "1" ? true : false);
                 d.canBreak = (fieldArr[17] == string.Empty ? false : fieldArr[17].Trim() == "1" ? true : false);
-                d.capacity = System.Convert.ToDouble(fieldArr[18] == string.Empty ? "0" : fieldArr[18].Trim());
+                d.capacity = System.Convert.ToDouble(fieldArr[18] == string.Empty ? "0" : fieldArr[18].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 dic.Add(d.id, d);
                 arr.Add(d);
             }

@@ -134,7 +134,7 @@ public class BulletConfig {
                 d.anchorType = System.Convert.ToInt32(fieldArr[15] == string.Empty ? "0" : fieldArr[15].Trim());
                 d.traWall = (fieldArr[16] == string.Empty ? false : fieldArr[16].Trim() == "1" ? true : false);
                 d.forbidShadowY = (fieldArr[17] == string.Empty ? false : fieldArr[17].Trim() == "1" ? true : false);
-                d.triggerTimer = System.Convert.ToDouble(fieldArr[18] == string.Empty ? "0" : fieldArr[18].Trim());
+                d.triggerTimer = System.Convert.ToDouble(fieldArr[18] == string.Empty ? "0" : fieldArr[18].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 dic.Add(d.id, d);
                 arr.Add(d);
             }

@@ -76,13 +76,13 @@ public class CampConfig {
                 var d = new CampConfig();
                 d.id = System.Convert.ToInt32(fieldArr[0] == string.Empty ? "0" : fieldArr[0].Trim());
                 d.desc = fieldArr[1];
-                d.combatParamA = System.Convert.ToDouble(fieldArr[2] == string.Empty ? "0" : fieldArr[2].Trim());
-                d.combatParamB = System.Convert.ToDouble(fieldArr[3] == string.Empty ? "0" : fieldArr[3].Trim());
-                d.combatParamC = System.Convert.ToDouble(fieldArr[4] == string.Empty ? "0" : fieldArr[4].Trim());
+                d.combatParamA = System.Convert.ToDouble(fieldArr[2] == string.Empty ? "0" : fieldArr[2].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+                d.combatParamB = System.Convert.ToDouble(fieldArr[3] == string.Empty ? "0" : fieldArr[3].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+                d.combatParamC = System.Convert.ToDouble(fieldArr[4] == string.Empty ? "0" : fieldArr[4].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 d.coin = System.Convert.ToInt32(fieldArr[5] == string.Empty ? "0" : fieldArr[5].Trim());
                 d.coinLvEx = System.Convert.ToInt32(fieldArr[6] == string.Empty ? "0" : fieldArr[6].Trim());
                 d.campScore = System.Convert.ToInt32(fieldArr[7] == string.Empty ? "0" : fieldArr[7].Trim());
-                d.heroRate = System.Convert.ToDouble(fieldArr[8] == string.Empty ? "0" : fieldArr[8].Trim());
+                d.heroRate = System.Convert.ToDouble(fieldArr[8] == string.Empty ? "0" : fieldArr[8].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 if (fieldArr[9] == string.Empty) {
                     fieldEx = new string[0];
                 } else { 
@@ -137,7 +137,7 @@ public class CampConfig {
                 for (int i = 0; i < fieldEx.Length; ++i) {
                     if (fieldEx[i] == string.Empty)
                         continue;
-                    d.stagePos[i] = System.Convert.ToSingle(fieldEx[i].Trim());
+                    d.stagePos[i] = System.Convert.ToSingle(fieldEx[i].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 d.boxIcon = fieldArr[15];
                 if (fieldArr[16] == string.Empty) {
@@ -149,7 +149,7 @@ public class CampConfig {
                 for (int i = 0; i < fieldEx.Length; ++i) {
                     if (fieldEx[i] == string.Empty)
                         continue;
-                    d.boxPos[i] = System.Convert.ToSingle(fieldEx[i].Trim());
+                    d.boxPos[i] = System.Convert.ToSingle(fieldEx[i].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 d.scene = System.Convert.ToInt32(fieldArr[17] == string.Empty ? "0" : fieldArr[17].Trim());
                 dic.Add(d.id, d);

@@ -81,7 +81,7 @@ public class DemoBattleConfig {
                 for (int i = 0; i < fieldEx.Length; ++i) {
                     if (fieldEx[i] == string.Empty)
                         continue;
-                    d.epAddTicks[i] = System.Convert.ToSingle(fieldEx[i].Trim());
+                    d.epAddTicks[i] = System.Convert.ToSingle(fieldEx[i].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 if (fieldArr[7] == string.Empty) {
                     fieldEx = new string[0];

@@ -70,7 +70,7 @@ public class EquipConfig {
                 for (int i = 0; i < fieldEx.Length; ++i) {
                     if (fieldEx[i] == string.Empty)
                         continue;
-                    d.propValues[i] = System.Convert.ToDouble(fieldEx[i].Trim());
+                    d.propValues[i] = System.Convert.ToDouble(fieldEx[i].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 if (fieldArr[6] == string.Empty) {
                     fieldEx = new string[0];
@@ -92,7 +92,7 @@ public class EquipConfig {
                 for (int i = 0; i < fieldEx.Length; ++i) {
                     if (fieldEx[i] == string.Empty)
                         continue;
-                    d.enchantValues[i] = System.Convert.ToDouble(fieldEx[i].Trim());
+                    d.enchantValues[i] = System.Convert.ToDouble(fieldEx[i].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 d.enchantCoinCost = System.Convert.ToInt32(fieldArr[8] == string.Empty ? "0" : fieldArr[8].Trim());
                 d.enchantGoldCost = System.Convert.ToInt32(fieldArr[9] == string.Empty ? "0" : fieldArr[9].Trim());

@@ -39,7 +39,7 @@ public class FightConstParam {
                 }
                 var d = new FightConstParam();
                 d.id = System.Convert.ToInt32(fieldArr[0] == string.Empty ? "0" : fieldArr[0].Trim());
-                d.constparameter = System.Convert.ToSingle(fieldArr[1] == string.Empty ? "0" : fieldArr[1].Trim());
+                d.constparameter = System.Convert.ToSingle(fieldArr[1] == string.Empty ? "0" : fieldArr[1].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 dic.Add(d.id, d);
                 arr.Add(d);
             }

@@ -114,7 +114,7 @@ public class FigureUnitConfig {
                 for (int i = 0; i < fieldEx.Length; ++i) {
                     if (fieldEx[i] == string.Empty)
                         continue;
-                    d.unitInitPos[i] = System.Convert.ToSingle(fieldEx[i].Trim());
+                    d.unitInitPos[i] = System.Convert.ToSingle(fieldEx[i].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 if (fieldArr[8] == string.Empty) {
                     fieldEx = new string[0];
@@ -125,10 +125,10 @@ public class FigureUnitConfig {
                 for (int i = 0; i < fieldEx.Length; ++i) {
                     if (fieldEx[i] == string.Empty)
                         continue;
-                    d.unitSize[i] = System.Convert.ToSingle(fieldEx[i].Trim());
+                    d.unitSize[i] = System.Convert.ToSingle(fieldEx[i].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
-                d.uiScale = System.Convert.ToDouble(fieldArr[9] == string.Empty ? "0" : fieldArr[9].Trim());
-                d.battleScale = System.Convert.ToSingle(fieldArr[10] == string.Empty ? "0" : fieldArr[10].Trim());
+                d.uiScale = System.Convert.ToDouble(fieldArr[9] == string.Empty ? "0" : fieldArr[9].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+                d.battleScale = System.Convert.ToSingle(fieldArr[10] == string.Empty ? "0" : fieldArr[10].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 if (fieldArr[11] == string.Empty) {
                     fieldEx = new string[0];
                 } else { 
@@ -138,7 +138,7 @@ public class FigureUnitConfig {
                 for (int i = 0; i < fieldEx.Length; ++i) {
                     if (fieldEx[i] == string.Empty)
                         continue;
-                    d.topAnchor[i] = System.Convert.ToSingle(fieldEx[i].Trim());
+                    d.topAnchor[i] = System.Convert.ToSingle(fieldEx[i].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 if (fieldArr[12] == string.Empty) {
                     fieldEx = new string[0];
@@ -149,7 +149,7 @@ public class FigureUnitConfig {
                 for (int i = 0; i < fieldEx.Length; ++i) {
                     if (fieldEx[i] == string.Empty)
                         continue;
-                    d.topLeftAnchor[i] = System.Convert.ToSingle(fieldEx[i].Trim());
+                    d.topLeftAnchor[i] = System.Convert.ToSingle(fieldEx[i].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 if (fieldArr[13] == string.Empty) {
                     fieldEx = new string[0];
@@ -160,7 +160,7 @@ public class FigureUnitConfig {
                 for (int i = 0; i < fieldEx.Length; ++i) {
                     if (fieldEx[i] == string.Empty)
                         continue;
-                    d.topRightAnchor[i] = System.Convert.ToSingle(fieldEx[i].Trim());
+                    d.topRightAnchor[i] = System.Convert.ToSingle(fieldEx[i].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 if (fieldArr[14] == string.Empty) {
                     fieldEx = new string[0];
@@ -171,7 +171,7 @@ public class FigureUnitConfig {
                 for (int i = 0; i < fieldEx.Length; ++i) {
                     if (fieldEx[i] == string.Empty)
                         continue;
-                    d.leftAnchor[i] = System.Convert.ToSingle(fieldEx[i].Trim());
+                    d.leftAnchor[i] = System.Convert.ToSingle(fieldEx[i].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 if (fieldArr[15] == string.Empty) {
                     fieldEx = new string[0];
@@ -182,7 +182,7 @@ public class FigureUnitConfig {
                 for (int i = 0; i < fieldEx.Length; ++i) {
                     if (fieldEx[i] == string.Empty)
                         continue;
-                    d.rightAnchor[i] = System.Convert.ToSingle(fieldEx[i].Trim());
+                    d.rightAnchor[i] = System.Convert.ToSingle(fieldEx[i].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 if (fieldArr[16] == string.Empty) {
                     fieldEx = new string[0];
@@ -193,7 +193,7 @@ public class FigureUnitConfig {
                 for (int i = 0; i < fieldEx.Length; ++i) {
                     if (fieldEx[i] == string.Empty)
                         continue;
-                    d.midAnchor[i] = System.Convert.ToSingle(fieldEx[i].Trim());
+                    d.midAnchor[i] = System.Convert.ToSingle(fieldEx[i].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 d.heroVoice = fieldArr[17];
                 d.deadSeName = fieldArr[18];

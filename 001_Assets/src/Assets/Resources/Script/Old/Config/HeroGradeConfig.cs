@@ -73,7 +73,7 @@ public class HeroGradeConfig {
                 for (int i = 0; i < fieldEx.Length; ++i) {
                     if (fieldEx[i] == string.Empty)
                         continue;
-                    d.propValues[i] = System.Convert.ToDouble(fieldEx[i].Trim());
+                    d.propValues[i] = System.Convert.ToDouble(fieldEx[i].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 if (fieldArr[4] == string.Empty) {
                     fieldEx = new string[0];

@@ -50,7 +50,7 @@ public class HeroSkinConfig {
                 for (int i = 0; i < fieldEx.Length; ++i) {
                     if (fieldEx[i] == string.Empty)
                         continue;
-                    d.scaleRate[i] = System.Convert.ToSingle(fieldEx[i].Trim());
+                    d.scaleRate[i] = System.Convert.ToSingle(fieldEx[i].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 if (fieldArr[2] == string.Empty) {
                     fieldEx = new string[0];

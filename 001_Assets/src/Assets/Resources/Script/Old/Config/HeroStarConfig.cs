@@ -64,7 +64,7 @@ public class HeroStarConfig {
                 for (int i = 0; i < fieldEx.Length; ++i) {
                     if (fieldEx[i] == string.Empty)
                         continue;
-                    d.propGrows[i] = System.Convert.ToDouble(fieldEx[i].Trim());
+                    d.propGrows[i] = System.Convert.ToDouble(fieldEx[i].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 dic.Add(d.id, d);
                 arr.Add(d);

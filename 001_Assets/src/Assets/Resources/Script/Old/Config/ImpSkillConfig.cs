@@ -102,9 +102,9 @@ public class ImpSkillConfig {
                         continue;
                     d.beHitIds[i] = System.Convert.ToInt32(fieldEx[i].Trim());
                 }
-                d.buffHitRate = System.Convert.ToDouble(fieldArr[6] == string.Empty ? "0" : fieldArr[6].Trim());
+                d.buffHitRate = System.Convert.ToDouble(fieldArr[6] == string.Empty ? "0" : fieldArr[6].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 d.callUnitFigureId = System.Convert.ToInt32(fieldArr[7] == string.Empty ? "0" : fieldArr[7].Trim());
-                d.callUnitAttriFixed = System.Convert.ToDouble(fieldArr[8] == string.Empty ? "0" : fieldArr[8].Trim());
+                d.callUnitAttriFixed = System.Convert.ToDouble(fieldArr[8] == string.Empty ? "0" : fieldArr[8].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 d.callUnitEpEqualCaller = (fieldArr[9] == string.Empty ? false : fieldArr[9].Trim() == "1" ? true : false);
                 d.canReplaceCaller = (fieldArr[10] == string.Empty ? false : fieldArr[10].Trim() == "1" ? true : false);
                 d.canBreak = (fieldArr[11] == string.Empty ? false : fieldArr[11].Trim() == "1" ? true : false);
@@ -112,18 +112,18 @@ public class ImpSkillConfig {
                 d.sinceFrameTrigger = System.Convert.ToInt32(fieldArr[13] == string.Empty ? "0" : fieldArr[13].Trim());
                 d.triggerLimit = (fieldArr[14] == string.Empty ? false : fieldArr[14].Trim() == "1" ? true : false);
                 d.isAdvanceImpSkill = (fieldArr[15] == string.Empty ? false : fieldArr[15].Trim() == "1" ? true : false);
-                d.targetEPRet = System.Convert.ToDouble(fieldArr[16] == string.Empty ? "0" : fieldArr[16].Trim());
-                d.skillVam = System.Convert.ToDouble(fieldArr[17] == string.Empty ? "0" : fieldArr[17].Trim());
-                d.skillEPRet = System.Convert.ToDouble(fieldArr[18] == string.Empty ? "0" : fieldArr[18].Trim());
+                d.targetEPRet = System.Convert.ToDouble(fieldArr[16] == string.Empty ? "0" : fieldArr[16].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+                d.skillVam = System.Convert.ToDouble(fieldArr[17] == string.Empty ? "0" : fieldArr[17].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+                d.skillEPRet = System.Convert.ToDouble(fieldArr[18] == string.Empty ? "0" : fieldArr[18].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 d.targetsToBeHits = (fieldArr[19] == string.Empty ? false : fieldArr[19].Trim() == "1" ? true : false);
                 d.targetsToBullets = (fieldArr[20] == string.Empty ? false : fieldArr[20].Trim() == "1" ? true : false);
                 d.skillAddHp = (fieldArr[21] == string.Empty ? false : fieldArr[21].Trim() == "1" ? true : false);
-                d.skillConst = System.Convert.ToDouble(fieldArr[22] == string.Empty ? "0" : fieldArr[22].Trim());
-                d.skillBaseHurt = System.Convert.ToDouble(fieldArr[23] == string.Empty ? "0" : fieldArr[23].Trim());
-                d.skillPerValue = System.Convert.ToDouble(fieldArr[24] == string.Empty ? "0" : fieldArr[24].Trim());
+                d.skillConst = System.Convert.ToDouble(fieldArr[22] == string.Empty ? "0" : fieldArr[22].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+                d.skillBaseHurt = System.Convert.ToDouble(fieldArr[23] == string.Empty ? "0" : fieldArr[23].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+                d.skillPerValue = System.Convert.ToDouble(fieldArr[24] == string.Empty ? "0" : fieldArr[24].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 d.triggerSkillId = System.Convert.ToInt32(fieldArr[25] == string.Empty ? "0" : fieldArr[25].Trim());
                 d.triTriggerCond = System.Convert.ToInt32(fieldArr[26] == string.Empty ? "0" : fieldArr[26].Trim());
-                d.triggerRate = System.Convert.ToDouble(fieldArr[27] == string.Empty ? "0" : fieldArr[27].Trim());
+                d.triggerRate = System.Convert.ToDouble(fieldArr[27] == string.Empty ? "0" : fieldArr[27].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 d.triggerToImpUnitSkillID = System.Convert.ToInt32(fieldArr[28] == string.Empty ? "0" : fieldArr[28].Trim());
                 d.exceptTargets = (fieldArr[29] == string.Empty ? false : fieldArr[29].Trim() == "1" ? true : false);
                 dic.Add(d.id, d);

@@ -41,7 +41,7 @@ public class ImpSkillTriggerCondtionConfig {
                 var d = new ImpSkillTriggerCondtionConfig();
                 d.id = System.Convert.ToInt32(fieldArr[0] == string.Empty ? "0" : fieldArr[0].Trim());
                 d.hpOperator = System.Convert.ToInt32(fieldArr[1] == string.Empty ? "0" : fieldArr[1].Trim());
-                d.hpValue = System.Convert.ToDouble(fieldArr[2] == string.Empty ? "0" : fieldArr[2].Trim());
+                d.hpValue = System.Convert.ToDouble(fieldArr[2] == string.Empty ? "0" : fieldArr[2].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 dic.Add(d.id, d);
                 arr.Add(d);
             }

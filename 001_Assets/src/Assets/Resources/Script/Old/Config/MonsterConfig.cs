@@ -108,7 +108,7 @@ public class MonsterConfig {
                 for (int i = 0; i < fieldEx.Length; ++i) {
                     if (fieldEx[i] == string.Empty)
                         continue;
-                    d.propValues[i] = System.Convert.ToDouble(fieldEx[i].Trim());
+                    d.propValues[i] = System.Convert.ToDouble(fieldEx[i].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 d.initialEp = System.Convert.ToInt32(fieldArr[16] == string.Empty ? "0" : fieldArr[16].Trim());
                 d.coinOnDead = System.Convert.ToInt32(fieldArr[17] == string.Empty ? "0" : fieldArr[17].Trim());
