@@ -454,7 +454,7 @@ class EquipEnhanceframe : BaseFrame
             for (int i = 0; i < eConf.propIDs.Length; i++)
             {
                 bool isDecimal = UnitProp.ShowDecimal((UnitProp.PropDef)eConf.propIDs[i]);
-                int v = i < eConf.propValues.Length ? (int)eConf.propValues[i] : 0;
+                double v = i < eConf.propValues.Length ? eConf.propValues[i] : 0;
                 if (v > 0)
                 {
                     System.Text.StringBuilder sbTemp = (jj % 2 == 0) ? sb : sb1;
