@@ -931,7 +931,7 @@ class TreasureFrame : BaseFrame
                 skills.Add(skillConf.id);
             }
         }
-        for (int i = 0; i < Script.SkillIcons.Length; i++)
+        for (int i = 0; i < Script.SkillIcons.Length && i < skills.Count; i++)
         {
             RefreshSkillIcon(Script.SkillIcons[i], skills[i], false);
         }
