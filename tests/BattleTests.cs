@@ -334,6 +334,7 @@ public class BattleTests
         StartStage(FirstStage, 3);
         Freeze(() =>
         {
+            bool dodgeChecked = false;
             foreach (BevUnit attacker in new[] { Units(UnitLeftOrRight.Left)[0], Units(UnitLeftOrRight.Right)[0] })
             {
                 BevUnit target = Units(attacker.aUnitAttribute.aUnitLOR == UnitLeftOrRight.Left ? UnitLeftOrRight.Right : UnitLeftOrRight.Left)[0];
@@ -362,7 +363,17 @@ public class BattleTests
                 }
                 Assert.InRange(dodged / (double)n, dodgeOdds - 0.03, dodgeOdds + 0.03);
                 Assert.InRange(crits / (double)(n - dodged), critOdds - 0.03, critOdds + 0.03);
+
+                // A hit that shows the dodge takes no HP (the side whose target can dodge).
+                if (dodgeOdds == 0) continue;
+                dodgeChecked = true;
+                int seed = Enumerable.Range(0, 1000).First(s => { UnityEngine.Random.seed = s; return SkillFormula.IsDodge(hit, attacker, target); });
+                double hp = t.CurHP;
+                UnityEngine.Random.seed = seed;
+                hit.OnHurt(target);
+                Assert.Equal(hp, t.CurHP);
             }
+            Assert.True(dodgeChecked);
         });
         LeaveBattle();
     }
@@ -441,6 +452,16 @@ public class BattleTests
             Assert.InRange(ticks, (int)(poison.timeLength / poison.triggerSpace) - 1, (int)(poison.timeLength / poison.triggerSpace));
             GameSession.Step(2f);
             Assert.Equal(after, target.aUnitAttribute.aUnitProp.CurHP);
+
+            // One poison more than overLayCount: the first one stops, the others tick.
+            for (int i = 0; i <= poison.overLayCount; i++)
+            {
+                Factory.CreateBuff(target, skill.aImpSkills[0], poison, target.aPostion);
+                GameSession.Step(0.1f);
+            }
+            Assert.Equal(poison.overLayCount, target.aBuffList.Count(b => b.aBuffConf.id == poison.id));
+            GameSession.Step((float)poison.triggerSpace);
+            Assert.Equal(after + poison.overLayCount * tick, target.aUnitAttribute.aUnitProp.CurHP, 3);
         });
         LeaveBattle();
     }

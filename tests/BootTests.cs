@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -62,16 +63,24 @@ public class BootTests
     public void ConfFactHandsEachTableItsTextAndTurnsAllLoadedWithTheLastOne()
     {
         Assert.True(Boot());
-        ConfFact.LoadAll();
-        Assert.False(ConfFact.AllLoaded);
-        DateTime end = DateTime.Now.AddSeconds(30);
-        while (!ConfFact.AllLoaded)
+        // On a device whose numbers take a decimal comma, as the tables' decimal points are not.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+        try
         {
-            Assert.True(ConfFact.LoadedCount < ConfFact.TotalCount);
-            Assert.True(DateTime.Now < end, "tables still loading");
-            PlayerLoop.Step(1f / 30f);
+            ConfFact.LoadAll();
+            Assert.False(ConfFact.AllLoaded);
+            DateTime end = DateTime.Now.AddSeconds(30);
+            while (!ConfFact.AllLoaded)
+            {
+                Assert.True(ConfFact.LoadedCount < ConfFact.TotalCount);
+                Assert.True(DateTime.Now < end, "tables still loading");
+                PlayerLoop.Step(1f / 30f);
+            }
         }
+        finally { CultureInfo.CurrentCulture = culture; }
         Assert.Equal(ConfFact.TotalCount, ConfFact.LoadedCount);
+        Assert.Equal(0.6, SkillConfig.dic[10011].initCD);
         string[] rows = File.ReadAllText(PackageRes + "/conf/RandNameConfig.dk").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
         Assert.Equal(rows.Length, RandNameConfig.arr.Count);
         Assert.Equal(DesUtil.Decrypt(rows[0]).Split(',')[1], RandNameConfig.arr[0].firstName);
