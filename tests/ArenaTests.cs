@@ -6,7 +6,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The arena and the world boss (issue 8): battles the server stand-in reports and the client plays back.
+// The arena and the world boss: battles the server stand-in reports and the client plays back.
 [Collection("engine")]
 public class ArenaTests
 {

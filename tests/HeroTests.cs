@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Heroes, equipment, skins, items, the team and the player's name and icon (issue 6), played as a player
+// Heroes, equipment, skins, items, the team and the player's name and icon, played as a player
 // plays them: the hall's buttons, the frames, the client's own network code and the game server stand-in
 // in-process (GameSession). A test gives its new player what it needs on the server's copy and logs in
 // again (ShopTests.LoginWith), as the server would have it at the next login.

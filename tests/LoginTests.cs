@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Logging in (issue 5) and the hall (issue 6's HallFrame), played as a player plays them: the login screen,
+// Logging in and the hall (HallFrame), played as a player plays them: the login screen,
 // the sign-in SDK stand-in, the client's own network code and the game server stand-in in-process
 // (GameSession), then the hall's buttons and the server's updates.
 [Collection("engine")]

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Mail, chat and the news ticker (issue 10), played as a player plays them (GameSession: the login screen,
+// Mail, chat and the news ticker, played as a player plays them (GameSession: the login screen,
 // the client's own network code, the server stand-in in-process): the mail box and its welcome mail, the
 // chat room's channels, and the news the server's console sends; then the rules they rest on.
 [Collection("engine")]

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 
-// Runes (issue 9): casting, the bag, breaking down, equipping and upgrading, played through RunestoneFrame and
+// Runes: casting, the bag, breaking down, equipping and upgrading, played through RunestoneFrame and
 // the client's own network code against the game server stand-in in-process (GameSession; ShopTests' helpers).
 [Collection("engine")]
 public class RuneTests

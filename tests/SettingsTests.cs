@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The settings, sound and notifications (issue 10), played as a player plays them (GameSession), and the
+// The settings, sound and notifications, played as a player plays them (GameSession), and the
 // small frames: the login announcement, the expedition's rules. Then the rules: when a notification is due.
 [Collection("engine")]
 public class SettingsTests

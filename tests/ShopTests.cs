@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The shops, the treasure (gacha), the lucky wheel, coin making, vigor and SP, top-up and funds (issue 9),
+// The shops, the treasure (gacha), the lucky wheel, coin making, vigor and SP, top-up and funds,
 // played as a player plays them: the hall's buttons, the frames, the client's own network code and the game
 // server stand-in in-process (GameSession). A test gives its new player what it needs on the server's copy
 // and logs in again, as the server would have it at the next login.

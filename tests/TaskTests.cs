@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 
-// The daily sign, tasks, vitality and events (issue 9), played through their frames against the game
+// The daily sign, tasks, vitality and events, played through their frames against the game
 // server stand-in in-process (GameSession; ShopTests' helpers).
 [Collection("engine")]
 public class TaskTests

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using tutorial;
 
-// The tutorial (issue 11): TutorialManager with the shipped TutorialConfig/TutorialItemConfig tables, its
+// The tutorial: TutorialManager with the shipped TutorialConfig/TutorialItemConfig tables, its
 // TutorialFrame, the hint arrow (UIMgr.ShowHint) and the click gate (InputManager.validateOP), played through
 // the login screen, the first battle, the hall, the stage map and the team screen (GameSession).
 [Collection("engine")]
