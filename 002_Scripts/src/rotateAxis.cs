@@ -22,7 +22,7 @@ public class rotateAxis : MonoBehaviour
 
 	public virtual void Update()
 	{
-		this.transform.Rotate((float)xAxis * Time.deltaTime * speed, (float)yAxis * Time.deltaTime * speed, (float)zAxis * Time.deltaTime * speed, Space.Self);
+		this.transform.Rotate(xAxis * Time.deltaTime * speed, yAxis * Time.deltaTime * speed, zAxis * Time.deltaTime * speed, Space.Self);
 	}
 
 	public virtual void Main()

@@ -69,7 +69,7 @@ internal class Parabola : Trajectory
     {
         m_TraPos.x += Time.deltaTime * m_Vx;
         m_TraPos.y += Time.deltaTime * m_Vy;
-        m_Vy += (float)Time.deltaTime * m_acc;
+        m_Vy += Time.deltaTime * m_acc;
         return m_TraPos;
     }
 

@@ -18,7 +18,7 @@ internal class LoginFrame : BaseFrame
 
     LoginFrameNGUI Script
     {
-        get { return (LoginFrameNGUI)(FrameObj ? FrameObj.GetComponent<LoginFrameNGUI>() : null); }
+        get { return FrameObj ? FrameObj.GetComponent<LoginFrameNGUI>() : null; }
     }
 
     public float LoadingPercent { get; set; }

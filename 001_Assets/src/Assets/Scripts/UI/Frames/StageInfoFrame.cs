@@ -127,7 +127,7 @@ class StageInfoFrame : BaseFrame
                         Debug.LogError("##### " + resetCount);
                         if (resetCount < App.Prop.Player.VIPConf.pveReset1Count)
                         {
-                            string hint2 = string.Format(TextConfig.dic[609].value, (int)PurchaseConfig.dic[Mathf.Min(10, resetCount)].resetAdvancedPve).Replace("\\n", "\n");
+                            string hint2 = string.Format(TextConfig.dic[609].value, PurchaseConfig.dic[Mathf.Min(10, resetCount)].resetAdvancedPve).Replace("\\n", "\n");
                             hint2 += string.Format(TextConfig.dic[2003].value, (App.Prop.Player.VIPConf.pveReset1Count - resetCount) + "/" + App.Prop.Player.VIPConf.pveReset1Count).Replace("\\n", "\n");
                             MsgFrame.ActiveYesNo(hint2, delegate
                             {
@@ -1592,7 +1592,7 @@ class StageInfoFrame : BaseFrame
             // 重置每日限制
             if (!isDailyLimitOk)
             {
-                int price = (int)PurchaseConfig.dic[Mathf.Min(PurchaseConfig.arr.Count - 1, resetCount)].resetAdvancedPve;
+                int price = PurchaseConfig.dic[Mathf.Min(PurchaseConfig.arr.Count - 1, resetCount)].resetAdvancedPve;
                 if (App.Prop.Player.Gold < price)
                 {
                     MsgFrame.ActiveYesNo(TextConfig.dic[501].value, delegate ()
@@ -1640,7 +1640,7 @@ class StageInfoFrame : BaseFrame
                 int buyCount = count - App.Prop.GetItemByID(6301).Count;
                 for (int i = 0; i < buyCount; i++)
                 {
-                    needPrice += (int)PurchaseConfig.dic[Mathf.Min(PurchaseConfig.arr.Count - 1, dailyRaidReset + i)].raidCountPrice;
+                    needPrice += PurchaseConfig.dic[Mathf.Min(PurchaseConfig.arr.Count - 1, dailyRaidReset + i)].raidCountPrice;
                 }
                 if (App.Prop.Player.Gold < needPrice)
                 {
@@ -1680,7 +1680,7 @@ class StageInfoFrame : BaseFrame
 
             for (int i = 0; i < count; i++)
             {
-                price += (int)PurchaseConfig.dic[Mathf.Min(PurchaseConfig.arr.Count - 1, dailyRaidReset + i)].raidCountPrice;
+                price += PurchaseConfig.dic[Mathf.Min(PurchaseConfig.arr.Count - 1, dailyRaidReset + i)].raidCountPrice;
             }
 
             Script.BuyRootObj.SetActive(flag);
@@ -1751,10 +1751,10 @@ class StageInfoFrame : BaseFrame
         int totalPrice = 0;
         for (int i = 0; i < count; i++)
         {
-            totalPrice += (int)PurchaseConfig.dic[Mathf.Min(PurchaseConfig.arr.Count - 1, dailyRaidReset + i)].raidCountPrice;
+            totalPrice += PurchaseConfig.dic[Mathf.Min(PurchaseConfig.arr.Count - 1, dailyRaidReset + i)].raidCountPrice;
         }
 
-        Script.LabPriceLabel.text = ((int)PurchaseConfig.dic[Mathf.Min(PurchaseConfig.arr.Count - 1, dailyRaidReset + count)].raidCountPrice).ToString();
+        Script.LabPriceLabel.text = PurchaseConfig.dic[Mathf.Min(PurchaseConfig.arr.Count - 1, dailyRaidReset + count)].raidCountPrice.ToString();
         Script.LabTotalPriceLabel.text = totalPrice.ToString();
 
         Script.SaleCountLabel.text = count + "/" + maxCount;

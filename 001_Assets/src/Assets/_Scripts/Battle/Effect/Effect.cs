@@ -166,7 +166,7 @@ class Effect
         m_EffectLoader.SetTrans(resAniConf, parent, pos, unitLor, obj, unitZ);
         if (m_UnitSkill == null)
         {
-            NGUITools.SetLayer(obj.aObj, (int)BattleCameraDef.LAYER_TK_2D_UI);
+            NGUITools.SetLayer(obj.aObj, BattleCameraDef.LAYER_TK_2D_UI);
         }
     }
     public void Destroy()

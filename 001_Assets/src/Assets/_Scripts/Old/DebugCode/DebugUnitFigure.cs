@@ -68,7 +68,7 @@ public class DebugUnitFigure : MonoBehaviour
                 GameObject obj = GameObject.CreatePrimitive(PrimitiveType.Cube);
                 obj.transform.position = test1.Position;
                 obj.transform.localScale = new Vector3(100, 100, 1);
-                obj.layer = (int)BattleCameraDef.LAYER_TK_2D_UI;
+                obj.layer = BattleCameraDef.LAYER_TK_2D_UI;
                 m_OBjs.Add(obj);
                 m_list.Add(test1);
             }
