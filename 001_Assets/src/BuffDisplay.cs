@@ -112,8 +112,7 @@ class BuffDisplay
     void CalculateWorldPos()
     {
         Vector2 anchor = OtherUtil.GetUnitAnchor(m_SkillBuff.aTargetUnits[0], m_SkillBuff.aBuffConf.anchorType);
-        Vector3 worldpos = MathUtil.LocalToWorld(m_SkillBuff.aTargetUnits[0].aAniTrans, anchor);
-        m_WorldBuffPos = worldpos; 
+        m_WorldBuffPos = MathUtil.LocalToWorld(m_SkillBuff.aTargetUnits[0].aAniTrans, anchor);
     }
 
     private void PlayTk2dAni()

@@ -22,13 +22,12 @@ public class uvAnimation : MonoBehaviour
 
 	public virtual void Update()
 	{
-		bool flag = true;
-		if (uAxis == flag)
+		if (uAxis)
 		{
 			this.xoffset = Time.time * speed;
 			this.renderer.sharedMaterial.SetTextureOffset("_MainTex", new Vector2(xoffset, yoffset));
 		}
-		if (vAxis != flag)
+		if (!vAxis)
 		{
 			return;
 		}

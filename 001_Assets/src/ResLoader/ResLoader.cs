@@ -209,14 +209,12 @@ namespace ResLoader {
 
         public static AnimatorFx CreateFx(string name) {
             GameObject go = CreateObj(name);
-            AnimatorFx ani = go.AddComponent<AnimatorFx>();
-            return ani;
+            return go.AddComponent<AnimatorFx>();
         }
 
         public static Animator2d Create2d(string name) {
             GameObject go = CreateObj(name);
-            Animator2d ani = go.AddComponent<Animator2d>();
-            return ani;
+            return go.AddComponent<Animator2d>();
         }
 
         private static GameObject CreateObj(string name) {

@@ -32,8 +32,7 @@ namespace tutorial
         {
             try
             {
-                int gid = int.Parse(conf.displayPara[0]);
-                m_dialogueGroupID = gid;
+                m_dialogueGroupID = int.Parse(conf.displayPara[0]);
                 if (DialogureGroupConfig.dic.ContainsKey(m_dialogueGroupID) == false)
                 {
                     Logger.LogError("Invalid m_dialogueGroupID:" + m_dialogueGroupID);

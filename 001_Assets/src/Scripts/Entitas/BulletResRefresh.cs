@@ -21,8 +21,7 @@ class BulletResRefresh
         }
         Vector2 instance = endPos - beginPos;
         float length = (float)Math.Sqrt(instance.sqrMagnitude);
-        float scale = length;
-        RefeshLinkLine(scale, lor);
+        RefeshLinkLine(length, lor);
     }
 
     public void RefeshLinkLine(float scale, UnitLeftOrRight lor)

@@ -152,9 +152,7 @@ class PropMgr
             }
         }
 
-        bool b = App.Prop.Player.Level >= pc.lvRequred && App.Prop.Player.Level >= pgc.lvRequred;
-
-        return b;
+        return App.Prop.Player.Level >= pc.lvRequred && App.Prop.Player.Level >= pgc.lvRequred;
     }
 
     public HeroProp GetHeroByID(int id)

@@ -71,8 +71,7 @@ internal class BattleCamMgr
 
     public Camera GetMainCamera()
     {
-        Camera mainCamera = m_Tk2dCameras[0].GetComponent<Camera>();
-        return mainCamera;
+        return m_Tk2dCameras[0].GetComponent<Camera>();
     }
 
     public static float GetCameraScale()

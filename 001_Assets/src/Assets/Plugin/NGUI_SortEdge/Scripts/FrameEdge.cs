@@ -154,8 +154,7 @@ public class FrameEdge : MonoBehaviour
         {
             if (child.name.StartsWith(startName))
             { result.Add(child); }
-            List<Transform> onlyFind = FindChildrenStartWith(startName, child);
-            result.AddRange(onlyFind);
+            result.AddRange(FindChildrenStartWith(startName, child));
         }
         return result;
     }

@@ -6,16 +6,14 @@ public class DateTimeUtils
     public static DateTime GetDateTimeByUTC(long utcMillis)
     {
         DateTime utcStart = new DateTime(1970, 1, 1);     // UTC开始时间Datetime
-        var c = new DateTime((utcMillis * 10000) + SysConf.TIME_ZONE * 60 * 60 * 10000000L + utcStart.Ticks);
-        return c;
+        return new DateTime((utcMillis * 10000) + SysConf.TIME_ZONE * 60 * 60 * 10000000L + utcStart.Ticks);
     }
 
     public static long GetUtcMsByDateTime(DateTime date)
     {
         DateTime utcStart = new DateTime(1970, 1, 1);
         long Tick = date.Ticks - utcStart.Ticks - SysConf.TIME_ZONE * 60 * 60 * 10000000L;
-        long utcMillis = Tick / 10000;
-        return utcMillis;
+        return Tick / 10000;
     }
 
     public static bool IsSameDay(long utcMillis1, long utcMillis2)

@@ -47,8 +47,7 @@ class Effect
         {
             if (count % 2 == 0)
             {
-                Vector2 tmpPos = MathUtil.GetVec2(pos, count);
-                m_EffectPos[count / 2] = tmpPos;
+                m_EffectPos[count / 2] = MathUtil.GetVec2(pos, count);
                 m_EffectPos[count / 2].z = -1;
             }
             ++count;

@@ -102,8 +102,7 @@ public class DebugBattle : MonoBehaviour
             {
                 state.ResetBattle();
             }
-            var playback = App.Playback.GetLastReplayData();
-            App.Playback.InitData(playback);
+            App.Playback.InitData(App.Playback.GetLastReplayData());
             App.Playback.Play(PlayBackMgr.Mode.Replay);
         }
 

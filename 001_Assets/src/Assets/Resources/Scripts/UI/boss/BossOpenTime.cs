@@ -112,8 +112,7 @@ partial class BossOpenTime : BossFrameLogic
 
             m_AddupTimeLen = 0f;
 
-            HeroBev herb = new HeroBev(this, m_Poss[3], m_Script.footNameObj);
-            m_Heros.Add(herb);
+            m_Heros.Add(new HeroBev(this, m_Poss[3], m_Script.footNameObj));
         }
     }
 

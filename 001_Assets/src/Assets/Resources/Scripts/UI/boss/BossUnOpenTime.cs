@@ -67,8 +67,7 @@ class BossUnOpenTime : BossFrameLogic
             BossDamWrap rankData = m_Wrap.topTen[i];
 
             data = new RankData();
-            int figureId = rankData.figureID == 0 ? HeroConfig.arr[Random.Range(0, HeroConfig.arr.Count)].id : rankData.figureID;
-            data.FigureId = figureId;
+            data.FigureId = rankData.figureID == 0 ? HeroConfig.arr[Random.Range(0, HeroConfig.arr.Count)].id : rankData.figureID;
             data.SkinIdx = rankData.skinIdx;
             data.PlayerName = rankData.playerName;
 
@@ -87,8 +86,7 @@ class BossUnOpenTime : BossFrameLogic
             RankData data = item.Value;
             frmName[idx] = item.Value.PlayerName;
 
-            UnitFigure figure = null;
-            figure = new UnitFigure(item.Value.FigureId, item.Key.ToString(), App.Instance.tk2dBossFrameCam.transform, (dalmetorAni) =>
+            UnitFigure figure = new UnitFigure(item.Value.FigureId, item.Key.ToString(), App.Instance.tk2dBossFrameCam.transform, (dalmetorAni) =>
             {
                 InitFigure(dalmetorAni, idx, (float)FigureUnitConfig.dic[data.FigureId].battleScale);
 

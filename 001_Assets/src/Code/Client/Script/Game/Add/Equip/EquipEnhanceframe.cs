@@ -538,8 +538,7 @@ class EquipEnhanceframe : BaseFrame
         int curExp = m_selectHero.EquipDic[m_selectEquipID];
         EquipConfig eConf = EquipConfig.dic[m_selectEquipID];
         int totalExp = GetTotoalExp(eConf.enchantExps);
-        int leftExp = totalExp - curExp;
-        return leftExp;
+        return totalExp - curExp;
     }
 
     void RefreshExp(int orgExp, int curExp)
