@@ -16,7 +16,7 @@ class ActiveUnitSkill : UnitSkill {
         if (CanPauseGame()) {
             m_Pause = true;
             m_SkillOwner.SetUnitScale(m_SkillOwner, m_SkillOwner.BattleUnitScale*1.5f, false, m_Guid);
-            m_SkillOwner.SetMainSkillLayer(m_SkillOwner.aObj, 14);
+            m_SkillOwner.SetMainSkillLayer(m_SkillOwner.aObj, LayerMgr.TK_MAIN_SKILL);
             BattleApp.aBattle.Pause(m_SkillOwner);
         }
     }
@@ -33,7 +33,7 @@ class ActiveUnitSkill : UnitSkill {
         if (CanPauseGame()) {
             m_Pause = false;
             m_SkillOwner.SetUnitScale(m_SkillOwner, m_SkillOwner.BattleUnitScale, true, m_Guid);
-            m_SkillOwner.SetMainSkillLayer(m_SkillOwner.aObj, 12);
+            m_SkillOwner.SetMainSkillLayer(m_SkillOwner.aObj, LayerMgr.TK_UNIT);
             BattleApp.aBattle.Resume(m_SkillOwner);
         }
     }

@@ -148,7 +148,7 @@ class HeroShowFrame : BaseFrame
 			for (int i = 0; i < s_hero.Conf.otherSkillIDs.Length; i++)
 			{
 				SkillConfig conf = SkillConfig.dic.ContainsKey(s_hero.Conf.otherSkillIDs[i]) ? SkillConfig.dic[s_hero.Conf.otherSkillIDs[i]] : null;
-				if (conf != null && conf.skillType != 3)
+				if (conf != null && conf.skillType != (int)SkillType.NormalAttack)
 				{
 					skillIDs.Add(conf.id);
 				}

@@ -167,7 +167,7 @@ class ItemBagFrame : BaseFrame
 
 		bool select = false;
 		// 如果物品是碎片类型 当碎片足够可选中
-		if (item.Conf.type == 5 || item.Conf.type == 4)
+		if (item.Conf.type == (int)ItemProp.ItemType.SCROLL_FLAG || item.Conf.type == (int)ItemProp.ItemType.EQUIP_FLAG)
 		{
 			if (App.Prop.ItemMixTargetDic.ContainsKey(item.ID))
 			{
@@ -250,7 +250,7 @@ class ItemBagFrame : BaseFrame
 			Script.Desc2Label.transform.localPosition = new Vector3(-140f, 124f - h, -2f);
 
 			// 按钮
-			bool direct = _selectItem.Conf.type == 6 && _selectItem.Conf.useType == 1;
+			bool direct = _selectItem.Conf.type == (int)ItemProp.ItemType.CONSUME && _selectItem.Conf.useType == 1;
 
 			UILabel lb = Script.BtnInfoListener.gameObject.GetComponentInChildren<UILabel>();
 			if (lb)
@@ -264,7 +264,7 @@ class ItemBagFrame : BaseFrame
 					{
 						ComposeHintFrame.ActiveFrame(_selectItem);
 					}
-					else if (_selectItem.Conf.type == 6 && _selectItem.Conf.useType == 1)
+					else if (_selectItem.Conf.type == (int)ItemProp.ItemType.CONSUME && _selectItem.Conf.useType == 1)
 					{
 						ItemUseFrame.ActiveFrame(_selectItem);
 					}

@@ -146,12 +146,12 @@ internal class SkillFormula
         {
             bool isMag = skillConf.skillPropType == (int) SkillPropType.Magic;
 
-            var CRT = GetProp(unit, (UnitProp.PropDef) (isMag ? 10 : 9), impSkill);
+            var CRT = GetProp(unit, isMag ? UnitProp.PropDef.CRT_MAG : UnitProp.PropDef.CRT_PHY, impSkill);
             var isCrt = UnityEngine.Random.Range(0f, 1f) < CRT / (CRT + (isMag ? GetConst(5) : GetConst(3)));
 
-            var ATK = GetProp(unit, (UnitProp.PropDef) (isMag ? 6 : 5), impSkill);
-            var DEF = GetProp(target, (UnitProp.PropDef) (isMag ? 8 : 7), impSkill);
-            var NEG = GetProp(unit, (UnitProp.PropDef) (isMag ? 15 : 14), impSkill);
+            var ATK = GetProp(unit, isMag ? UnitProp.PropDef.ATK_MAG : UnitProp.PropDef.ATK_PHY, impSkill);
+            var DEF = GetProp(target, isMag ? UnitProp.PropDef.DEF_MAG : UnitProp.PropDef.DEF_PHY, impSkill);
+            var NEG = GetProp(unit, isMag ? UnitProp.PropDef.NEG_MAG : UnitProp.PropDef.NEG_PHY, impSkill);
             var curRevise = GetProp(unit, UnitProp.PropDef.CUR_ATK_SKILL, impSkill);
             d = Math.Max(0, impSkillConf.skillConst * ATK - Math.Max(0, DEF - NEG * GetConst(6))
                             + impSkillConf.skillBaseHurt + (level - 1) * impSkillConf.skillPerValue);

@@ -129,7 +129,7 @@ class SkillMgr
             {
                 continue;
             }
-            if (tempSkill.aSkillConf.skillType == 0)
+            if (tempSkill.aSkillConf.skillType == (int)SkillType.ActiveSkill)
             {
 
                 if (UnitBrainAssist.CheckSkillIsCanTrigger(tempSkill.aSkillOwner, tempSkill))
@@ -150,7 +150,7 @@ class SkillMgr
                     {
                         return;
                     }
-                    if (tempSkill.aSkillConf.skillType == 1)
+                    if (tempSkill.aSkillConf.skillType == (int)SkillType.PassivitySkill)
                     {
                         tempSkill.TriggerSkillAni();
                     }

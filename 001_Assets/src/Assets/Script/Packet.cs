@@ -7,7 +7,7 @@ class Packet
     {
         this.pos = 0;
         this.size = 0;
-        this.buffer = new byte[256];
+        this.buffer = new byte[SysDef.PACKET_DEFAULT_LEN];
     }
     public Packet(int length)
     {
@@ -258,5 +258,5 @@ class Packet
     protected byte[] buffer;
     protected int pos;
     protected int size;
-	public const int max_packet_len = 1024 * 1024;
+	public const int max_packet_len = SysDef.PACKET_MAX_LEN;
 }

@@ -82,7 +82,7 @@ class TaskFrame : BaseFrame
             {
                 tempExData.Add(prop);
             }
-            else if (prop.Conf.type == 2)
+            else if (prop.Conf.type == (int)Type.Timelimit)
             {
                 if (App.Clock.LocalTime.TimeOfDay <prop.endTime.TimeOfDay )
                 {
@@ -103,7 +103,7 @@ class TaskFrame : BaseFrame
         for (int i = 0; i < tempExData.Count; i++)
         {
             TaskProp item = tempExData[i];
-            if (item == null || item.Conf == null || (item.Conf.type == 2 && App.Clock.LocalTime.TimeOfDay > item.endTime.TimeOfDay))
+            if (item == null || item.Conf == null || (item.Conf.type == (int)Type.Timelimit && App.Clock.LocalTime.TimeOfDay > item.endTime.TimeOfDay))
                 continue;
 
             if (item.Conf.vipLvRequired.Length > 0)
@@ -120,7 +120,7 @@ class TaskFrame : BaseFrame
                 if (!flag)
                     continue;
             }
-            if (!item.Finished && (item.Conf.type == (int)data.Type || ((data.Type == TaskFrame.Type.Daily) && (item.Conf.type == 2))))
+            if (!item.Finished && (item.Conf.type == (int)data.Type || ((data.Type == TaskFrame.Type.Daily) && (item.Conf.type == (int)Type.Timelimit))))
             {
                 if(index >= taskScriptList.Count)
                 {
@@ -136,7 +136,7 @@ class TaskFrame : BaseFrame
                 }
 				GameObject taskGo = taskScriptList[index].gameObject;
                 NGUITools.SetActive(taskGo, true);
-                bool completed = (item.Progress == item.Conf.conditionParam1 && item.Conf.type != 2) || ((item.Conf.type == 2) && App.Clock.LocalTime.TimeOfDay> item.startTime.TimeOfDay && App.Clock.LocalTime.TimeOfDay< item.endTime.TimeOfDay);
+                bool completed = (item.Progress == item.Conf.conditionParam1 && item.Conf.type != (int)Type.Timelimit) || ((item.Conf.type == (int)Type.Timelimit) && App.Clock.LocalTime.TimeOfDay> item.startTime.TimeOfDay && App.Clock.LocalTime.TimeOfDay< item.endTime.TimeOfDay);
                 if (completed)
                 {
                     taskGo.name = '0'+index.ToString();
@@ -174,7 +174,7 @@ class TaskFrame : BaseFrame
         for(int i = 0; i < App.Prop.Tasks.Count; i++)
         {
             TaskProp prop = App.Prop.Tasks[i];
-            if(prop.Conf == null || prop.Conf.type != 2)
+            if(prop.Conf == null || prop.Conf.type != (int)Type.Timelimit)
                 continue;
 
             HallFrame mHallFrame = App.UI.GetActivedFrame(FrameID.HALL_FRAME) as HallFrame;
@@ -264,7 +264,7 @@ class TaskFrame : BaseFrame
         item.GridAwardGrid.Reposition();
 
         bool complete = false;
-        if(prop.Conf.type == 2)
+        if(prop.Conf.type == (int)Type.Timelimit)
             complete = App.Clock.LocalTime.TimeOfDay > prop.startTime.TimeOfDay && App.Clock.LocalTime.TimeOfDay < prop.endTime.TimeOfDay;
         else
             complete = prop.Progress >= prop.Conf.conditionParam1;
@@ -274,11 +274,11 @@ class TaskFrame : BaseFrame
         item.GetComponent<UIEventListener>().onClick = delegate(GameObject go) {
             if (complete)
             {
-                if (prop.Conf.type == 0)
+                if (prop.Conf.type == (int)Type.Common)
                 {
                     App.HintManager.RemoveFinishTaskHint(prop.ID);
                 }
-                else if (prop.Conf.type == 1 || prop.Conf.type == 2)
+                else if (prop.Conf.type == (int)Type.Daily || prop.Conf.type == (int)Type.Timelimit)
                 {
                     App.HintManager.RemoveFinishActivityHint(prop.ID);
                 }
@@ -297,10 +297,10 @@ class TaskFrame : BaseFrame
             childV.onClick = item.GetComponent<UIEventListener>().onClick;
         }
 
-        NGUITools.SetActive(item.BtnGoListener.gameObject, prop.Conf.type == 1);
+        NGUITools.SetActive(item.BtnGoListener.gameObject, prop.Conf.type == (int)Type.Daily);
         if (!complete)
         {
-            if (prop.Conf.type == 2)
+            if (prop.Conf.type == (int)Type.Timelimit)
             {
                 item.CompletCountLabel.text = TextConfig.dic[2103].value;
             }
@@ -309,20 +309,20 @@ class TaskFrame : BaseFrame
                 item.CompletCountLabel.text = prop.Progress.ToString() + '/' + prop.Conf.conditionParam1.ToString();                
             }
             item.BtnGoListener.onClick = delegate(GameObject go) {
-                if (prop.Conf.refUI == 1013)
+                if (prop.Conf.refUI == (int)UIDataProducer.ID.Boss)
                 {
                     App.RPC.Remote.BossInfo();
                     App.UI.Active(FrameID.CONNECTING_FRAME);
                     return;
                 }
-				else if(prop.Conf.refUI == 1015)
+				else if(prop.Conf.refUI == (int)UIDataProducer.ID.Lotto)
                 {
 					LottoFrame.OpenLottoFrame();
 
                 }
                 if (prop.Conf.refUI != 0)
                 {
-                    if (prop.Conf.refUI == 1001 || prop.Conf.refUI == 1002)
+                    if (prop.Conf.refUI == (int)UIDataProducer.ID.StageInfoFrame_Common || prop.Conf.refUI == (int)UIDataProducer.ID.StageInfoFrame_Elite)
                     {
                         StageInfoFrame stFrame = App.UI.GetFrame(FrameID.STAGE_INFO_FRAME) as StageInfoFrame;
 						if (stFrame != null)

@@ -926,7 +926,7 @@ class TreasureFrame : BaseFrame
         for (int i = 0; i < s_hero.Conf.otherSkillIDs.Length; i++)
         {
             SkillConfig skillConf = SkillConfig.dic.ContainsKey(s_hero.Conf.otherSkillIDs[i]) ? SkillConfig.dic[s_hero.Conf.otherSkillIDs[i]] : null;
-            if (skillConf != null && skillConf.skillType != 3)
+            if (skillConf != null && skillConf.skillType != (int)SkillType.NormalAttack)
             {
                 skills.Add(skillConf.id);
             }

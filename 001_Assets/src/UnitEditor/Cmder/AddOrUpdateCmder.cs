@@ -449,12 +449,12 @@ class AddOrUpdateCmder
 			bool unlock = false;
 			if (!goopPreOpend && App.Prop.IsShopOpened(ShopProp.ShopType.goblin))
 			{
-				shopFrame.SetUnlockName(ShopConfig.dic[2].name);
+				shopFrame.SetUnlockName(ShopConfig.dic[(int)ShopProp.ShopType.goblin].name);
 				unlock = true;
 			}
 			else if (!blackPreOpend && App.Prop.IsShopOpened(ShopProp.ShopType.black))
 			{
-				shopFrame.SetUnlockName(ShopConfig.dic[3].name);
+				shopFrame.SetUnlockName(ShopConfig.dic[(int)ShopProp.ShopType.black].name);
 				unlock = true;
 			}
 			if (shopFrame.Actived && unlock)

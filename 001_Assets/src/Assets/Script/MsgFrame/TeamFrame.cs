@@ -70,7 +70,7 @@ class TeamFrame : BaseFrame
             }
             else if (UIData.ArenaChallengeRank > 0)
             {
-                BattleSceneMgr.LoadBattleMap(103);
+                BattleSceneMgr.LoadBattleMap(BattleSysConf.STR_PVP_SCENE);
             }
             else if (UIData.CampID > 0)
             {
@@ -78,7 +78,7 @@ class TeamFrame : BaseFrame
             }
             else if (UIData.IsBossTeam)
             {
-                BattleSceneMgr.LoadBattleMap(116);
+                BattleSceneMgr.LoadBattleMap(BattleSysConf.STR_BOSS_SCENE);
             }
 
             Script.BtnBossReviveListener.gameObject.SetActive(UIData.IsBossTeam);

@@ -46,7 +46,7 @@ internal class BossBonusFrame : BaseFrame
             Script.addUpHurtLabel.text = "[ff500a]" + m_Wrap.aPlayerToBossHurt.ToString("f0");
             for (int i = 0; i < m_Wrap.bonusWrap.bonusTypes.Length; i++)
             {
-                if (m_Wrap.bonusWrap.bonusTypes[i] == 3)
+                if (m_Wrap.bonusWrap.bonusTypes[i] == (int)PlayerProp.AwardType.COIN)
                 {
                     Script.getcoinLabel.text = "[19f5ff]" + m_Wrap.bonusWrap.bonusCounts[i];
                 }
@@ -56,7 +56,7 @@ internal class BossBonusFrame : BaseFrame
                     Script.getfuWenLabel.text = "[19f5ff]" + m_Wrap.bonusWrap.bonusCounts[i];
                 }
 
-                if (m_Wrap.bonusWrap.bonusTypes[i] == 2)
+                if (m_Wrap.bonusWrap.bonusTypes[i] == (int)PlayerProp.AwardType.GOLD)
                 {
                     Script.getStoneLabel.text = "[19f5ff]" + m_Wrap.bonusWrap.bonusCounts[i];
                 }

@@ -613,7 +613,7 @@ class PropMgr
                 ItemProp ip = new ItemProp(conf.id, 0);
                 _itemList.Add(ip);
                 _itemDic.Add(conf.id, ip);
-                if (conf.type == 6 && conf.useType == /*IP_TYPE_USE_AUTO*/2)
+                if (conf.type == (int)ItemProp.ItemType.CONSUME && conf.useType == /*IP_TYPE_USE_AUTO*/2)
                 {
                     _garbageItemIDs.Add(conf.id);
                 }
@@ -808,14 +808,14 @@ class PropMgr
 
     void RefreshTaskHint(TaskProp task)
     {
-        if (!task.Finished && task.Progress == task.Conf.conditionParam1 && task.Conf.type == 0)
+        if (!task.Finished && task.Progress == task.Conf.conditionParam1 && task.Conf.type == (int)TaskFrame.Type.Common)
         {
             if (!App.HintManager.ContainsFinishTaskHint(task.ID))
             {
                 App.HintManager.Notificate(new MissionFinishHint(task.ID));
             }
         }
-        else if (!task.Finished && task.Progress == task.Conf.conditionParam1 && task.Conf.type == 1)
+        else if (!task.Finished && task.Progress == task.Conf.conditionParam1 && task.Conf.type == (int)TaskFrame.Type.Daily)
         {
             if (!App.HintManager.ContainsFinishActivityHint(task.ID))
             {
@@ -826,7 +826,7 @@ class PropMgr
         {
             if (App.Clock.LocalTime.TimeOfDay > task.startTime.TimeOfDay)
             {
-                if (App.Clock.LocalTime.TimeOfDay < task.endTime.TimeOfDay && task.Conf.type == 2)
+                if (App.Clock.LocalTime.TimeOfDay < task.endTime.TimeOfDay && task.Conf.type == (int)TaskFrame.Type.Timelimit)
                 {
                     if (!App.HintManager.ContainsFinishActivityHint(task.ID))
                     {

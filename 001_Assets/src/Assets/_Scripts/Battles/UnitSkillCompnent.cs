@@ -37,7 +37,7 @@ internal class UnitSkillCompnent : IUpdate
 		UnitSkill[] unitSkills = m_UnitSkills;
 		foreach (UnitSkill unitSkill in unitSkills)
 		{
-			if (unitSkill.aSkillConf.skillType == 0)
+			if (unitSkill.aSkillConf.skillType == (int)SkillType.ActiveSkill)
 			{
 				BattleApp.aSkill.AddSkill(unitSkill, randomValue);
 			}
@@ -50,7 +50,7 @@ internal class UnitSkillCompnent : IUpdate
 		{
 			return false;
 		}
-		if (m_BevUnit.GetCastingSkill() != null && m_BevUnit.GetCastingSkill().aSkillConf.skillType == 0)
+		if (m_BevUnit.GetCastingSkill() != null && m_BevUnit.GetCastingSkill().aSkillConf.skillType == (int)SkillType.ActiveSkill)
 		{
 			return false;
 		}
@@ -61,7 +61,7 @@ internal class UnitSkillCompnent : IUpdate
 		UnitSkill[] unitSkills = m_UnitSkills;
 		foreach (UnitSkill unitSkill in unitSkills)
 		{
-			if (unitSkill.aSkillConf.skillType == 0)
+			if (unitSkill.aSkillConf.skillType == (int)SkillType.ActiveSkill)
 			{
 				if (!UnitBrainAssist.CheckSkillIsCanTrigger(m_BevUnit, unitSkill))
 				{
@@ -92,7 +92,7 @@ internal class UnitSkillCompnent : IUpdate
 			UnitSkill[] unitSkills = m_UnitSkills;
 			foreach (UnitSkill unitSkill in unitSkills)
 			{
-				if (unitSkill.aSkillConf.triggerCondtion == 2)
+				if (unitSkill.aSkillConf.triggerCondtion == (int)SkillTriggerCondtion.Born)
 				{
 					BattleApp.aSkill.AddSkill(unitSkill, null);
 				}
@@ -152,7 +152,7 @@ internal class UnitSkillCompnent : IUpdate
 		UnitSkill[] unitSkills = m_UnitSkills;
 		foreach (UnitSkill unitSkill in unitSkills)
 		{
-			if (unitSkill.aSkillConf.triggerCondtion == 3)
+			if (unitSkill.aSkillConf.triggerCondtion == (int)SkillTriggerCondtion.WhenHurt)
 			{
 				BattleApp.aSkill.AddSkill(unitSkill, null);
 				result = true;
@@ -166,7 +166,7 @@ internal class UnitSkillCompnent : IUpdate
 		UnitSkill[] unitSkills = m_UnitSkills;
 		foreach (UnitSkill unitSkill in unitSkills)
 		{
-			if (unitSkill.aSkillConf.triggerCondtion == 4)
+			if (unitSkill.aSkillConf.triggerCondtion == (int)SkillTriggerCondtion.WhenKillSomeOne)
 			{
 				BattleApp.aSkill.AddSkill(unitSkill, null);
 			}
@@ -180,11 +180,11 @@ internal class UnitSkillCompnent : IUpdate
 		for (int i = 0; i < m_UnitSkills.Length; i++)
 		{
 			OtherUtil.CheckCollectionContain(SkillConfig.dic, unitSkillIds[i]);
-			if (SkillConfig.dic[unitSkillIds[i]].skillType == 1)
+			if (SkillConfig.dic[unitSkillIds[i]].skillType == (int)SkillType.PassivitySkill)
 			{
 				m_UnitSkills[i] = new PassivityUnitSkill(SkillConfig.dic[unitSkillIds[i]], m_BevUnit);
 			}
-			else if (SkillConfig.dic[unitSkillIds[i]].skillType == 0)
+			else if (SkillConfig.dic[unitSkillIds[i]].skillType == (int)SkillType.ActiveSkill)
 			{
 				m_UnitSkills[i] = new ActiveUnitSkill(SkillConfig.dic[unitSkillIds[i]], m_BevUnit);
 			}
@@ -269,7 +269,7 @@ internal class UnitSkillCompnent : IUpdate
 	public int GetSkillLv(int skillId)
 	{
 		int num = m_BevUnit.aUnitAttribute.aUnitProp.GetSkillLv(skillId);
-		if (num == 0 && SkillConfig.dic[skillId].skillType == 3)
+		if (num == 0 && SkillConfig.dic[skillId].skillType == (int)SkillType.NormalAttack)
 		{
 			num = m_BevUnit.aUnitAttribute.aUnitProp.Level;
 		}

@@ -38,7 +38,7 @@ internal class UnitStatusCompnent
 		{
 			return false;
 		}
-		if (m_BevUnit.aUnitMove.GetMoveState() != 0)
+		if (m_BevUnit.aUnitMove.GetMoveState() != MoveState.Normal)
 		{
 			return false;
 		}
@@ -56,7 +56,7 @@ internal class UnitStatusCompnent
 		}
 		if (!ImpSkillConfig.dic[impSkillConfId].canBreak)
 		{
-			if (status != 0)
+			if (status != BevUnit.Status.Normal)
 			{
 				return false;
 			}
@@ -76,7 +76,7 @@ internal class UnitStatusCompnent
 			{
 				return;
 			}
-			if (status != 0)
+			if (status != BevUnit.Status.Normal)
 			{
 				m_BevUnit.SkillBreak();
 			}

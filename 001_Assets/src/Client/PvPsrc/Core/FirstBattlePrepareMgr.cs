@@ -311,7 +311,7 @@ public class FirstBattlePrepareMgr
             if (m_type == ResType.Animation_SM || m_type == ResType.Animation_TK2d)
             {
                 var libType = m_type == ResType.Animation_TK2d ? LibraryType.TK2D : LibraryType.SmoothMove2D;
-                var anim = dalmetorFactory.Get().CreateAnimator<dalmetorAnimator>(m_path, 12, libType);
+                var anim = dalmetorFactory.Get().CreateAnimator<dalmetorAnimator>(m_path, LayerMgr.TK_UNIT, libType);
                 anim.Load(m_path, () =>
                 {
                     anim.Destroy();

@@ -319,7 +319,7 @@ internal class UnitBrain
             Logger.LogMsg(bevUnitByUID2.aUnitAttribute.aUnitOrientation.ToString() + " : " + bevUnitByUID2.aTrans.name);
         }
         double num2 = data.curEP - bevUnitByUID2.aUnitAttribute.aUnitProp.CurEP;
-        if (Math.Abs(num) > 1.401298464324817E-45)
+        if (Math.Abs(num) > float.Epsilon)
         {
             if (num <= 0.0)
             {
@@ -336,7 +336,7 @@ internal class UnitBrain
                 m_BevUnit.PlayBeHitAni(data.srcSkillImplID);
             }
         }
-        if (Math.Abs(num2) > 1.401298464324817E-45)
+        if (Math.Abs(num2) > float.Epsilon)
         {
             bevUnitByUID2.AddAngerPoint((float)num2);
         }
@@ -347,11 +347,11 @@ internal class UnitBrain
         double num3 = data.srcCurHP - bevUnitByUID.aUnitAttribute.aUnitProp.CurHP;
         bevUnitByUID.aUnitAttribute.aUnitProp.CurHP = Math.Max(0.0, data.srcCurHP);
         double num4 = data.srcCurEP - bevUnitByUID.aUnitAttribute.aUnitProp.CurEP;
-        if (Math.Abs(num3) > 1.401298464324817E-45)
+        if (Math.Abs(num3) > float.Epsilon)
         {
             bevUnitByUID.aUnitBrain.ChangeHp((int)num3, bevUnitByUID);
         }
-        if (Math.Abs(num4) > 1.401298464324817E-45)
+        if (Math.Abs(num4) > float.Epsilon)
         {
             bevUnitByUID.AddAngerPoint((float)num4);
         }

@@ -19,7 +19,7 @@ internal class UnitBrainAssist
         TargetSelectorConfig targetSelectorConfig = null;
         foreach (UnitSkill current in figureUnit.aSkills)
         {
-            if (current.aSkillConf.skillType == 3)
+            if (current.aSkillConf.skillType == (int)SkillType.NormalAttack)
             {
                 targetSelectorConfig = TargetSelectorConfig.dic[current.aSkillConf.targetSelectorId];
             }
@@ -30,7 +30,7 @@ internal class UnitBrainAssist
 
     public static BevUnit GetMoveToTarget(BevUnit figureUnit)
     {
-        float num = 3.40282347E+38f;
+        float num = float.MaxValue;
         BevUnit result = null;
         foreach (BevUnit current in BattleApp.aBattle.aBevUnitList)
         {
@@ -105,13 +105,13 @@ internal class UnitBrainAssist
 
     public static BevUnit GetUnitOfTarSelPriority(TargetSelectorConfig targetSelectorConf, List<BevUnit> units, Vector2 assignPos)
     {
-        float num = 3.40282347E+38f;
+        float num = float.MaxValue;
         BevUnit result = null;
         switch ((TargetSelectPriorit)targetSelectorConf.targetSelectPriority)
         {
             case TargetSelectPriorit.Farthest:
                 {
-                    num = -3.40282347E+38f;
+                    num = float.MinValue;
                     foreach (BevUnit current in units)
                     {
                         float num3 = Vector2.Distance(current.aPostion, assignPos);
@@ -125,7 +125,7 @@ internal class UnitBrainAssist
                 }
             case TargetSelectPriorit.HpPersecondLow:
                 {
-                    double num4 = 2147483647.0;
+                    double num4 = int.MaxValue;
                     foreach (BevUnit current2 in units)
                     {
                         double num5 = current2.aUnitAttribute.aUnitProp.CurHP / current2.aUnitAttribute.aMaxHp;
@@ -139,7 +139,7 @@ internal class UnitBrainAssist
                 }
             case TargetSelectPriorit.HpPersecondHeight:
                 {
-                    double num6 = -2147483648.0;
+                    double num6 = int.MinValue;
                     foreach (BevUnit current3 in units)
                     {
                         double num7 = current3.aUnitAttribute.aUnitProp.CurHP / current3.aUnitAttribute.aMaxHp;

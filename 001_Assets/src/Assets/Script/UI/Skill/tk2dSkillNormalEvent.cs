@@ -17,9 +17,9 @@ class tk2dSkillNormalEvent : ITk2dAniCallback
 
     private void InitFlash(UnitSkill skill)
     {
-        if (skill.aSkillConf.skillType == 0)
+        if (skill.aSkillConf.skillType == (int)SkillType.ActiveSkill)
         {
-            m_Tk2dAniExFlash = dalmetorFactory.Get().CreateAnimator<dalmetorAnimator>("flashAnimation", 14, LibraryType.TK2D);
+            m_Tk2dAniExFlash = dalmetorFactory.Get().CreateAnimator<dalmetorAnimator>("flashAnimation", LayerMgr.TK_MAIN_SKILL, LibraryType.TK2D);
             m_Tk2dAniExFlash.Load("flashAnimation", ()=> {
                 m_Tk2dAniExFlash.aIsActive = false;
                 m_Tk2dAniExFlash.aParent = m_UnitSkill.aSkillOwner.aTrans;
@@ -82,7 +82,7 @@ class tk2dSkillNormalEvent : ITk2dAniCallback
                 Vector3 flashPos = new Vector3(skillPos.x, skillPos.y, -1);
                 m_Tk2dAniExFlash.aLocalPostion = flashPos;
                 m_Tk2dAniExFlash.aIsActive = true;
-                m_Tk2dAniExFlash.aLayer = 14;
+                m_Tk2dAniExFlash.aLayer = LayerMgr.TK_MAIN_SKILL;
                 m_Tk2dAniExFlash.Play("flash_"+flashColor, dalmetorAnimator.WrapMode.Once, FlashAnimationCompleted);
                 break;
             case "attack":

@@ -30,7 +30,7 @@ class tk2dUnitNormalEvent : ITk2dAniCallback
                 //触发死亡技能
                 foreach (UnitSkill skill in m_FigureUnit.aSkills)
                 {
-                    if (skill.aSkillConf.triggerCondtion==1)
+                    if (skill.aSkillConf.triggerCondtion==(int)SkillTriggerCondtion.Dead)
                     {
                         BattleApp.aSkill.AddSkill(skill, null);
                     }        
@@ -48,7 +48,7 @@ class tk2dUnitNormalEvent : ITk2dAniCallback
                 //触发死亡技能
                 foreach (UnitSkill skill in m_FigureUnit.aSkills)
                 {
-                    if (skill.aSkillConf.triggerCondtion==1)
+                    if (skill.aSkillConf.triggerCondtion==(int)SkillTriggerCondtion.Dead)
                     {
                         skill.TriggerSkillAni();
                     }

@@ -209,7 +209,7 @@ internal class RechargeFrame : BaseFrame
                         item.Desc.text = string.Empty;
                         for (var j = 0; j < realConf.bonusTypes.Length; j++) // 有没有返现, 有则算出返现额度
                         {
-                            if (realConf.bonusTypes[j] == 2)
+                            if (realConf.bonusTypes[j] == (int)PlayerProp.AwardType.GOLD)
                             {
                                 var moneyBack = (int) (realConf.price*MoneyBackRateEx);
                                 item.Desc.text = string.Format(realConf.desc.Replace("\\n", "\n"), moneyBack);
@@ -229,7 +229,7 @@ internal class RechargeFrame : BaseFrame
                         item.Desc.text = string.Empty;
                         for (var j = 0; j < realConf.bonusTypes.Length; j++) // 有没有返现, 有则算出返现额度
                         {
-                            if (realConf.bonusTypes[j] == 2)
+                            if (realConf.bonusTypes[j] == (int)PlayerProp.AwardType.GOLD)
                             {
                                 var moneyBack = (int) (realConf.price*MoneyBackRate);
                                 item.Desc.text = string.Format(realConf.desc.Replace("\\n", "\n"), moneyBack);

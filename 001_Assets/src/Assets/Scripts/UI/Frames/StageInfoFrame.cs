@@ -573,7 +573,7 @@ class StageInfoFrame : BaseFrame
         // 必须调用该接口。故意吧。
         Script.EquipGridGrid.repositionNow = true;
 
-        bool isElite = (pVEGroupConfig.type == 2 ? true : false);
+        bool isElite = (pVEGroupConfig.type == (int)Type.Elite ? true : false);
         PVEProp prop = App.Prop.GetPVEByID(_stageId);
         NGUITools.SetActive(Script.Star0Sprite.transform.parent.gameObject, prop.Conf.isAppraisal);// 可评价
 
@@ -612,26 +612,26 @@ class StageInfoFrame : BaseFrame
         if (SelectedIndex < 0 || SelectedIndex >= _PGPGonfigList.Count)
             return;
 
-        Script.CBComCheckbox.isChecked = (_PGPGonfigList[SelectedIndex].type == 1);
-        Script.CBEliteCheckbox.isChecked = (_PGPGonfigList[SelectedIndex].type == 2);
-        Script.CBComCheckbox.collider.enabled = !(_PGPGonfigList[SelectedIndex].type == 1);
-        Script.CBEliteCheckbox.collider.enabled = !(_PGPGonfigList[SelectedIndex].type == 2);
+        Script.CBComCheckbox.isChecked = (_PGPGonfigList[SelectedIndex].type == (int)Type.Common);
+        Script.CBEliteCheckbox.isChecked = (_PGPGonfigList[SelectedIndex].type == (int)Type.Elite);
+        Script.CBComCheckbox.collider.enabled = !(_PGPGonfigList[SelectedIndex].type == (int)Type.Common);
+        Script.CBEliteCheckbox.collider.enabled = !(_PGPGonfigList[SelectedIndex].type == (int)Type.Elite);
 
-        NGUITools.SetActive(Script.ExpeditionObj, _PGPGonfigList[SelectedIndex].type == 5);
-        NGUITools.SetActive(Script.ExpeditionMaskSprite.gameObject, _PGPGonfigList[SelectedIndex].type == 5);
+        NGUITools.SetActive(Script.ExpeditionObj, _PGPGonfigList[SelectedIndex].type == (int)Type.Expedition);
+        NGUITools.SetActive(Script.ExpeditionMaskSprite.gameObject, _PGPGonfigList[SelectedIndex].type == (int)Type.Expedition);
         
         NGUITools.SetActive(
             Script.TrailsObj,
-            (_PGPGonfigList[SelectedIndex].type == 3 || _PGPGonfigList[SelectedIndex].type == 4));
+            (_PGPGonfigList[SelectedIndex].type == (int)Type.CavernsOfTime || _PGPGonfigList[SelectedIndex].type == (int)Type.Trials));
         NGUITools.SetActive(
             Script.StageGroupMainObj,
-            (_PGPGonfigList[SelectedIndex].type == 1 || _PGPGonfigList[SelectedIndex].type == 2));
+            (_PGPGonfigList[SelectedIndex].type == (int)Type.Common || _PGPGonfigList[SelectedIndex].type == (int)Type.Elite));
        
         Script.TitlePicSprite.spriteName = _PGPGonfigList[SelectedIndex].titleRes;
         Script.TitlePicSprite.MakePixelPerfect();
 
         UICenterOnChild dragCenter = Script.GroupsGridGrid.GetComponent<UICenterOnChild>();
-        dragCenter.enabled = !(_PGPGonfigList[SelectedIndex].type == 5);
+        dragCenter.enabled = !(_PGPGonfigList[SelectedIndex].type == (int)Type.Expedition);
 
         Script.ExpeditionCountLabel.text = (App.Prop.Player.MaxDailyPVE2 - App.Prop.Player.DailyPVE2).ToString();
 
@@ -867,7 +867,7 @@ class StageInfoFrame : BaseFrame
             if (mType == Type.Expedition)
             {
                 PVEGroupConfig t = new PVEGroupConfig();
-                t.type = 5;
+                t.type = (int)Type.Expedition;
                 // NOTE: string constant.
                 t.titleRes = "xukongyuanzheng";
                 t.background = "crusade_map_bg_1";
@@ -1293,7 +1293,7 @@ class StageInfoFrame : BaseFrame
     private void FillGroupItem(StrageGroupItemNGUI item, PVEGroupConfig config, int lastopenedStageId)
     {
         // 添加关卡
-        if (config.type == 3 || config.type == 4)     // 特殊组
+        if (config.type == (int)Type.CavernsOfTime || config.type == (int)Type.Trials)     // 特殊组
         {
             for (int i = 0; i < config.pveIDs.Length; i++)
             {
@@ -1306,7 +1306,7 @@ class StageInfoFrame : BaseFrame
                 }
             }
         }
-        else if (config.type == 5)
+        else if (config.type == (int)Type.Expedition)
         {
             int lastCampIndex = GetLastCamp();
             for (int i = 0; i < App.Prop.CampTeams.Count; ++i )

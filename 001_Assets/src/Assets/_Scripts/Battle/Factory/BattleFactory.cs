@@ -167,13 +167,13 @@ class Factory
         Trajectory trajectory = null;
         switch (trajectryConf.trajectoryTypeId)
         {
-            case 551:
+            case Line.TypeId:
                 {
                     trajectory = new Line();
                     trajectory.Init(target, targetPos, beginPos, trajectryConf); 
                     return trajectory;
                 }
-            case 552:
+            case Parabola.TypeId:
                 {
                     trajectory = new Parabola();
                     trajectory.Init(target, targetPos, beginPos, trajectryConf); 

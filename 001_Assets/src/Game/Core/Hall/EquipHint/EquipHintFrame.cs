@@ -417,7 +417,7 @@ class EquipHintFrame : BaseFrame
 
     public static void ActiveFrame(ItemProp item, HeroProp hero, int equipLv)
     {
-        if (item == null || item.Conf == null || item.Conf.type != 2)
+        if (item == null || item.Conf == null || item.Conf.type != (int)ItemProp.ItemType.EQUIP)
         {
             return;
         }

@@ -360,20 +360,20 @@ internal class BattleSceneMgr
         switch (aBattleState.BattleType)
         {
             case BattleType.PVP:
-                sceneId = 103;   
+                sceneId = BattleSysConf.STR_PVP_SCENE;   
                 break;
             case BattleType.PVP_REPLAY:
-                sceneId = 103;
+                sceneId = BattleSysConf.STR_PVP_SCENE;
                 break;
             case BattleType.BOSS:
-                sceneId = 116;
+                sceneId = BattleSysConf.STR_BOSS_SCENE;
                 break;
             case BattleType.PVE:
                 sceneId = aBattleState.PveConf.sceneId;
                 curWave = aBattleState.CurWave;
                 break;
             case BattleType.DemoBattle:
-                sceneId = 103;
+                sceneId = BattleSysConf.STR_PVP_SCENE;
                 break;
             case BattleType.CAMP:
                 sceneId = aBattleState.CampConf.scene;

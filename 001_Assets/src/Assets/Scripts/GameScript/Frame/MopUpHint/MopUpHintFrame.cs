@@ -93,11 +93,11 @@ internal class MopUpHintFrame : BaseFrame
 		{
 			if(i >= _mopupData.Wraps[index].bonusCounts.Length) continue;
 
-			if(_mopupData.Wraps[index].bonusTypes[i] == 3)
+			if(_mopupData.Wraps[index].bonusTypes[i] == (int)PlayerProp.AwardType.COIN)
 			{
 				Script.CoinLabel.text = _mopupData.Wraps[index].bonusCounts[i].ToString();
 			}
-			else if(_mopupData.Wraps[index].bonusTypes[i] == 1)
+			else if(_mopupData.Wraps[index].bonusTypes[i] == (int)PlayerProp.AwardType.EXP)
 			{
 				Script.ExpLabel.text = _mopupData.Wraps[index].bonusCounts[i].ToString();
 			}
@@ -195,11 +195,11 @@ internal class MopUpHintFrame : BaseFrame
 		{
 			if(i >= _mopupData.Wraps[index].bonusCounts.Length) continue;
 
-			if(_mopupData.Wraps[index].bonusTypes[i] == 3)
+			if(_mopupData.Wraps[index].bonusTypes[i] == (int)PlayerProp.AwardType.COIN)
 			{
 				item.MultiCoinLabel.text = _mopupData.Wraps[index].bonusCounts[i].ToString();
 			}
-			else if(_mopupData.Wraps[index].bonusTypes[i] == 1)
+			else if(_mopupData.Wraps[index].bonusTypes[i] == (int)PlayerProp.AwardType.EXP)
 			{
 				item.MultiExpLabel.text = _mopupData.Wraps[index].bonusCounts[i].ToString();
 			}
