@@ -124,8 +124,8 @@ class BattleFrame : BaseFrame
 
             Script.AutoBattleLockListener.gameObject.SetActive(autoMode);
             Script.AutoBattleCheckbox.isChecked = autoMode;
-            BoxCollider checkPie = Script.AutoBattleCheckbox.GetComponent<BoxCollider>();
-            checkPie.enabled = !(BattleState.BattleType == BattleType.PVP || BattleState.BattleType == BattleType.PVP_REPLAY);
+            BoxCollider autoBattleCollider = Script.AutoBattleCheckbox.GetComponent<BoxCollider>();
+            autoBattleCollider.enabled = !(BattleState.BattleType == BattleType.PVP || BattleState.BattleType == BattleType.PVP_REPLAY);
 
             switch (BattleState.BattleType)
             {

@@ -331,10 +331,10 @@ class PreLoaderMgr
     static void CheckBuffAniRes(ImpSkillConfig conf, UnitProp prop)
     {
 
-        foreach (int bulletId in conf.buffIds)
+        foreach (int buffId in conf.buffIds)
         {
 
-            BuffConfig bConf = BuffConfig.dic[bulletId];
+            BuffConfig bConf = BuffConfig.dic[buffId];
             if (!BeHitConfig.dic.ContainsKey(bConf.beHitId))
             {
                 continue;

@@ -43,16 +43,16 @@ public class ShowFps : MonoBehaviour
 		}
 		if (!this.gui)
 		{
-			GameObject gameObject = new GameObject("FPS Display", typeof(GUIText));
-			gameObject.transform.position = new Vector3(0.5f, 0.8f, -100);
-			this.gui = gameObject.guiText;
+			GameObject fpsDisplay = new GameObject("FPS Display", typeof(GUIText));
+			fpsDisplay.transform.position = new Vector3(0.5f, 0.8f, -100);
+			this.gui = fpsDisplay.guiText;
 			this.gui.pixelOffset = new Vector2(5f, 55f);
 			this.gui.anchor = TextAnchor.MiddleCenter;
 			this.gui.fontStyle = FontStyle.Bold;
 		}
-		float num = (float)((double)frames / (realtimeSinceStartup - lastInterval));
-		float num2 = 1000f / Mathf.Max(num, 1E-05f);
-		this.gui.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition((num2).ToString("f1"), "ms "), (num).ToString("f2")), "FPS");
+		float fps = (float)((double)frames / (realtimeSinceStartup - lastInterval));
+		float msPerFrame = 1000f / Mathf.Max(fps, 1E-05f);
+		this.gui.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition((msPerFrame).ToString("f1"), "ms "), (fps).ToString("f2")), "FPS");
 		this.gui.fontSize = 50;
 		frames = 0;
 		lastInterval = realtimeSinceStartup;

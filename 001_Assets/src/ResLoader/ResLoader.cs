@@ -300,8 +300,8 @@ namespace ResLoader {
                     one.Pause();
                 }
             }
-            ParticleSystem[] paris = aTrans.GetComponentsInChildren<ParticleSystem>(true);
-            foreach (ParticleSystem one in paris) {
+            ParticleSystem[] particles = aTrans.GetComponentsInChildren<ParticleSystem>(true);
+            foreach (ParticleSystem one in particles) {
                 if (one.GetComponent<Ignore>())
                     continue;
                 one.Pause(true);
@@ -327,8 +327,8 @@ namespace ResLoader {
                     one.Resume();
                 }
             }
-            ParticleSystem[] paris = aTrans.GetComponentsInChildren<ParticleSystem>(true);
-            foreach (ParticleSystem one in paris) {
+            ParticleSystem[] particles = aTrans.GetComponentsInChildren<ParticleSystem>(true);
+            foreach (ParticleSystem one in particles) {
                 if (one.GetComponent<Ignore>())
                     continue;
                 one.Play(true);

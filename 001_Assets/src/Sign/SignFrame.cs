@@ -162,11 +162,11 @@ class SignFrame : BaseFrame
 
                             if (index < App.Prop.SignedList.Count)
                             {
-                                var signed2 = App.Prop.SignedList[index];
+                                var todaySign = App.Prop.SignedList[index];
 
-                                if (App.Prop.Player.Signed == 1 && App.Prop.Player.VIP < signed2.vipLvDouble)
+                                if (App.Prop.Player.Signed == 1 && App.Prop.Player.VIP < todaySign.vipLvDouble)
                                 {
-                                    MsgFrame.ActiveFrame(string.Format(TextConfig.dic[403].value, signed2.vipLvDouble), MsgFrame.MsgType.MSG_YESNO, () => HallFrame.ActiveFrame(new RechargeData(true), false), null, TextConfig.dic[2004].value, true);
+                                    MsgFrame.ActiveFrame(string.Format(TextConfig.dic[403].value, todaySign.vipLvDouble), MsgFrame.MsgType.MSG_YESNO, () => HallFrame.ActiveFrame(new RechargeData(true), false), null, TextConfig.dic[2004].value, true);
                                 }
                                 else
                                 {

@@ -24,9 +24,9 @@ internal class Line : Trajectory
 
 		if(m_TraConf.rotation)
 		{
-            Vector3 dolDirection = (Vector3)(m_TargetPos - m_BeginPos);
-			dolDirection.Normalize();
-			float angle = Mathf.Atan2(dolDirection.y,dolDirection.x)*Mathf.Rad2Deg;
+            Vector3 direction = (Vector3)(m_TargetPos - m_BeginPos);
+			direction.Normalize();
+			float angle = Mathf.Atan2(direction.y,direction.x)*Mathf.Rad2Deg;
             
             Vector3 angles = m_Bullet.aEntity.aEluerAngle;
 			if(m_Bullet.aImpUnitSkill.aUnitSkill.aSkillOwner.aUnitAttribute.aUnitOrientation == UnitLeftOrRight.Right)

@@ -24,8 +24,8 @@ internal class Parabola : Trajectory
         {
             if (m_TraConf.rotation)
             {
-                Vector2 dlm = (Vector2)m_TraPos - m_lastPos;
-                float angle = (float)Math.Atan2(dlm.y, dlm.x) * Mathf.Rad2Deg;
+                Vector2 delta = (Vector2)m_TraPos - m_lastPos;
+                float angle = (float)Math.Atan2(delta.y, delta.x) * Mathf.Rad2Deg;
                 if (m_Bullet.aImpUnitSkill.aUnitSkill.aSkillOwner.aUnitAttribute.aUnitOrientation == UnitLeftOrRight.Right)
                 {
                     angle -= 180;

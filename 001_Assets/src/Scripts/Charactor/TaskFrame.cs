@@ -337,10 +337,10 @@ class TaskFrame : BaseFrame
 		item.DescContentLabel.color = complete ? new Color(0.3882f,0.1764f,0.0352f) : new Color(0.7411f,0.8509f,0.9372f);
 		item.TitleLabel.color = complete ? new Color(0.5294f,0.2156f,0.0f) : new Color(0.1333f,0.2196f,0.3686f);
 
-		Transform haha = item.TitleContentLabel.transform.parent.FindChild("Bg");
-        if(haha != null)
+		Transform bg = item.TitleContentLabel.transform.parent.FindChild("Bg");
+        if(bg != null)
         {
-            UISprite uispr = haha.gameObject.GetComponent<UISprite>();
+            UISprite uispr = bg.gameObject.GetComponent<UISprite>();
             if(uispr != null)
             {
                 uispr.spriteName = complete ? "tiao_02" : "tiao_01";

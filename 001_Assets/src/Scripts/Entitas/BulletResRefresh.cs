@@ -19,8 +19,8 @@ class BulletResRefresh
         {
             return;
         }
-        Vector2 instance = endPos - beginPos;
-        float length = (float)Math.Sqrt(instance.sqrMagnitude);
+        Vector2 beginToEnd = endPos - beginPos;
+        float length = (float)Math.Sqrt(beginToEnd.sqrMagnitude);
         RefeshLinkLine(length, lor);
     }
 

@@ -38,8 +38,8 @@ class LinkLineBullet : NoPathBullet
                                                     m_TriggerAnchorPos * m_ImpUnitSkill.aUnitSkill.aSkillOwner.aLocalScaleY));
          //刷新子弹位置
         m_BulletEntity.aPostion = new Vector3(anchorPos.x, anchorPos.y, m_BulletEntity.aPostion.z);
-        Vector2 endToBeginMat = (Vector2)m_TargetPos + offset  - anchorPos;
-        float length = (float)Math.Sqrt(endToBeginMat.sqrMagnitude);
+        Vector2 anchorToTarget = (Vector2)m_TargetPos + offset  - anchorPos;
+        float length = (float)Math.Sqrt(anchorToTarget.sqrMagnitude);
 
         m_CurScale += m_Spd * Time.deltaTime;
         if (m_CurScale > length)
@@ -55,8 +55,8 @@ class LinkLineBullet : NoPathBullet
 
         m_ResRefresh.RefeshLinkLine(m_CurScale, m_ImpUnitSkill.aUnitSkill.aSkillOwner.aUnitAttribute.aUnitOrientation);
 
-        endToBeginMat.Normalize();
-        float angle = Mathf.Atan2(endToBeginMat.y, endToBeginMat.x) * Mathf.Rad2Deg;
+        anchorToTarget.Normalize();
+        float angle = Mathf.Atan2(anchorToTarget.y, anchorToTarget.x) * Mathf.Rad2Deg;
         
         m_BulletEntity.aEluerAngle = new Vector3(m_BulletEntity.aEluerAngle.x, m_BulletEntity.aEluerAngle.y, angle);
     }

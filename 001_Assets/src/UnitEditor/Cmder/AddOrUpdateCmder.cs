@@ -431,8 +431,8 @@ class AddOrUpdateCmder
 
 	internal void ShopUpdate(ShopWrap[] wraps)
 	{
-		var shopFrame = App.UI.GetFrame(FrameID.HALL_FRAME) as HallFrame;
-		bool goopPreOpend = App.Prop.IsShopOpened(ShopProp.ShopType.goblin);
+		var hallFrame = App.UI.GetFrame(FrameID.HALL_FRAME) as HallFrame;
+		bool goblinPreOpend = App.Prop.IsShopOpened(ShopProp.ShopType.goblin);
 		bool blackPreOpend = App.Prop.IsShopOpened(ShopProp.ShopType.black);
 
 		foreach (var wrap in wraps)
@@ -444,21 +444,21 @@ class AddOrUpdateCmder
 		{
 			shopActFrame.Refresh();
 		}
-		if (null != shopFrame)
+		if (null != hallFrame)
 		{
 			bool unlock = false;
-			if (!goopPreOpend && App.Prop.IsShopOpened(ShopProp.ShopType.goblin))
+			if (!goblinPreOpend && App.Prop.IsShopOpened(ShopProp.ShopType.goblin))
 			{
-				shopFrame.SetUnlockName(ShopConfig.dic[(int)ShopProp.ShopType.goblin].name);
+				hallFrame.SetUnlockName(ShopConfig.dic[(int)ShopProp.ShopType.goblin].name);
 				unlock = true;
 			}
 			else if (!blackPreOpend && App.Prop.IsShopOpened(ShopProp.ShopType.black))
 			{
-				shopFrame.SetUnlockName(ShopConfig.dic[(int)ShopProp.ShopType.black].name);
+				hallFrame.SetUnlockName(ShopConfig.dic[(int)ShopProp.ShopType.black].name);
 				unlock = true;
 			}
-			if (shopFrame.Actived && unlock)
-				shopFrame.Refresh();
+			if (hallFrame.Actived && unlock)
+				hallFrame.Refresh();
 		}
 
 		App.UI.DeActive(FrameID.BUY_HINT_FRAME);

@@ -132,16 +132,16 @@ class BossHurtRankFrame : BaseFrame
 
     public void UpdateHp(BossDamWrap wrap)
     {
-        bool isEx = false;
+        bool found = false;
         foreach (BossDamWrap dam in m_DamRanks)
         {
             if (dam.playerUID == wrap.playerUID)
             {
                 dam.damage += wrap.damage;
-                isEx = true;
+                found = true;
             }            
         }
-        if (!isEx)
+        if (!found)
         {
             m_DamRanks.Add(wrap);
         }

@@ -405,8 +405,8 @@ class PropMgr
         {
             return null;
         }
-        int id2 = PVEConfig.dic[id].pveGroupID;
-        PVEGroupProp pegp = GetPVEGroupByID(id2);
+        int groupID = PVEConfig.dic[id].pveGroupID;
+        PVEGroupProp pegp = GetPVEGroupByID(groupID);
         if (pegp == null)
         {
             return new PVEProp(id);
@@ -421,8 +421,8 @@ class PropMgr
         {
             return false;
         }
-        int id2 = PVEConfig.dic[id].pveGroupID;
-        PVEGroupProp pegp = GetPVEGroupByID(id2);
+        int groupID = PVEConfig.dic[id].pveGroupID;
+        PVEGroupProp pegp = GetPVEGroupByID(groupID);
         if (pegp == null)
         {
             return false;

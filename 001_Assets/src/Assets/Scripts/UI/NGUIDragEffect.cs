@@ -120,8 +120,8 @@ public class NGUIDragEffect : MonoBehaviour
             }
             else
             {
-                float setet = Mathf.Lerp(delta, 0.0f, 0.5f);
-                this.transform.localPosition = new Vector3(this.transform.localPosition.x - setet, this.transform.localPosition.y, this.transform.localPosition.z);
+                float step = Mathf.Lerp(delta, 0.0f, 0.5f);
+                this.transform.localPosition = new Vector3(this.transform.localPosition.x - step, this.transform.localPosition.y, this.transform.localPosition.z);
                 SetSlideEffect();
             }
         }

@@ -65,10 +65,10 @@ public class MathUtil
 	{
 		Vector2 vector = point - center;
 		float num = Mathf.Atan2(vector.y, vector.x);
-		Vector2 zero = Vector2.zero;
-		zero.x = radius * Mathf.Cos(num);
-		zero.y = radius * 0.7f * Mathf.Sin(num);
-		return zero + center;
+		Vector2 offset = Vector2.zero;
+		offset.x = radius * Mathf.Cos(num);
+		offset.y = radius * 0.7f * Mathf.Sin(num);
+		return offset + center;
 	}
 
 	public static bool TwoPointNear(Vector2 p1, Vector2 p2)

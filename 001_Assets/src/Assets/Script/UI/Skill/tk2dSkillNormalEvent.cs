@@ -3,7 +3,7 @@ using dalmetor;
 
 class tk2dSkillNormalEvent : ITk2dAniCallback
 {
-    private dalmetorAnimator m_Tk2dAniExFlash;
+    private dalmetorAnimator m_FlashAnimator;
     private UnitSkill m_UnitSkill;
     private int m_TriggeredCount;
 
@@ -19,12 +19,12 @@ class tk2dSkillNormalEvent : ITk2dAniCallback
     {
         if (skill.aSkillConf.skillType == (int)SkillType.ActiveSkill)
         {
-            m_Tk2dAniExFlash = dalmetorFactory.Get().CreateAnimator<dalmetorAnimator>("flashAnimation", LayerMgr.TK_MAIN_SKILL, LibraryType.TK2D);
-            m_Tk2dAniExFlash.Load("flashAnimation", ()=> {
-                m_Tk2dAniExFlash.aIsActive = false;
-                m_Tk2dAniExFlash.aParent = m_UnitSkill.aSkillOwner.aTrans;
-                m_Tk2dAniExFlash.aLocalScale = Vector3.one;
-                m_Tk2dAniExFlash.aLocalPostion = Vector3.zero;
+            m_FlashAnimator = dalmetorFactory.Get().CreateAnimator<dalmetorAnimator>("flashAnimation", LayerMgr.TK_MAIN_SKILL, LibraryType.TK2D);
+            m_FlashAnimator.Load("flashAnimation", ()=> {
+                m_FlashAnimator.aIsActive = false;
+                m_FlashAnimator.aParent = m_UnitSkill.aSkillOwner.aTrans;
+                m_FlashAnimator.aLocalScale = Vector3.one;
+                m_FlashAnimator.aLocalPostion = Vector3.zero;
             });
         }
     }
@@ -80,10 +80,10 @@ class tk2dSkillNormalEvent : ITk2dAniCallback
                 string flashColor;
                 MathUtil.ParseVectorAndColorFromString(info, out skillPos, out flashColor);
                 Vector3 flashPos = new Vector3(skillPos.x, skillPos.y, -1);
-                m_Tk2dAniExFlash.aLocalPostion = flashPos;
-                m_Tk2dAniExFlash.aIsActive = true;
-                m_Tk2dAniExFlash.aLayer = LayerMgr.TK_MAIN_SKILL;
-                m_Tk2dAniExFlash.Play("flash_"+flashColor, dalmetorAnimator.WrapMode.Once, FlashAnimationCompleted);
+                m_FlashAnimator.aLocalPostion = flashPos;
+                m_FlashAnimator.aIsActive = true;
+                m_FlashAnimator.aLayer = LayerMgr.TK_MAIN_SKILL;
+                m_FlashAnimator.Play("flash_"+flashColor, dalmetorAnimator.WrapMode.Once, FlashAnimationCompleted);
                 break;
             case "attack":
             case "cast":
@@ -110,7 +110,7 @@ class tk2dSkillNormalEvent : ITk2dAniCallback
 
     public void FlashAnimationCompleted(string clipName)
     {
-        m_Tk2dAniExFlash.aIsActive = false; 
+        m_FlashAnimator.aIsActive = false; 
     }
 
     public void DeInit()
@@ -120,10 +120,10 @@ class tk2dSkillNormalEvent : ITk2dAniCallback
             m_UnitSkill = null;
         }
 
-        if (m_Tk2dAniExFlash)
+        if (m_FlashAnimator)
         {
-            m_Tk2dAniExFlash.Destroy();
-            m_Tk2dAniExFlash = null;
+            m_FlashAnimator.Destroy();
+            m_FlashAnimator = null;
         }
     }
 }

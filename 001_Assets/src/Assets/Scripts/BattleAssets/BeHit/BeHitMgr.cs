@@ -21,9 +21,9 @@ class BeHitMgr
 
     public void Clear()
     {
-        foreach (BeHit skill in m_BeHitList)
+        foreach (BeHit hit in m_BeHitList)
         {
-            skill.Destroy();
+            hit.Destroy();
         }
         m_BeHitList.Clear();
     }

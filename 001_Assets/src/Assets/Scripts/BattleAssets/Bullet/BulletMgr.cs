@@ -76,9 +76,9 @@ class BulletMgr
 
     public void Clear()
     {
-        foreach (BaseBullet buff in m_BulletList)
+        foreach (BaseBullet bullet in m_BulletList)
         {
-            buff.Destroy();
+            bullet.Destroy();
         }
 
         m_BulletList.Clear();

@@ -105,12 +105,12 @@ internal class RechargeFrame : BaseFrame
             }
             if (true)
             {
-                var nextDic = VIPConfig.dic.ContainsKey(App.Prop.Player.VIP + 1) ? VIPConfig.dic[App.Prop.Player.VIP + 1] : null;
+                var nextVipConf = VIPConfig.dic.ContainsKey(App.Prop.Player.VIP + 1) ? VIPConfig.dic[App.Prop.Player.VIP + 1] : null;
                 Script.VipNowLabel.text = App.Prop.Player.VIP.ToString();
-                Script.VipNextLabel.text = nextDic != null ? nextDic.id.ToString() : App.Prop.Player.VIP.ToString();
-                Script.VipNextCountLabel.text = TextConfig.dic[3702].value + (nextDic != null ? (nextDic.expRequired - App.Prop.Player.VIPExp).ToString() : "0");
-                Script.VipExpLabel.text = nextDic != null ? App.Prop.Player.VIPExp + "/" + nextDic.expRequired : App.Prop.Player.VIPExp + "/" + App.Prop.Player.VIPExp;
-                float per = nextDic != null ? App.Prop.Player.VIPExp/(float) nextDic.expRequired : 1;
+                Script.VipNextLabel.text = nextVipConf != null ? nextVipConf.id.ToString() : App.Prop.Player.VIP.ToString();
+                Script.VipNextCountLabel.text = TextConfig.dic[3702].value + (nextVipConf != null ? (nextVipConf.expRequired - App.Prop.Player.VIPExp).ToString() : "0");
+                Script.VipExpLabel.text = nextVipConf != null ? App.Prop.Player.VIPExp + "/" + nextVipConf.expRequired : App.Prop.Player.VIPExp + "/" + App.Prop.Player.VIPExp;
+                float per = nextVipConf != null ? App.Prop.Player.VIPExp/(float) nextVipConf.expRequired : 1;
                 Script.VipBarSprite.transform.localScale = new Vector3(215*per, 25, 1);
             }
             RefreshHint();

@@ -35,7 +35,7 @@ class StageInfoFrame : BaseFrame
         get { return (bool)FrameObj ? FrameObj.GetComponent<StageInfoFrameNGUI>() : null; }
     }
 
-    private List<PVEGroupConfig> _PGPGonfigList = new List<PVEGroupConfig>();
+    private List<PVEGroupConfig> _pveGroupConfigList = new List<PVEGroupConfig>();
 
     private List<GameObject> enemyObjList = new List<GameObject>();
     private List<GameObject> equipObjList = new List<GameObject>();
@@ -364,11 +364,11 @@ class StageInfoFrame : BaseFrame
             ChangeType(data.Type);
         }
 
-        if (_PGPGonfigList.Count < 1)
+        if (_pveGroupConfigList.Count < 1)
             return;
 
-        if (SelectedIndex >= _PGPGonfigList.Count)
-            SelectedIndex = _PGPGonfigList.Count - 1;
+        if (SelectedIndex >= _pveGroupConfigList.Count)
+            SelectedIndex = _pveGroupConfigList.Count - 1;
 
         if (mState == State.Stage)
         {
@@ -609,34 +609,34 @@ class StageInfoFrame : BaseFrame
         if (!Script)
             return;
 
-        if (SelectedIndex < 0 || SelectedIndex >= _PGPGonfigList.Count)
+        if (SelectedIndex < 0 || SelectedIndex >= _pveGroupConfigList.Count)
             return;
 
-        Script.CBComCheckbox.isChecked = (_PGPGonfigList[SelectedIndex].type == (int)Type.Common);
-        Script.CBEliteCheckbox.isChecked = (_PGPGonfigList[SelectedIndex].type == (int)Type.Elite);
-        Script.CBComCheckbox.collider.enabled = !(_PGPGonfigList[SelectedIndex].type == (int)Type.Common);
-        Script.CBEliteCheckbox.collider.enabled = !(_PGPGonfigList[SelectedIndex].type == (int)Type.Elite);
+        Script.CBComCheckbox.isChecked = (_pveGroupConfigList[SelectedIndex].type == (int)Type.Common);
+        Script.CBEliteCheckbox.isChecked = (_pveGroupConfigList[SelectedIndex].type == (int)Type.Elite);
+        Script.CBComCheckbox.collider.enabled = !(_pveGroupConfigList[SelectedIndex].type == (int)Type.Common);
+        Script.CBEliteCheckbox.collider.enabled = !(_pveGroupConfigList[SelectedIndex].type == (int)Type.Elite);
 
-        NGUITools.SetActive(Script.ExpeditionObj, _PGPGonfigList[SelectedIndex].type == (int)Type.Expedition);
-        NGUITools.SetActive(Script.ExpeditionMaskSprite.gameObject, _PGPGonfigList[SelectedIndex].type == (int)Type.Expedition);
+        NGUITools.SetActive(Script.ExpeditionObj, _pveGroupConfigList[SelectedIndex].type == (int)Type.Expedition);
+        NGUITools.SetActive(Script.ExpeditionMaskSprite.gameObject, _pveGroupConfigList[SelectedIndex].type == (int)Type.Expedition);
         
         NGUITools.SetActive(
             Script.TrailsObj,
-            (_PGPGonfigList[SelectedIndex].type == (int)Type.CavernsOfTime || _PGPGonfigList[SelectedIndex].type == (int)Type.Trials));
+            (_pveGroupConfigList[SelectedIndex].type == (int)Type.CavernsOfTime || _pveGroupConfigList[SelectedIndex].type == (int)Type.Trials));
         NGUITools.SetActive(
             Script.StageGroupMainObj,
-            (_PGPGonfigList[SelectedIndex].type == (int)Type.Common || _PGPGonfigList[SelectedIndex].type == (int)Type.Elite));
+            (_pveGroupConfigList[SelectedIndex].type == (int)Type.Common || _pveGroupConfigList[SelectedIndex].type == (int)Type.Elite));
        
-        Script.TitlePicSprite.spriteName = _PGPGonfigList[SelectedIndex].titleRes;
+        Script.TitlePicSprite.spriteName = _pveGroupConfigList[SelectedIndex].titleRes;
         Script.TitlePicSprite.MakePixelPerfect();
 
         UICenterOnChild dragCenter = Script.GroupsGridGrid.GetComponent<UICenterOnChild>();
-        dragCenter.enabled = !(_PGPGonfigList[SelectedIndex].type == (int)Type.Expedition);
+        dragCenter.enabled = !(_pveGroupConfigList[SelectedIndex].type == (int)Type.Expedition);
 
         Script.ExpeditionCountLabel.text = (App.Prop.Player.MaxDailyPVE2 - App.Prop.Player.DailyPVE2).ToString();
 
         NGUITools.SetActive(Script.FrontListener.gameObject, !(SelectedIndex == 0));
-        NGUITools.SetActive(Script.NextListener.gameObject, !(SelectedIndex == _PGPGonfigList.Count - 1));
+        NGUITools.SetActive(Script.NextListener.gameObject, !(SelectedIndex == _pveGroupConfigList.Count - 1));
 
         // 征途
         UILabel label = Script.BtnRestartListener.GetComponentInChildren<UILabel>();
@@ -674,11 +674,11 @@ class StageInfoFrame : BaseFrame
             stageId = App.Prop.GetLastOpenedPveId((int)mType);
             if (stageId < 0 && mType == Type.Common)
             {
-                stageId = _PGPGonfigList[0].pveIDs[0];
+                stageId = _pveGroupConfigList[0].pveIDs[0];
             }    
         }
 
-        for (int i = 0; i < _PGPGonfigList.Count; i++)
+        for (int i = 0; i < _pveGroupConfigList.Count; i++)
         {
             if (i > SelectedIndex + 1 || i < SelectedIndex - 1)
             {
@@ -692,7 +692,7 @@ class StageInfoFrame : BaseFrame
             }
             else
             {
-                PVEGroupConfig config = _PGPGonfigList[i];
+                PVEGroupConfig config = _pveGroupConfigList[i];
                 GameObject obj = UFRuntime.Instantiate(Script.StrageGroupItemObj) as GameObject;
                 if (obj != null)
                 {
@@ -858,10 +858,10 @@ class StageInfoFrame : BaseFrame
     public void ChangeType(Type type)
     {
         if (mType != type 
-            || _PGPGonfigList.Count < 1)
+            || _pveGroupConfigList.Count < 1)
         {
             mType = type;
-            _PGPGonfigList.Clear();
+            _pveGroupConfigList.Clear();
             mNeedRefill = true;
 
             if (mType == Type.Expedition)
@@ -871,7 +871,7 @@ class StageInfoFrame : BaseFrame
                 // NOTE: string constant.
                 t.titleRes = "xukongyuanzheng";
                 t.background = "crusade_map_bg_1";
-                _PGPGonfigList.Add(t);
+                _pveGroupConfigList.Add(t);
                 if (Script.GroupsGridGrid.transform.childCount != 0)
                 {
                     UIDraggablePanel draggablePanel = Script.ScrollViewObj.GetComponent<UIDraggablePanel>();
@@ -884,7 +884,7 @@ class StageInfoFrame : BaseFrame
                 {
                     if (item.type == (int)type)
                     {
-                        _PGPGonfigList.Add(item);
+                        _pveGroupConfigList.Add(item);
                     }
                 }
             }
@@ -1426,7 +1426,7 @@ class StageInfoFrame : BaseFrame
         }
         pointList.Clear();
 
-        for (int i = 0; i < _PGPGonfigList.Count; i++)
+        for (int i = 0; i < _pveGroupConfigList.Count; i++)
         {
             GameObject obj = UFRuntime.Instantiate(Script.Point.gameObject) as GameObject;
             obj.transform.parent = Script.PointsGrid.transform;
@@ -1440,7 +1440,7 @@ class StageInfoFrame : BaseFrame
         }
         Script.PointsGrid.Reposition();
         Vector3 posOld = Script.PointsGrid.transform.localPosition;
-        Script.PointsGrid.transform.localPosition = new Vector3(-_PGPGonfigList.Count / 2 * 25, posOld.y, posOld.z);
+        Script.PointsGrid.transform.localPosition = new Vector3(-_pveGroupConfigList.Count / 2 * 25, posOld.y, posOld.z);
         mIsReCentered = true;
 
         RefreshPoints();
@@ -1457,7 +1457,7 @@ class StageInfoFrame : BaseFrame
 
     private void NextPage()
     {
-        if (SelectedIndex >= _PGPGonfigList.Count - 1)
+        if (SelectedIndex >= _pveGroupConfigList.Count - 1)
             return;
 
         if (!mIsReCentered)
@@ -1555,7 +1555,7 @@ class StageInfoFrame : BaseFrame
 
     bool IsPveGroupOpen(int index)
     {
-        if (index < 0 || index > _PGPGonfigList.Count)
+        if (index < 0 || index > _pveGroupConfigList.Count)
             return false;
 
         int stageId = App.Prop.GetLastPveId((int)mType);
@@ -1565,9 +1565,9 @@ class StageInfoFrame : BaseFrame
             return false;
         }
 
-        if (_PGPGonfigList[index].lvRequred > App.Prop.Player.Level)
+        if (_pveGroupConfigList[index].lvRequred > App.Prop.Player.Level)
         {
-            App.UI.ErrorMsg(string.Format(TextConfig.dic[2201].value, _PGPGonfigList[index].lvRequred));       // 等级不足
+            App.UI.ErrorMsg(string.Format(TextConfig.dic[2201].value, _pveGroupConfigList[index].lvRequred));       // 等级不足
             return false;
         }
 

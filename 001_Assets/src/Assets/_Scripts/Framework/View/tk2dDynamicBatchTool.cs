@@ -31,9 +31,9 @@ public class tk2dDynamicBatchTool : MonoBehaviour
 		m_spriteDic[figureID].Add(sprite);
 		if (!m_batchObjDic.ContainsKey(figureID))
 		{
-			GameObject gameObject = new GameObject("Batch Sprite");
-			InitBatchGameObject(gameObject, sprite.GetComponent<MeshRenderer>().sharedMaterial);
-			m_batchObjDic.Add(figureID, gameObject);
+			GameObject batchObj = new GameObject("Batch Sprite");
+			InitBatchGameObject(batchObj, sprite.GetComponent<MeshRenderer>().sharedMaterial);
+			m_batchObjDic.Add(figureID, batchObj);
 		}
 		sprite.GetComponent<MeshRenderer>().enabled = false;
 		UpdateBatchObject(m_batchObjDic[figureID], m_spriteDic[figureID]);

@@ -57,20 +57,20 @@ public class DebugUnitFigure : MonoBehaviour
                     conf = FigureUnitConfig.dic[1033];
                 }
                 float scale = Mathf.Min(Screen.width * App.UI.PixelSizeAdjustment / 1136.0f, 1);
-                UnitFigure test1 = new UnitFigure(conf.id, conf.name, Root.transform, FigureCallback);
-                float yyyAA = (float)FigureUnitConfig.dic[conf.id].uiScale;
-                test1.Scale = new Vector3(yyyAA, yyyAA, yyyAA);
+                UnitFigure figure = new UnitFigure(conf.id, conf.name, Root.transform, FigureCallback);
+                float uiScale = (float)FigureUnitConfig.dic[conf.id].uiScale;
+                figure.Scale = new Vector3(uiScale, uiScale, uiScale);
 
                 Vector3 pos = Vector3.zero;
                 pos = new Vector3(-360f * scale + 180 * i, -157f - 169f * (1 - scale), 0);
-                test1.Position = MathUtil.ConvertNGUI2PosTk2dPos(pos);
+                figure.Position = MathUtil.ConvertNGUI2PosTk2dPos(pos);
 
                 GameObject obj = GameObject.CreatePrimitive(PrimitiveType.Cube);
-                obj.transform.position = test1.Position;
+                obj.transform.position = figure.Position;
                 obj.transform.localScale = new Vector3(100, 100, 1);
                 obj.layer = BattleCameraDef.LAYER_TK_2D_UI;
                 m_OBjs.Add(obj);
-                m_list.Add(test1);
+                m_list.Add(figure);
             }
             m_Start = false;
             m_LoadSpeed = 0f;

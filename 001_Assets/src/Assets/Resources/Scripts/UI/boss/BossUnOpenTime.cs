@@ -79,12 +79,12 @@ class BossUnOpenTime : BossFrameLogic
     {
         ClearFigures();
 
-        string[] frmName = new string[3];
+        string[] playerNames = new string[3];
         foreach (var item in m_RankData)
         {
             int idx = item.Key;
             RankData data = item.Value;
-            frmName[idx] = item.Value.PlayerName;
+            playerNames[idx] = item.Value.PlayerName;
 
             UnitFigure figure = new UnitFigure(item.Value.FigureId, item.Key.ToString(), App.Instance.tk2dBossFrameCam.transform, (dalmetorAni) =>
             {
@@ -99,7 +99,7 @@ class BossUnOpenTime : BossFrameLogic
             m_Figures.Add(figure);
         }
 
-        m_BossFrame.RefreshUnOpenPlayerName(frmName);
+        m_BossFrame.RefreshUnOpenPlayerName(playerNames);
     }
 
     void OnBtnOpenTime(GameObject obj)

@@ -3,7 +3,7 @@ using System;
 
 internal class MoraleFrame : BaseFrame
 {
-	private long m_BossEndTimeMs;
+	private long m_BossBeginTimeMs;
 	private long m_LastUpdateTimeMs;
 	
 	public MoraleFrame() : base(FrameID.MORALE_FRAME, "MoraleFrame") { }
@@ -41,7 +41,7 @@ internal class MoraleFrame : BaseFrame
 			DateTime bossBeginTime = new DateTime(App.Clock.LocalTime.Year, App.Clock.LocalTime.Month,
 			                                      App.Clock.LocalTime.Day, BossDataConfig.dic[0].startTime[0],
 			                                      BossDataConfig.dic[0].startTime[1], 0);
-			m_BossEndTimeMs = DateTimeUtils.GetUtcMsByDateTime(bossBeginTime);
+			m_BossBeginTimeMs = DateTimeUtils.GetUtcMsByDateTime(bossBeginTime);
 			m_LastUpdateTimeMs = 0;
 		}
 	}
@@ -71,7 +71,7 @@ internal class MoraleFrame : BaseFrame
 		}
 
 		if (HasBossBuff()) {
-			long diff = App.Clock.LocalUTCMillis - m_BossEndTimeMs;
+			long diff = App.Clock.LocalUTCMillis - m_BossBeginTimeMs;
 			if (diff < 0) {
 				diff *= -1;
 			}

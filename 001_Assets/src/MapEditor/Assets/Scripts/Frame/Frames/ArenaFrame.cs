@@ -245,9 +245,9 @@ class ArenaFrame : BaseFrame
         int sum = 0;
         foreach (HeroWrap hero in wrap.heros)
         {
-            HeroProp proper = new HeroProp();
-            proper.ParseWrap(hero);
-            sum += proper.Combat;
+            HeroProp heroProp = new HeroProp();
+            heroProp.ParseWrap(hero);
+            sum += heroProp.Combat;
         }
         challengerScript.FightingLabel.text = sum.ToString();
         if (!string.IsNullOrEmpty(wrap.icon))
