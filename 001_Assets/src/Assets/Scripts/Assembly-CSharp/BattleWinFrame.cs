@@ -122,7 +122,7 @@ internal class BattleWinFrame : BaseFrame
                 continue;
             }
 
-            int num = BattleState.HeroExps / list.Count;
+            int heroExp = BattleState.HeroExps / list.Count;
             if (BattleState.BattleType == BattleType.CAMP)
             {
                 UnitProp.RefresUIWithHp(Script.WinHeroScript[j].IconScript, list[j] as HeroProp);
@@ -132,8 +132,8 @@ internal class BattleWinFrame : BaseFrame
                 UnitProp.RefreshUI(Script.WinHeroScript[j].IconScript, list[j]);
             }
 
-            Script.WinHeroScript[j].ExpLabel.text = "EXP: +" + (num * App.Prop.GetActRate(PlayerProp.ActiveType.COPY_HERO_EXP)).ToString("f0");
-            int num2 = HeroProp.CalcLevel(list[j].Exp + num) - list[j].Level;
+            Script.WinHeroScript[j].ExpLabel.text = "EXP: +" + (heroExp * App.Prop.GetActRate(PlayerProp.ActiveType.COPY_HERO_EXP)).ToString("f0");
+            int heroLvUp = HeroProp.CalcLevel(list[j].Exp + heroExp) - list[j].Level;
             Script.WinHeroScript[j].ExpFull.enabled = list[j].Level >= App.Prop.Player.HeroMaxLv;
             if (list[j].Level >= App.Prop.Player.HeroMaxLv)
             {
@@ -143,12 +143,12 @@ internal class BattleWinFrame : BaseFrame
             }
             else
             {
-                PlayExpBar(false, Script.WinHeroScript[j].ExpBar, 100f, HeroProp.CalcExpRate(list[j].Exp), HeroProp.CalcExpRate(list[j].Exp + num), Script.WinHeroScript[j].IconScript.Level, num2, list[j].Level, null, null);
+                PlayExpBar(false, Script.WinHeroScript[j].ExpBar, 100f, HeroProp.CalcExpRate(list[j].Exp), HeroProp.CalcExpRate(list[j].Exp + heroExp), Script.WinHeroScript[j].IconScript.Level, heroLvUp, list[j].Level, null, null);
             }
 
-            NGUITools.SetActive(Script.WinHeroScript[j].LvUPBord.gameObject, num2 > 0);
+            NGUITools.SetActive(Script.WinHeroScript[j].LvUPBord.gameObject, heroLvUp > 0);
             NGUITools.SetActive(Script.WinHeroScript[j].LvUP.gameObject, false);
-            if (num2 > 0)
+            if (heroLvUp > 0)
             {
                 PlayHeroLvUp(Script.WinHeroScript[j]);
             }
@@ -189,10 +189,10 @@ internal class BattleWinFrame : BaseFrame
                 }
             }
 
-            TweenScale component2 = Script.WinObj.GetComponent<TweenScale>();
-            if ((bool)component2)
+            TweenScale winTween = Script.WinObj.GetComponent<TweenScale>();
+            if ((bool)winTween)
             {
-                UnityEngine.Object.Destroy(component2);
+                UnityEngine.Object.Destroy(winTween);
             }
         }
     }

@@ -268,9 +268,9 @@ internal class UnitBrain
 
     public void ReplayBeHurted(PlayBackSkillEffect data)
     {
-        BevUnit bevUnitByUID = BattleApp.aBattle.GetBevUnitByUID(data.srcUID);
-        BevUnit bevUnitByUID2 = BattleApp.aBattle.GetBevUnitByUID(data.UID);
-        if (bevUnitByUID2 == null)
+        BevUnit attacker = BattleApp.aBattle.GetBevUnitByUID(data.srcUID);
+        BevUnit beAttacker = BattleApp.aBattle.GetBevUnitByUID(data.UID);
+        if (beAttacker == null)
         {
             return;
         }
@@ -278,100 +278,100 @@ internal class UnitBrain
         switch (data.effectState)
         {
             case 1:
-                BattleApp.aOutput.SaveData(bevUnitByUID, 0);
-                BattleApp.aBattle.atk2dBattleFrame.ShowText(bevUnitByUID2, BattleJumpTextConfig.dic[9].desc, BattleJumpTextConfig.dic[9].texIdx, Vector3.one * 0.5f, LanguageType.Chinese);
+                BattleApp.aOutput.SaveData(attacker, 0);
+                BattleApp.aBattle.atk2dBattleFrame.ShowText(beAttacker, BattleJumpTextConfig.dic[9].desc, BattleJumpTextConfig.dic[9].texIdx, Vector3.one * 0.5f, LanguageType.Chinese);
                 break;
             case 2:
-                BattleApp.aOutput.SaveData(bevUnitByUID, 0);
-                BattleApp.aBattle.atk2dBattleFrame.ShowText(bevUnitByUID2, BattleJumpTextConfig.dic[6].desc, BattleJumpTextConfig.dic[6].texIdx, Vector3.one * 0.5f, LanguageType.Chinese);
+                BattleApp.aOutput.SaveData(attacker, 0);
+                BattleApp.aBattle.atk2dBattleFrame.ShowText(beAttacker, BattleJumpTextConfig.dic[6].desc, BattleJumpTextConfig.dic[6].texIdx, Vector3.one * 0.5f, LanguageType.Chinese);
                 break;
             case 3:
-                BattleApp.aOutput.SaveData(bevUnitByUID, 0);
-                BattleApp.aBattle.atk2dBattleFrame.ShowText(bevUnitByUID2, BattleJumpTextConfig.dic[7].desc, BattleJumpTextConfig.dic[7].texIdx, Vector3.one * 0.5f, LanguageType.Chinese);
+                BattleApp.aOutput.SaveData(attacker, 0);
+                BattleApp.aBattle.atk2dBattleFrame.ShowText(beAttacker, BattleJumpTextConfig.dic[7].desc, BattleJumpTextConfig.dic[7].texIdx, Vector3.one * 0.5f, LanguageType.Chinese);
                 break;
             case 4:
                 isCrt = true;
                 break;
         }
-        double num = data.curHP - bevUnitByUID2.aUnitAttribute.aUnitProp.CurHP;
+        double hpChange = data.curHP - beAttacker.aUnitAttribute.aUnitProp.CurHP;
         Logger.LogMsg(string.Concat(new object[]
                    {
-                       bevUnitByUID2.aUnitAttribute.aUnitLOR, 
+                       beAttacker.aUnitAttribute.aUnitLOR, 
                        "  beAttacker preHP:", 
-                       bevUnitByUID2.aUnitAttribute.aUnitProp.CurHP, 
+                       beAttacker.aUnitAttribute.aUnitProp.CurHP, 
                        "  curHp:", 
                        data.curHP, 
                        "  result:", 
-                       num, 
+                       hpChange, 
                        "  uid:", 
-                       bevUnitByUID2.UID, 
+                       beAttacker.UID, 
                        " ", 
-                       bevUnitByUID2.name
+                       beAttacker.name
             }));
-        bevUnitByUID2.aUnitAttribute.aUnitProp.CurHP = Math.Max(0.0, data.curHP);
-        BattleApp.aBattle.atk2dBattleFrame.ShowLifeBar(bevUnitByUID2, (float)bevUnitByUID2.aUnitAttribute.aUnitProp.CurHP + (float)num);
-        if (bevUnitByUID2.aUnitAttribute.aUnitProp.CurHP == 0.0)
+        beAttacker.aUnitAttribute.aUnitProp.CurHP = Math.Max(0.0, data.curHP);
+        BattleApp.aBattle.atk2dBattleFrame.ShowLifeBar(beAttacker, (float)beAttacker.aUnitAttribute.aUnitProp.CurHP + (float)hpChange);
+        if (beAttacker.aUnitAttribute.aUnitProp.CurHP == 0.0)
         {
-            if (bevUnitByUID != null)
+            if (attacker != null)
             {
-                BattleApp.aBattle.atk2dBattleFrame.ShowText(bevUnitByUID, BattleJumpTextConfig.dic[1].desc, BattleJumpTextConfig.dic[1].texIdx, Vector3.one * 0.5f, LanguageType.Chinese);
+                BattleApp.aBattle.atk2dBattleFrame.ShowText(attacker, BattleJumpTextConfig.dic[1].desc, BattleJumpTextConfig.dic[1].texIdx, Vector3.one * 0.5f, LanguageType.Chinese);
             }
-            Logger.LogMsg(bevUnitByUID2.aUnitAttribute.aUnitOrientation.ToString() + " : " + bevUnitByUID2.aTrans.name);
+            Logger.LogMsg(beAttacker.aUnitAttribute.aUnitOrientation.ToString() + " : " + beAttacker.aTrans.name);
         }
-        double num2 = data.curEP - bevUnitByUID2.aUnitAttribute.aUnitProp.CurEP;
-        if (Math.Abs(num) > float.Epsilon)
+        double epChange = data.curEP - beAttacker.aUnitAttribute.aUnitProp.CurEP;
+        if (Math.Abs(hpChange) > float.Epsilon)
         {
-            if (num <= 0.0)
+            if (hpChange <= 0.0)
             {
-                num = Math.Min(-1.0, num);
+                hpChange = Math.Min(-1.0, hpChange);
             }
             else
             {
-                num = Math.Max(1.0, num);
-                bevUnitByUID2.aUnitAttribute.aLifeState = UnitLiftState.Living;
+                hpChange = Math.Max(1.0, hpChange);
+                beAttacker.aUnitAttribute.aLifeState = UnitLiftState.Living;
             }
-            ChangeHp((int)num, isCrt, bevUnitByUID);
-            if (num < 0.0 && data.srcBuffID == 0)
+            ChangeHp((int)hpChange, isCrt, attacker);
+            if (hpChange < 0.0 && data.srcBuffID == 0)
             {
                 m_BevUnit.PlayBeHitAni(data.srcSkillImplID);
             }
         }
-        if (Math.Abs(num2) > float.Epsilon)
+        if (Math.Abs(epChange) > float.Epsilon)
         {
-            bevUnitByUID2.AddAngerPoint((float)num2);
+            beAttacker.AddAngerPoint((float)epChange);
         }
-        if (bevUnitByUID == null || bevUnitByUID2 == null)
+        if (attacker == null || beAttacker == null)
         {
             return;
         }
-        double num3 = data.srcCurHP - bevUnitByUID.aUnitAttribute.aUnitProp.CurHP;
-        bevUnitByUID.aUnitAttribute.aUnitProp.CurHP = Math.Max(0.0, data.srcCurHP);
-        double num4 = data.srcCurEP - bevUnitByUID.aUnitAttribute.aUnitProp.CurEP;
-        if (Math.Abs(num3) > float.Epsilon)
+        double attackerHpChange = data.srcCurHP - attacker.aUnitAttribute.aUnitProp.CurHP;
+        attacker.aUnitAttribute.aUnitProp.CurHP = Math.Max(0.0, data.srcCurHP);
+        double attackerEpChange = data.srcCurEP - attacker.aUnitAttribute.aUnitProp.CurEP;
+        if (Math.Abs(attackerHpChange) > float.Epsilon)
         {
-            bevUnitByUID.aUnitBrain.ChangeHp((int)num3, bevUnitByUID);
+            attacker.aUnitBrain.ChangeHp((int)attackerHpChange, attacker);
         }
-        if (Math.Abs(num4) > float.Epsilon)
+        if (Math.Abs(attackerEpChange) > float.Epsilon)
         {
-            bevUnitByUID.AddAngerPoint((float)num4);
+            attacker.AddAngerPoint((float)attackerEpChange);
         }
         Logger.LogMsg(string.Concat(new object[]
                    {
-                       bevUnitByUID.aUnitAttribute.aUnitLOR, 
+                       attacker.aUnitAttribute.aUnitLOR, 
                        "  attacker preHP:", 
-                       bevUnitByUID.aUnitAttribute.aUnitProp.CurHP, 
+                       attacker.aUnitAttribute.aUnitProp.CurHP, 
                        "  curHp:", 
                        data.srcCurHP, 
                        "  result:", 
-                       num3, 
+                       attackerHpChange, 
                        "  uid:", 
-                       bevUnitByUID.UID, 
+                       attacker.UID, 
                        " ", 
-                       bevUnitByUID.name
+                       attacker.name
             }));
         if (data.buffIDs.Length > 0)
         {
-            ImpUnitSkill unitImpSkillIns = GetUnitImpSkillIns(bevUnitByUID, data);
+            ImpUnitSkill unitImpSkillIns = GetUnitImpSkillIns(attacker, data);
             if (unitImpSkillIns == null)
             {
                 Logger.LogError(m_BevUnit.aFigureUnitCnf.unitCollectionName + "  ImpSkill is null: data.srcSkillImplID==" + data.srcSkillImplID);
@@ -381,11 +381,11 @@ internal class UnitBrain
             for (int i = 0; i < buffIDs.Length; i++)
             {
                 int id = buffIDs[i];
-                if (bevUnitByUID2.GetEdgeDeadOrDeadState())
+                if (beAttacker.GetEdgeDeadOrDeadState())
                 {
                     return;
                 }
-                Factory.CreateBuff(bevUnitByUID2, unitImpSkillIns, BuffConfig.dic[id], bevUnitByUID2.aPostion);
+                Factory.CreateBuff(beAttacker, unitImpSkillIns, BuffConfig.dic[id], beAttacker.aPostion);
             }
         }
     }
