@@ -25,8 +25,7 @@ internal class UnitSkillCompnent : IUpdate
 
 	public void ReInit()
 	{
-		UnitSkill[] unitSkills = m_UnitSkills;
-		foreach (UnitSkill unitSkill in unitSkills)
+		foreach (UnitSkill unitSkill in m_UnitSkills)
 		{
 			BattleApp.aSkillTime.InitUnitSkillTime(unitSkill);
 		}
@@ -34,8 +33,7 @@ internal class UnitSkillCompnent : IUpdate
 
 	public void TriggerAcitveSkill(float? randomValue)
 	{
-		UnitSkill[] unitSkills = m_UnitSkills;
-		foreach (UnitSkill unitSkill in unitSkills)
+		foreach (UnitSkill unitSkill in m_UnitSkills)
 		{
 			if (unitSkill.aSkillConf.skillType == (int)SkillType.ActiveSkill)
 			{
@@ -58,8 +56,7 @@ internal class UnitSkillCompnent : IUpdate
 		{
 			return false;
 		}
-		UnitSkill[] unitSkills = m_UnitSkills;
-		foreach (UnitSkill unitSkill in unitSkills)
+		foreach (UnitSkill unitSkill in m_UnitSkills)
 		{
 			if (unitSkill.aSkillConf.skillType == (int)SkillType.ActiveSkill)
 			{
@@ -89,8 +86,7 @@ internal class UnitSkillCompnent : IUpdate
 	{
 		if (!BattleApp.aBattle.IsRePlay())
 		{
-			UnitSkill[] unitSkills = m_UnitSkills;
-			foreach (UnitSkill unitSkill in unitSkills)
+			foreach (UnitSkill unitSkill in m_UnitSkills)
 			{
 				if (unitSkill.aSkillConf.triggerCondtion == (int)SkillTriggerCondtion.Born)
 				{
@@ -129,13 +125,11 @@ internal class UnitSkillCompnent : IUpdate
 	{
 		foreach (Buff aBuff in m_BevUnit.aBuffList)
 		{
-			int[] passTriggerSkillIDs = aBuff.aBuffConf.passTriggerSkillIDs;
-			foreach (int num in passTriggerSkillIDs)
+			foreach (int num in aBuff.aBuffConf.passTriggerSkillIDs)
 			{
 				if (num == impSkill.aImpSkillCnf.id)
 				{
-					int[] impSkillIds = aBuff.aBuffConf.impSkillIds;
-					foreach (int key in impSkillIds)
+					foreach (int key in aBuff.aBuffConf.impSkillIds)
 					{
 						OtherUtil.CheckCollectionContain(ImpSkillConfig.dic, key);
 						aBuff.TriggerBuffImpSkill(aBuff.aImpUnitSkill.aUnitSkill, ImpSkillConfig.dic[key], m_BevUnit.aPostion, impSkill.aSkillTargets);
@@ -149,8 +143,7 @@ internal class UnitSkillCompnent : IUpdate
 	public bool TriggerSkillWhenHurt()
 	{
 		bool result = false;
-		UnitSkill[] unitSkills = m_UnitSkills;
-		foreach (UnitSkill unitSkill in unitSkills)
+		foreach (UnitSkill unitSkill in m_UnitSkills)
 		{
 			if (unitSkill.aSkillConf.triggerCondtion == (int)SkillTriggerCondtion.WhenHurt)
 			{
@@ -163,8 +156,7 @@ internal class UnitSkillCompnent : IUpdate
 
 	public void TriggerSkillWhenKillSomeOne()
 	{
-		UnitSkill[] unitSkills = m_UnitSkills;
-		foreach (UnitSkill unitSkill in unitSkills)
+		foreach (UnitSkill unitSkill in m_UnitSkills)
 		{
 			if (unitSkill.aSkillConf.triggerCondtion == (int)SkillTriggerCondtion.WhenKillSomeOne)
 			{
@@ -205,11 +197,9 @@ internal class UnitSkillCompnent : IUpdate
 		{
 			List<int> list = new List<int>();
 			int[] propSkills = GetPropSkills();
-			int[] array = propSkills;
-			foreach (int num in array)
+			foreach (int num in propSkills)
 			{
-				int[] skillIds = m_BevUnit.aFigureUnitCnf.skillIds;
-				foreach (int num2 in skillIds)
+				foreach (int num2 in m_BevUnit.aFigureUnitCnf.skillIds)
 				{
 					if (num == num2)
 					{
@@ -217,8 +207,7 @@ internal class UnitSkillCompnent : IUpdate
 					}
 				}
 			}
-			int[] onlySkillIds = m_BevUnit.aFigureUnitCnf.onlySkillIds;
-			foreach (int item in onlySkillIds)
+			foreach (int item in m_BevUnit.aFigureUnitCnf.onlySkillIds)
 			{
 				list.Add(item);
 			}
@@ -257,8 +246,7 @@ internal class UnitSkillCompnent : IUpdate
 			array3[0] = monsterProp.Conf.mainSkillID;
 			num2++;
 		}
-		int[] otherSkillIDs = monsterProp.Conf.otherSkillIDs;
-		foreach (int num3 in otherSkillIDs)
+		foreach (int num3 in monsterProp.Conf.otherSkillIDs)
 		{
 			array3[num2] = num3;
 			num2++;
@@ -278,8 +266,7 @@ internal class UnitSkillCompnent : IUpdate
 
 	public bool ExistSkill(int skillId)
 	{
-		UnitSkill[] unitSkills = m_UnitSkills;
-		foreach (UnitSkill unitSkill in unitSkills)
+		foreach (UnitSkill unitSkill in m_UnitSkills)
 		{
 			if (unitSkill.aSkillConf.id == skillId)
 			{
@@ -291,8 +278,7 @@ internal class UnitSkillCompnent : IUpdate
 
 	public UnitSkill GetSkill(int skillId)
 	{
-		UnitSkill[] unitSkills = m_UnitSkills;
-		foreach (UnitSkill unitSkill in unitSkills)
+		foreach (UnitSkill unitSkill in m_UnitSkills)
 		{
 			if (unitSkill.aSkillConf.id == skillId)
 			{
@@ -300,8 +286,7 @@ internal class UnitSkillCompnent : IUpdate
 			}
 		}
 		string text = string.Empty;
-		UnitSkill[] unitSkills2 = m_UnitSkills;
-		foreach (UnitSkill unitSkill2 in unitSkills2)
+		foreach (UnitSkill unitSkill2 in m_UnitSkills)
 		{
 			text = text + "##" + unitSkill2.aSkillConf.id + "##";
 		}
@@ -311,8 +296,7 @@ internal class UnitSkillCompnent : IUpdate
 	public int GetCountOfTriggerCondition(SkillTriggerCondtion cond)
 	{
 		int num = 0;
-		UnitSkill[] unitSkills = m_UnitSkills;
-		foreach (UnitSkill unitSkill in unitSkills)
+		foreach (UnitSkill unitSkill in m_UnitSkills)
 		{
 			if (unitSkill.aSkillConf.triggerCondtion == (int)cond)
 			{
@@ -333,8 +317,7 @@ internal class UnitSkillCompnent : IUpdate
 
 	public void OnWaveEnd()
 	{
-		UnitSkill[] unitSkills = m_UnitSkills;
-		foreach (UnitSkill unitSkill in unitSkills)
+		foreach (UnitSkill unitSkill in m_UnitSkills)
 		{
 			unitSkill.OnWaveEnd();
 		}
@@ -344,8 +327,7 @@ internal class UnitSkillCompnent : IUpdate
 	{
 		if (m_UnitSkills != null)
 		{
-			UnitSkill[] unitSkills = m_UnitSkills;
-			foreach (UnitSkill unitSkill in unitSkills)
+			foreach (UnitSkill unitSkill in m_UnitSkills)
 			{
 				if (unitSkill != null)
 				{
