@@ -498,6 +498,34 @@ public class BattleTests
     }
 
     [Fact]
+    public void AThrownBoulderKeepsAimingAtItsTargetPlusItsTrajectorysOffset()
+    {
+        Account(null);
+        StartStage(FirstStage, 3);
+        Freeze(() =>
+        {
+            BulletConfig boulder = BulletConfig.dic[6];
+            TrajectoryConfig parabola = TrajectoryConfig.dic[boulder.trajectoryIds[0]];
+            float[] offset = parabola.targetPosOffset;
+            parabola.targetPosOffset = new float[] { 0, 50 };
+            try
+            {
+                BevUnit hero = Units(UnitLeftOrRight.Left)[0], enemy = Units(UnitLeftOrRight.Right)[0];
+                ImpUnitSkill hit = hero.aSkills.First(s => s.aSkillConf.skillType == (int)SkillType.NormalAttack).aImpSkills[0];
+                PathBullet bullet = (PathBullet)Factory.CreateBullet(enemy, enemy.aPostion, hero.aPostion, boulder, hit);
+                GameSession.Step(1f / 30f);
+                Vector2 anchor = MathUtil.LocalToWorld(enemy.aTrans, OtherUtil.GetUnitAnchorOffset(enemy, boulder.anchorType));
+                Assert.Equal(anchor + new Vector2(0, 50), bullet.aCurTra.aTargetPos);
+            }
+            finally
+            {
+                parabola.targetPosOffset = offset;
+            }
+        });
+        LeaveBattle();
+    }
+
+    [Fact]
     public void WaveAdvancesWhenAllItsEnemiesDieAndTheTimerStartsAgain()
     {
         Account(null);

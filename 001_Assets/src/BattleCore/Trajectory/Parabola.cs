@@ -81,6 +81,9 @@ internal class Parabola : Trajectory
 
         offset = MathUtil.LocalToWorld(m_BevUnitTarget.aTrans, offset);
 
+        Vector2 beginPos = Vector2.zero;
+        SetPosOffset(ref beginPos, ref offset);
+
         if (m_TargetPos == offset)
             return false;
 
