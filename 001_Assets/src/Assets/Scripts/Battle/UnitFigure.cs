@@ -197,7 +197,7 @@ public class UnitFigure
         {
             return;
         }
-        Material[] materials = anim.mRenderer.sharedMaterials;
+        Material[] materials = anim.mRenderer.materials;
         foreach (Material m in materials)
         {
             if (m == null)
